@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EscapePause : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}

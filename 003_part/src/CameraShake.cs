@@ -1,0 +1,13 @@
+[System.Serializable]
+public class CameraShake : UnityEngine.MonoBehaviour {
+
+	public CameraShake() {
+	}
+	public virtual void Start() {
+		// Each Start adds another PositionShake to the main camera.
+		PositionShake shake = (PositionShake)((UnityEngine.Component)UnityEngine.Camera.main).gameObject.AddComponent(typeof(PositionShake));
+		shake.frequency = (float)50;
+		shake.fade = 0.1f;
+		shake.autodestructThreshold = 0.1f;
+	}
+}

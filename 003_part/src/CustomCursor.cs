@@ -1,0 +1,27 @@
+[System.Serializable]
+public class CustomCursor : UnityEngine.MonoBehaviour {
+	public CursorInfo cursor;
+
+	public CustomCursor() {
+	}
+	public virtual void OnGUI() {
+		// GUI depth 0 draws above GUI with a higher depth.
+		UnityEngine.GUI.depth = (int)0;
+		// With no image, the system cursor is shown instead.
+		if (!(bool)(UnityEngine.Object)this.cursor.image)
+		{
+			UnityEngine.Screen.showCursor = (bool)true;
+			return;
+		}
+		UnityEngine.Screen.showCursor = (bool)false;
+		UnityEngine.Vector2 v = UnityEngine.Event.current.mousePosition;
+		// Offsets by the hot spot so that pixel sits on the mouse. For example, mouse (100,50)
+		// with hot spot (8,8) draws at (92,42).
+		v -= this.cursor.hotSpot;
+		UnityEngine.Rect r = new UnityEngine.Rect(v.x, v.y, (float)((UnityEngine.Texture)this.cursor.image).width, (float)((UnityEngine.Texture)this.cursor.image).height);
+		UnityEngine.GUI.DrawTexture(r, (UnityEngine.Texture)this.cursor.image);
+	}
+	public virtual void SetCursor(CursorInfo c) {
+		this.cursor = c;
+	}
+}

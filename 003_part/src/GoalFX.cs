@@ -1,0 +1,35 @@
+#pragma warning disable 109, 114, 219, 618
+using System;
+using UnityEngine;
+using jsHelper = Boo.Lang.Runtime.DynamicDispatching.DynamicDispatcher;
+#pragma warning disable 109, 114, 219, 618
+#pragma warning disable 109, 114, 219, 618
+[global::System.Serializable]
+[global::UnityEngine.RequireComponent(typeof(DamageReceiver))]
+public class GoalFX : global::UnityEngine.MonoBehaviour {
+	#pragma warning disable 109, 114, 219, 618
+	public GameObject fx;
+	#pragma warning restore 109, 114, 219, 618
+	#pragma warning disable 109, 114, 219, 618
+	public bool vibrate = true;
+	#pragma warning restore 109, 114, 219, 618
+	public virtual void OnGoal()
+	{
+		// Only units still alive when they reach the goal trigger the effect and the shake.
+		if (!(this.GetComponent<DamageReceiver>().health <= 0))
+		{
+			if (fx)
+			{
+				// The prefab's own position is used as an offset from the unit's bounds centre.
+				global::UnityEngine.Object.Instantiate(fx, this.collider.bounds.center + fx.transform.position, global::UnityEngine.Quaternion.identity);
+			}
+			// Assumes the main camera carries a PositionShake, and this runs even when vibrate is
+			// false.
+			PositionShake ps = global::UnityEngine.Camera.main.gameObject.GetComponent<PositionShake>();
+			ps.Shake();
+		}
+	}
+}
+#pragma warning restore 109, 114, 219, 618
+#pragma warning restore 109, 114, 219, 618
+#pragma warning restore 109, 114, 219, 618

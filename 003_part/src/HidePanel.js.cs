@@ -1,0 +1,48 @@
+using System;
+using Boo.Lang.Runtime;
+using Boo.Lang;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public class HidePanel : MonoBehaviour
+{
+    public bool destroy;
+
+    private CompilerGenerated.kf OnBackCall;
+
+    public HidePanel()
+    {
+    }
+
+    public virtual void AddBackListener(CompilerGenerated.kf @delegate)
+    {
+        OnBackCall = (CompilerGenerated.kf) System.Delegate.Combine(OnBackCall, @delegate);
+    }
+
+    public virtual void OnBack()
+    {
+        if (destroy)
+        {
+            Destroy(gameObject);
+        }
+        else
+        {
+            gameObject.SetActiveRecursively(false);
+        }
+        if ((object) OnBackCall != null)
+        {
+            OnBackCall();
+        }
+    }
+
+    public virtual void OnResetGame()
+    {
+        SessionManager.instance.Reset();
+        OnBack();
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using UnityScript.Lang;
+using UnityEngine;
+
+[Serializable]
+public class MovementSpeedMod : MonoBehaviour
+{
+	    public	GUIContent gui;
+    
+    public float change;
+    
+    public float timeOut;
+    
+    public AudioClip collectedSfx;
+    
+    [NonSerialized]
+    public float progress;
+    
+    public MovementSpeedMod()
+    {
+        change = -0.5f;
+        timeOut = 5;
+    }
+    
+	public virtual void PickedUp() {
+		this.transform.parent = null;
+	}
+
+	public virtual void Reset() {
+		enabled = false;
+	}
+
+	public virtual void OnEnable() {
+		Destroy(this.gameObject, timeOut);
+		// A change of -0.5 halves the speed, and OnDisable divides by the same factor to undo it.
+		MovementInterface.speedScale *= 1 + change;
+	}
+
+	public virtual void OnDisable() {
+		// The reversal happens only while enabled, so a Reset that disables first never undoes a
+		// scale that was not applied.
+		if(enabled)
+			MovementInterface.speedScale /= 1 + change;
+	}
+
+	public virtual void Update() {
+		progress += Time.deltaTime / timeOut;
+	}
+}

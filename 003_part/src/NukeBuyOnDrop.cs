@@ -1,0 +1,17 @@
+using System;
+
+[System.Serializable]
+public class NukeBuyOnDrop : BuyOnDropProperties
+{
+	public NukeBuyOnDrop()
+	{
+	}
+	public override StoreItem buyAndPlace(UnityEngine.Vector3 position, int x, int z)
+	{
+		// Same flow as the base class: charge, clone, then position.
+		Player.instance.addMoney(-(this.getPrice()));
+		var n = UnityEngine.Object.Instantiate(this.transform) as UnityEngine.Transform;
+		n.position = position;
+		return ((StoreItem)(((UnityEngine.Component)(n)).GetComponent(typeof(StoreItem))));
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class PostKill : MonoBehaviour
+{
+	public GameObject artifact = (GameObject)null;
+
+	public bool snapToGridY = false;
+
+	public bool useCenter = false;
+
+	private Vector3 pos_saved = default(Vector3);
+
+	public PostKill()
+	{
+	}
+
+	public virtual void Awake()
+	{
+		// The collider centre is captured once in Awake, so useCenter drops at the spawn position,
+		// not the death position.
+		pos_saved = collider.bounds.center;
+		if ((UnityEngine.Object)GetComponent<DamageReceiver>() == (UnityEngine.Object)null) Debug.LogError("Postkill for \'" + name + "\' dont have damage receiver!");
+		else GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.kc(this.OnKilled));
+	}
+
+	public virtual void OnKilled(DamageReceiver dr, DamageInfo dmg)
+	{
+		if ((UnityEngine.Object)artifact != (UnityEngine.Object)null)
+		{
+			Vector3 pos = default(Vector3);
+			if (useCenter) pos = pos_saved;
+			else pos = transform.position;
+			// Puts the artifact just above the grid plane, ignoring the enemy's height.
+			if (snapToGridY) pos.y = ((Component)Grid.instance).transform.position.y + 0.02f;
+			Instantiate(artifact, pos, artifact.transform.rotation);
+			artifact.transform.position = pos;
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+
+}
