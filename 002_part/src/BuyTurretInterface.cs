@@ -83,4 +83,29 @@ public class BuyTurretInterface : MonoBehaviour
     public virtual void UpdateGunpool()
     {
     }
+
+    public virtual void updateTurretsCounter()
+    {
+    }
+
+    public virtual void updateSnareCounter()
+    {
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Awake()
+    {
+    }
+
+    public virtual void OnDestroy()
+    {
+    }
+
+    public virtual int getMaxSnareOnLevel()
+    {
+        return 0;
+    }
 }

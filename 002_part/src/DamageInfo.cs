@@ -22,6 +22,15 @@ using Boo.Lang.Runtime;
         public bool electricDamage;
         public Transform[] customKillFXs;
 
+        public DamageInfo()
+        {
+            if (!be)
+            {
+                powerUpLuck = 1.0f;
+                be = true;
+            }
+        }
+
         public DamageInfo(float pw)
         {
             if (!be)

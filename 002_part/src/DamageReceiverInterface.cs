@@ -19,4 +19,82 @@ public class DamageReceiverInterface : MonoBehaviour
     {
         return Vector3.zero;
     }
+
+    public virtual void applyRawPierce(float dmg)
+    {
+    }
+
+    public virtual void applyFrost(bool freeze)
+    {
+    }
+
+    public virtual void applyPierce(DamageInfo dmg)
+    {
+    }
+
+    public virtual void Die(DamageInfo dmg)
+    {
+    }
+
+    public virtual void AddKillListener(CompilerGenerated.kc @delegate)
+    {
+    }
+
+    public virtual void RemoveKillListener(CompilerGenerated.kc @delegate)
+    {
+    }
+
+    public virtual void updateMaterials()
+    {
+    }
+
+    public virtual System.Collections.IEnumerator blinkMaterial()
+    {
+        return null;
+    }
+
+    public virtual void ApplyDefaultMaterial()
+    {
+    }
+
+    public virtual void SetDefaultMaterial(Material m)
+    {
+    }
+
+    public virtual void ApplyHitMaterial()
+    {
+    }
+
+    public virtual void ApplyMaterial(Material mat)
+    {
+    }
+
+    public virtual void ApplyFrozenMaterial()
+    {
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual double normalizedHP()
+    {
+        return 0;
+    }
+
+    public virtual Renderer[] Renderers
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public virtual void OnDestroy()
+    {
+    }
+
+    public virtual void Awake()
+    {
+    }
 }

@@ -12,4 +12,25 @@ public class ExplosivesInterface : MonoBehaviour
 {
     [HideInInspector] public bool ignoreNextDisable;
     public float damage;
+
+    public virtual void Reset()
+    {
+    }
+
+    public virtual void OnDisable()
+    {
+    }
+
+    public virtual System.Collections.IEnumerator blast(UnityEngine.Transform t)
+    {
+        return null;
+    }
+
+    public virtual void setDamage(DamageInfo dmg)
+    {
+    }
+
+    public virtual void OnDrawGizmosSelected()
+    {
+    }
 }

@@ -9,4 +9,8 @@ public class PlaceTurretInterface : MonoBehaviour
 {
     [NonSerialized]
     public static PlaceTurretInterface Instance;
+
+    public virtual void setPrefab(Transform p)
+    {
+    }
 }

@@ -89,4 +89,45 @@ public class PlayerInterface : MonoBehaviour
     public virtual void KillWave()
     {
     }
+
+    public virtual void UpdateSurvivedWave()
+    {
+    }
+
+    public virtual void MovementKilled(Movement zombie)
+    {
+    }
+
+    public virtual void DamageReceiverKilled(DamageReceiver dr)
+    {
+    }
+
+    public virtual string PointsLog
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public virtual void CalculateScore()
+    {
+    }
+
+    public virtual int points
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public virtual void setHealth(int val)
+    {
+    }
+
+    public virtual int getStarsScore()
+    {
+        return 0;
+    }
 }

@@ -126,4 +126,50 @@ public class StoreItem : MonoBehaviour
     {
         return 0;
     }
+
+    public virtual void OnDestroy()
+    {
+    }
+
+    public virtual string valueName
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public virtual Properties nextLevel
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public virtual void apply()
+    {
+    }
+
+    public virtual void OnDrawGizmosSelected()
+    {
+    }
+
+    public virtual DamageInfo getDamageInfo(Component target)
+    {
+        return null;
+    }
+
+    public virtual float getReloadTime()
+    {
+        return 0;
+    }
+
+    public virtual void Awake()
+    {
+    }
+
+    public virtual void Start()
+    {
+    }
 }

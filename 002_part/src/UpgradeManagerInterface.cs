@@ -28,4 +28,8 @@ public class UpgradeManagerInterface : MonoBehaviour
     {
         return null;
     }
+
+    public virtual void Awake()
+    {
+    }
 }

@@ -441,7 +441,7 @@ public class CompositeControls : MonoBehaviour
 		return res;
 	}
 	
-	public static void ProgressBar(float min, float max, float current, bool showValue, GUILayoutOption[] options)
+	public static void ProgressBar(float min, float max, float current, bool showValue, params GUILayoutOption[] options)
 	{
 		var style = new GUIStyle("progressBar");
 		GUILayout.Label(GUIContent.none, style, options);

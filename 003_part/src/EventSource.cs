@@ -70,7 +70,7 @@ public class EventSource : UnityEngine.MonoBehaviour {
 		// Kills are reported only for objects that also carry a DamageReceiver.
 		if ((bool)(UnityEngine.Object)damageReceiver)
 		{
-			damageReceiver.AddKillListener(new CompilerGenerated.KilledListener(this.OnKilled));
+			damageReceiver.AddKillListener(new CompilerGenerated.kc(this.OnKilled));
 		}
 	}
 	public virtual void OnKilled(DamageReceiver dr, DamageInfo dmg) {

@@ -20,7 +20,7 @@ public class InfiniteGenerator : WaveGenerator
         return choice[UnityEngine.Random.Range(0, choice.length)];
     }  
     
-	public virtual IEnumerator  execute ()
+	public override IEnumerator  execute ()
 	{
 		// Waves are numbered from one and the loop never ends, so this coroutine runs until it is
 		// stopped from outside.
@@ -100,7 +100,7 @@ public class InfiniteGenerator : WaveGenerator
 			inst.GetComponent<DamageReceiver>().health *= hpBoost;
 			// Waits roughly as long as the enemy needs to move 1.2 times its own depth, so spawns
 			// from one start point do not overlap; a zero maxSpeed would make this infinite.
-			yield return new WaitForSeconds(1.2f * inst.collider.bounds.size.z / inst.GetComponent<Movement>().maxSpeed);
+			yield return new WaitForSeconds((float)(1.2f * inst.collider.bounds.size.z / inst.GetComponent<Movement>().maxSpeed));
 
 			yield return new WaitForSeconds(UnityEngine.Random.value * 4f);
 		}

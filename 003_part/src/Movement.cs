@@ -44,18 +44,18 @@ public class Movement : MovementInterface, IRecycled
 
 	private Vector3 currentVelocity = default(Vector3);
 
-	public virtual WayPoint getCurrentWaypoint()
+	public override WayPoint getCurrentWaypoint()
 	{
 		return lastPoint;
 	}
 
-	public virtual void setCurrentWaypoint(WayPoint wp)
+	public override void setCurrentWaypoint(WayPoint wp)
 	{
 		lastPoint = wp;
 		Navigate((float)0);
 	}
 
-	public virtual WayPoint getFirstWaypoint()
+	public override WayPoint getFirstWaypoint()
 	{
 		return firstWayPoint;
 	}
@@ -104,22 +104,22 @@ public class Movement : MovementInterface, IRecycled
 		Invoke("Start", (float)0);
 	}
 
-	public virtual Vector3 getHealthbarOffset()
+	public override Vector3 getHealthbarOffset()
 	{
 		return damageReceiver.getHealthBarOffset();
 	}
 
-	public virtual float getHealth()
+	public override float getHealth()
 	{
 		return (float)damageReceiver.health;
 	}
 
-	public virtual Vector3 getVelocity()
+	public override Vector3 getVelocity()
 	{
 		return currentVelocity;
 	}
 
-	public virtual double getSpeed()
+	public override double getSpeed()
 	{
 		return maxSpeed;
 	}
@@ -130,7 +130,7 @@ public class Movement : MovementInterface, IRecycled
 		Navigate((float)0);
 	}
 
-	public virtual float getOriginalSpeed()
+	public override float getOriginalSpeed()
 	{
 		return m_OriginalSpeed;
 	}
@@ -138,12 +138,12 @@ public class Movement : MovementInterface, IRecycled
 	/// <summary>
 	/// For example, strength 0.3 gives m_SpeedPercentage 0.7, and this returns 0.3 again.
 	/// </summary>
-	public virtual float getSlowdownStrength()
+	public override float getSlowdownStrength()
 	{
 		return (float)1 - m_SpeedPercentage;
 	}
 
-	public virtual void startSlowdownEffect(float duration, float strength)
+	public override void startSlowdownEffect(float duration, float strength)
 	{
 		// A slowdown starts only when none is active. A second hit during a slowdown is ignored
 		// and does not extend or strengthen it.
@@ -203,7 +203,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 	}
 
-	public virtual void setFrozen(bool s)
+	public override void setFrozen(bool s)
 	{
 		m_isFrozen = s;
 		damageReceiver.applyFrost(s || m_isSlowdown);
@@ -214,13 +214,13 @@ public class Movement : MovementInterface, IRecycled
 		}
 	}
 
-	public virtual void setTeleporting(bool s)
+	public override void setTeleporting(bool s)
 	{
 		m_isTeleporting = s;
 		updateSpeed();
 	}
 
-	public virtual void setShocked(bool s)
+	public override void setShocked(bool s)
 	{
 		m_isShocked = s;
 		updateSpeed();
@@ -236,7 +236,7 @@ public class Movement : MovementInterface, IRecycled
 		OnRotate = (CompilerGenerated.kd)System.Delegate.Remove((System.Delegate)OnRotate, (System.Delegate)@delegate);
 	}
 
-	public virtual void CallOnRotate()
+	public override void CallOnRotate()
 	{
 		if ((object)OnRotate != null)
 		{
@@ -389,7 +389,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 	}
 
-	public virtual float getDistanceToFinish() 
+	public override float getDistanceToFinish() 
 	{
 		// Returns 0 with no current waypoint.
 		if (!lastPoint) return (float)0;

@@ -98,7 +98,7 @@ public class Player : PlayerInterface {
 				System.Array.Copy(starLimits, 1, remaining, 0, remaining.Length);
 				starLimits = remaining;
 			}
-			if (OnAttackerEscaped != null) OnAttackerEscaped();
+			if (OnAttackerEscaped != null) OnAttackerEscaped.DynamicInvoke();
 		}
 		health += val;
 		healthChanged();
@@ -182,7 +182,7 @@ public class Player : PlayerInterface {
 		LogEvent(pointsLog + summary);
 	}
 
-	public void LogEvent(string log) {
+	public override void LogEvent(string log) {
 		Debug.Log(log);
 		string header = System.DateTime.Now.ToString() + " " + Application.loadedLevelName + "\n";
 		// Appends to score.log in the persistent data folder; a write failure throws.

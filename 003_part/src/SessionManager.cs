@@ -498,7 +498,7 @@ public class SessionManager : SessionManagerInterface
 		{
 			return PlayerPrefs.GetString("CurrentPlayer", string.Empty);
 		}
-		private set
+		protected set
 		{
 			PlayerPrefs.SetString("CurrentPlayer", value);
 		}
@@ -618,7 +618,7 @@ public class SessionManager : SessionManagerInterface
 		return playerData;
 	}
 
-	public static Coroutine retrieveData(string[] values, System.Action<Hashtable> callback)
+	public static Coroutine retrieveData(string[] values, CompilerGenerated.kj callback)
 	{
 		System.Action action = delegate
 		{
@@ -653,7 +653,7 @@ public class SessionManager : SessionManagerInterface
 		}
 	}
 
-	public static Coroutine storeData(Hashtable values, System.Action<bool> callback)
+	public static Coroutine storeData(Hashtable values, CompilerGenerated.ki callback)
 	{
 		System.Action action = delegate
 		{
@@ -1318,7 +1318,7 @@ public class SessionManager : SessionManagerInterface
 		}
 		if (OnReadData != null)
 		{
-			OnReadData();
+			OnReadData.DynamicInvoke();
 		}
 	}
 	

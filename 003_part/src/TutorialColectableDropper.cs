@@ -11,7 +11,7 @@ public class TutorialColectableDropper : TutorialDropperInterface
 
 	public float spread = (float)0;
 
-	public virtual void Drop()
+	public override void Drop()
 	{
 		StartCoroutine(DropCoroutine());
 	}

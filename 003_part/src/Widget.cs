@@ -12,6 +12,11 @@ public class Widget : MonoBehaviour
 		return widget;
 	}
 
+	public static Widget Create(Action<object> contents)
+	{
+		return Create(new CompilerGenerated.kw(self => contents(self)));
+	}
+
 	public new void OnGUI()
 	{
 		contents.Call(new object[] { this });
