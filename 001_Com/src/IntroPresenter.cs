@@ -11,6 +11,12 @@ public class IntroPresenter : IntroPresenterInterface
     Color opaque = Color.white;
     public string SceneToLoad = "gameMenu";
     public string PanelToOpen = string.Empty;
+
+    public override string showOnFinish
+    {
+        get { return PanelToOpen; }
+        set { PanelToOpen = value; }
+    }
     
 
     public static IntroPresenter Instance = null;

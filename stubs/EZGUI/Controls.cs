@@ -63,10 +63,11 @@ class ControlInput
         return ptr.evt == POINTER_INFO.INPUT_EVENT.TAP;
     }
 
+    /// Calls the method on that script alone, as the control's action.
     public static void InvokeMethod(MonoBehaviour script, string method, Component control)
     {
-        if (script != null && !string.IsNullOrEmpty(method))
-            script.SendMessage(method, control, SendMessageOptions.DontRequireReceiver);
+        if (script != null && !string.IsNullOrEmpty(method) && !Engine.Message(script, method, null, true))
+            Debug.LogWarning("No method " + method + " on " + script);
     }
 }
 
@@ -126,11 +127,11 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 
     public virtual void OnInput(ref POINTER_INFO ptr)
     {
-        if (input.Deliver(this, ref ptr)) OnTap();
+        if (input.Deliver(this, ref ptr)) OnControlTapped();
     }
 
     /// What the control does when it is tapped.
-    protected virtual void OnTap() { ControlInput.InvokeMethod(scriptWithMethodToInvoke, methodToInvoke, this); }
+    protected virtual void OnControlTapped() { ControlInput.InvokeMethod(scriptWithMethodToInvoke, methodToInvoke, this); }
 }
 
 public class UIButton : AutoSpriteControlBase { }
@@ -140,9 +141,9 @@ public class UIBtnChangePanel : UIButton
     public string panel = "";
     public UIPanelManager.MENU_DIRECTION changeDirection = UIPanelManager.MENU_DIRECTION.Forwards;
 
-    protected override void OnTap()
+    protected override void OnControlTapped()
     {
-        base.OnTap();
+        base.OnControlTapped();
         UIPanelManager manager = UIPanelManager.instance;
         if (manager == null) return;
         if (changeDirection == UIPanelManager.MENU_DIRECTION.Backwards) manager.MoveBack();
@@ -150,7 +151,7 @@ public class UIBtnChangePanel : UIButton
     }
 }
 
-/// A button that loads its scene; with a loading scene set, it goes there first and leaves the scene for it to load.
+/// A button that loads its scene; with a loading scene set (the game's addition), it goes there first and leaves the scene and level index for the game's LoadingScene to load.
 public class UIBtnLoadScene : UIButton
 {
     public string scene = "";
@@ -160,15 +161,16 @@ public class UIBtnLoadScene : UIButton
     public string scene_info = "";
     public int level_index;
 
-    protected override void OnTap()
+    protected override void OnControlTapped()
     {
-        base.OnTap();
+        base.OnControlTapped();
         if (string.IsNullOrEmpty(scene)) return;
         if (string.IsNullOrEmpty(loadingScene)) Application.LoadLevel(scene);
         else
         {
             Type loading = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("LoadingScene")).FirstOrDefault(t => t != null);
             loading?.GetField("levelToLoad", BindingFlags.Public | BindingFlags.Static)?.SetValue(null, scene);
+            loading?.GetField("levelIndex", BindingFlags.Public | BindingFlags.Static)?.SetValue(null, level_index);
             Application.LoadLevel(loadingScene);
         }
     }
@@ -188,10 +190,10 @@ public class UIStateToggleBtn : AutoSpriteControlBase
     }
 
     /// A tap moves on to the next state.
-    protected override void OnTap()
+    protected override void OnControlTapped()
     {
         SetState((stateIndex + 1) % Math.Max(1, states.Length));
-        base.OnTap();
+        base.OnControlTapped();
     }
 }
 

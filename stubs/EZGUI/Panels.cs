@@ -212,7 +212,6 @@ public class UIManager : MonoBehaviour
     static UIManager s_Instance;
     PointerInfoDelegate listeners;
     int locks;
-    public bool blockInput;
     readonly HashSet<int> hitUI = new HashSet<int>();
     POINTER_INFO last;
 
@@ -230,6 +229,9 @@ public class UIManager : MonoBehaviour
     void Awake() { if (s_Instance == null) s_Instance = this; }
 
     void OnDestroy() { if (s_Instance == this) s_Instance = null; }
+
+    /// True while any LockInput is not yet matched by an UnlockInput.
+    public bool blockInput { get { return locks > 0; } }
 
     public void LockInput() { locks++; }
     public void UnlockInput() { locks = Math.Max(0, locks - 1); }
@@ -264,7 +266,7 @@ public class UIManager : MonoBehaviour
 
     void Dispatch(POINTER_INFO.INPUT_EVENT evt, Vector3 screenPos, IUIObject target)
     {
-        if (blockInput || locks > 0) return;
+        if (blockInput) return;
         POINTER_INFO ptr = new POINTER_INFO
         {
             id = 0,

@@ -62,7 +62,7 @@ public static class PurchaseProxy
         receiver = objectName;
         transactionMethod = transactionCompleted;
         GameObject go = GameObject.Find(objectName);
-        if (go != null) go.SendMessage(productsList, string.Join(",", productIds), SendMessageOptions.DontRequireReceiver);
+        if (go != null) go.SendMessage(productsList, string.Join("|", productIds.Select(id => id + ":")), SendMessageOptions.DontRequireReceiver);
     }
 
     public static void MakePayment(string productId, int quantity)

@@ -85,7 +85,7 @@ namespace UnityEngine
 
         internal void UpdateLife()
         {
-            if (destroyed || Engine.deferWake > 0 || gameObject == null) return;
+            if (destroyed || Engine.deferWake > 0 || gameObject == null || gameObject.isAsset) return;
             if (!gameObject.activeInHierarchy)
             {
                 if (live) { live = false; Engine.SetLive(this, false); Engine.Call(this, "OnDisable"); }

@@ -47,10 +47,29 @@ namespace UnityEngine
         /// Builds objects the way a scene file is loaded: Awake and OnEnable run after all fields are set.
         public static void Build(Action builder)
         {
+            int before = objects.Count;
             deferWake++;
             try { builder(); }
             finally { deferWake--; }
+            foreach (GameObject go in objects.Skip(before).ToList()) Cloning.ApplySerializedDefaults(go);
             if (deferWake == 0) foreach (GameObject go in objects.ToList()) if (go.transform.parent == null && !go.destroyed) go.WakeUp();
+        }
+
+        /// Builds an asset, as a prefab stored in the project is: it is not part of any scene, its
+        /// scripts do not run, and Instantiate makes live copies of it.
+        public static GameObject Prefab(Func<GameObject> builder)
+        {
+            deferWake++;
+            GameObject go;
+            try { go = builder(); }
+            finally { deferWake--; }
+            foreach (Transform t in go.transform.Subtree())
+            {
+                Cloning.ApplySerializedDefaults(t.gameObject);
+                t.gameObject.isAsset = true;
+                objects.Remove(t.gameObject);
+            }
+            return go;
         }
 
         /// Forgets every object, timer and scene state: a fresh engine for the next run.
@@ -377,7 +396,11 @@ namespace UnityEngine
                 comp.destroyed = true;
                 comp.gameObject?.components.Remove(comp);
             }
-            else obj.destroyed = true;
+            else
+            {
+                if (obj is ScriptableObject) { Call(obj, "OnDisable"); Call(obj, "OnDestroy"); }
+                obj.destroyed = true;
+            }
         }
 
         static void Retire(Component c)
@@ -402,11 +425,12 @@ namespace UnityEngine
         internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
         internal static int SceneCount { get { return sceneOrder.Count; } }
 
-        internal static void RequestLevel(string name)
+        internal static void RequestLevel(string requested)
         {
-            if (name == null || !sceneBuilders.ContainsKey(name))
+            string name = sceneOrder.FirstOrDefault(s => string.Equals(s, requested, StringComparison.OrdinalIgnoreCase));
+            if (name == null)
             {
-                Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("Level '" + requested + "' (-1) couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
             pendingLevel = name;

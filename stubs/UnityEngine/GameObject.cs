@@ -67,7 +67,7 @@ namespace UnityEngine
 
         internal void UpdateLife()
         {
-            if (Engine.deferWake > 0) return;
+            if (Engine.deferWake > 0 || isAsset) return;
             foreach (Transform t in m_Transform.Subtree().ToList())
             {
                 GameObject go = t.gameObject;

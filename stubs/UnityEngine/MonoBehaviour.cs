@@ -75,7 +75,7 @@ namespace UnityEngine
         {
             ScriptableObject o = (ScriptableObject) Activator.CreateInstance(type);
             o.name = type.Name;
-            Engine.Invoke(o, "OnEnable", null);
+            Engine.Call(o, "OnEnable");
             return o;
         }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool destroyed;
         internal bool destroyPending;
         internal bool keepOnLoad;
+        internal bool isAsset;
 
         public virtual string name
         {
@@ -60,6 +61,7 @@ namespace UnityEngine
                 Object copy = (Object) Activator.CreateInstance(original.GetType());
                 Cloning.CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject) Engine.Call(copy, "OnEnable");
                 return copy;
             }
             GameObject source = go ?? comp.gameObject;
@@ -124,7 +126,6 @@ namespace UnityEngine
             ct.localRotation = st.localRotation;
             ct.localScale = st.localScale;
             place?.Invoke(ct);
-            Engine.Register(clone);
             clone.WakeUp();
             return clone;
         }
@@ -132,6 +133,7 @@ namespace UnityEngine
         static GameObject Shell(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject clone = new GameObject(source.name, false);
+            Engine.Register(clone);
             clone.tag = source.tag;
             clone.layer = source.layer;
             clone.activeSelf = source.activeSelf;
@@ -170,6 +172,32 @@ namespace UnityEngine
                         foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                             if (!f.IsInitOnly) list.Add(f);
                 return fieldCache[type] = list.ToArray();
+            }
+        }
+
+        /// What deserializing a scene leaves in fields that were never set: empty strings, arrays
+        /// and lists, and new instances of serializable classes.
+        internal static void ApplySerializedDefaults(GameObject go)
+        {
+            foreach (Component c in go.components)
+                if (!(c is Transform)) Defaults(c, c.GetType().Assembly == typeof(Object).Assembly ? new FieldInfo[0] : SerializedFields(c.GetType()), 0);
+        }
+
+        static void Defaults(object target, IEnumerable<FieldInfo> fields, int depth)
+        {
+            foreach (FieldInfo f in fields)
+            {
+                if (f.GetValue(target) != null || !Serialized(f.FieldType)) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (depth < 3 && !typeof(Object).IsAssignableFrom(t) && t.IsClass && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    Defaults(value, t.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(x => !x.IsNotSerialized && !x.IsInitOnly), depth + 1);
+                    f.SetValue(target, value);
+                }
             }
         }
 

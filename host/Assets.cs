@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The game's data assets in their plainest working form, made once as the asset files would be:
+/// the level list, the hints, the achievements and their descriptions.
+/// </summary>
+public static class Assets
+{
+    /// Campaign levels of act 1, then its survival level; scene names are lower case.
+    public static readonly string[] Campaign = { "level01", "level02", "level03" };
+    public const string Survival = "level01_sur";
+    public static readonly string[] GunNames = { "MachineGun", "GrenadeGun" };
+
+    public static LevelInfo Levels;
+    public static HintsList Hints;
+    public static ScriptableObject[] Achievements;
+    public static TextAsset AchievementTexts;
+
+    public static void Make()
+    {
+        if (Levels != null) return;
+        GunPool pool = ScriptableObject.CreateInstance<GunPool>();
+        pool.gunNames = GunNames;
+        Levels = ScriptableObject.CreateInstance<LevelInfo>();
+        Levels.name = "LevelInfo";
+        Levels.playableScenesStart = 8;
+        Levels.levels = Campaign.Concat(new[] { Survival }).Select((n, i) => new Level
+        {
+            LevelName = n,
+            DisplayedName = n.EndsWith("_sur") ? "Survival" : "Night " + (i + 1),
+            LevelGunPool = pool,
+            Leaderboard = "board_" + n,
+            LeaderboardId = "leaderboard." + n,
+            hintPattern = ".*",
+            index = i,
+            WavesCount = n.EndsWith("_sur") ? 0 : 3,
+            PostWinLevel = string.Empty,
+        }).ToArray();
+
+        Hints = ScriptableObject.CreateInstance<HintsList>();
+        Hints.hints = new[]
+        {
+            new HintsList.Hint { name = "turrets", hint = "Place turrets next to the path." },
+            new HintsList.Hint { name = "money", hint = "Killed zombies pay for new turrets." },
+        };
+
+        KillCountAchievement kills = new KillCountAchievement();
+        kills.name = "Killer";
+        kills.achievId = "achievement.killer";
+        kills.tag = "Attacker";
+        kills.threshold = 100;
+        Achievements = new ScriptableObject[] { kills };
+        AchievementTexts = new TextAsset("name, title, description\nKiller, Killer, Kill 100 zombies\n");
+    }
+}

@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    /// A panel below the panel manager, laid out at its own place on the screen.
+    static GameObject Panel(Transform manager, string name)
+    {
+        GameObject go = manager.At(name);
+        go.With<UIPanel>();
+        return go;
+    }
+
+    static T Button<T>(GameObject panel, string path, MonoBehaviour script = null, string method = null, float x = 0, float y = 0) where T : Component
+    {
+        T c = panel.Control<T>(path, script, method);
+        c.transform.localPosition = new Vector3(x, y, 0);
+        return c;
+    }
+
+    static UIBtnChangePanel PanelButton(GameObject panel, string path, string target, float x, float y, bool back = false)
+    {
+        UIBtnChangePanel b = Button<UIBtnChangePanel>(panel, path, null, null, x, y);
+        b.panel = target;
+        b.changeDirection = back ? UIPanelManager.MENU_DIRECTION.Backwards : UIPanelManager.MENU_DIRECTION.Forwards;
+        return b;
+    }
+
+    /// The menu: main menu, campaign selection, the act's map of levels, the level dialog, the
+    /// credits shop, upgrades and turret details, extras (credits, tips, intro), options.
+    static void GameMenu()
+    {
+        Camera("Main Camera", 0).Tagged("MainCamera").Place(0, 0, -500).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 384; });
+        Transform pm = Build.Go("PanelManager").transform;
+        UIPanelManager manager = pm.gameObject.With<UIPanelManager>();
+
+        GameObject main = Panel(pm, "MainMenu");
+        manager.initialPanel = main.GetComponent<UIPanel>();
+        OmmitIntroButton play = main.At("PlayBtn").With<OmmitIntroButton>(o => { o.PanelManager = manager; o.DestinationPanel = "CampaignMenu"; });
+        Button<UIButton>(main, "PlayBtn", play, "OnTap", 0, 100);
+        PanelButton(main, "UpgradesBtn", "Upgrades", 0, 0);
+        PanelButton(main, "ExtrasBtn", "Extras", 0, -100);
+        PanelButton(main, "OptionsBtn", "Options", 0, -200);
+        GameObject credits = main.At("Credits");
+        VirtualCurrencyControl currency = credits.With<VirtualCurrencyControl>(v => v.txt = credits.Label("CurrencyCounter"));
+        Button<UIButton>(main, "Credits", currency, "OnTap", 400, 300);
+
+        LevelsManager act = Act(pm, manager);
+
+        GameObject campaignMenu = Panel(pm, "CampaignMenu");
+        Button<UIButton>(campaignMenu, "LeaderboardsBtn", campaignMenu.At("LeaderboardsBtn").With<CrystalButton>(), "ShowLeaderboards", 300, -300);
+        PanelButton(campaignMenu, "BackBtn", null, -400, -300, true);
+        UIScrollList campaigns = campaignMenu.At("Campaigns").With<UIScrollList>();
+        GameObject item = campaigns.gameObject.At("Act1");
+        GameObject page = item.At("Frame/Content");
+        CampaignContentControl content = page.With<CampaignContentControl>(c => { c.pageIndex = 0; c.levelManager = act; c.levelOffset = 0; c.levelCount = 10; });
+        Button<UIButton>(page, "CampaignBtn", content, "OnTap", 0, 0);
+        page.Label("StarsIcon/StarCount");
+        page.At("Locked");
+        campaigns.sceneItems = new[] { item };
+        campaignMenu.With<CampaignSelectionMenu>(c =>
+        {
+            c.campaignButtons = new[] { content };
+            c.listbox = campaigns;
+            c.levelsManager = act;
+            c.campaignLabel = campaignMenu.Label("CampaignLabel");
+            c.gameMenuReturnPanel = "CampaignMenu";
+        });
+
+        LevelDialog(pm, manager);
+        StarsShop(pm);
+        Upgrades(pm);
+
+        GameObject extras = Panel(pm, "Extras");
+        PanelButton(extras, "BackBtn", null, -400, -300, true);
+        Panel(pm, "ResetGame");
+        extras.With<ExtrasMenuControl>(e =>
+        {
+            e.creditsBtn = PanelButton(extras, "CreditsBtn", "Credits", 0, 100);
+            e.tipsBtn = PanelButton(extras, "TipsBtn", "Tips", 0, 0);
+            e.introBtn = Button<UIButton>(extras, "IntroBtn", e, "StartIntro", 0, -100);
+            e.statisticsBtn = Button<UIButton>(extras, "StatisticsBtn", null, null, 0, -200);
+        });
+        GameObject creditsPage = Panel(pm, "Credits");
+        PanelButton(creditsPage, "BackBtn", null, -400, -300, true);
+        creditsPage.With<CreditsPage>(c =>
+        {
+            c.CreditsGroup = creditsPage.At("Lines").transform;
+            c.LinePrefab = Engine.Prefab(() => { GameObject l = new GameObject("Line"); l.AddComponent<SpriteText>(); return l; }).transform;
+            c.CreditsText = new TextAsset("<Credits><Line size=\"big\">Zombie tower defence</Line><Separator size=\"small\"/><Line>Thanks for playing</Line></Credits>");
+        });
+        GameObject tips = Panel(pm, "Tips");
+        PanelButton(tips, "BackBtn", null, -400, -300, true);
+        tips.With<TipsPageControl>(t =>
+        {
+            t.ListBox = tips.At("Pages").With<UIScrollList>();
+            t.HintsList = Assets.Hints;
+            t.ListElement = Engine.Prefab(() =>
+            {
+                GameObject e = new GameObject("TipPage");
+                e.Label("PageContent/Text");
+                e.Label("Counter");
+                return e;
+            }).transform;
+        });
+        GameObject presenter = Panel(pm, "IntroPresenter");
+        presenter.With<IntroPresenter>(p => { p.RunOnStart = false; p.Duration = 5; });
+
+        GameObject options = Panel(pm, "Options");
+        options.With<OptionsPage>();
+        PanelButton(options, "BackBtn", null, -400, -300, true);
+    }
+
+    /// Act 1's map: a button per campaign level with its stars, the survival button and the leaderboards.
+    static LevelsManager Act(Transform pm, UIPanelManager manager)
+    {
+        GameObject act = Panel(pm, "Act1");
+        PanelButton(act, "BackBtn", null, -400, -300, true);
+        Button<UIButton>(act, "LeaderboardsBtn", act.At("LeaderboardsBtn").With<CrystalButton>(), "ShowLeaderboards", 300, -300);
+        UIScrollList map = act.At("Map").With<UIScrollList>();
+        GameObject page = map.gameObject.At("Page1");
+        map.sceneItems = new[] { page };
+        for (int i = 0; i < Assets.Campaign.Length; i++)
+        {
+            GameObject b = page.At("Level" + (i + 1));
+            LevelSelectionButtonJs select = b.With<LevelSelectionButtonJs>(s => s.campaignLastLevel = false);
+            UIBtnLoadScene button = Button<UIBtnLoadScene>(page, "Level" + (i + 1), select, "OnTap", -300 + 200 * i, 0);
+            button.scene_info = Assets.Campaign[i];
+            button.level_index = i;
+            for (int s = 0; s < 3; s++) b.At("Stars").At("Star" + s).With<UIStateToggleBtn>(t => t.states = new[] { "Lit", "Dark" }).SetState(1);
+        }
+        LevelsManager levels = act.With<LevelsManager>(l =>
+        {
+            l.firstLevelIndex = 0;
+            l.sceneCount = Assets.Campaign.Length;
+            l.playableScenesStart = Assets.Levels.playableScenesStart;
+            l.panelManager = manager;
+            l.mapScroll = map;
+            l.header = act.Label("Header");
+            l.chapterName = act.Label("ChapterName");
+            l.starCounter = act.Label("StarCounter");
+            l.ChapterNames = new[] { "The Farm" };
+            l.SurvivalLevels = new[] { Assets.Survival };
+            l.FinishNotices = new[] { "The farm is safe. Survival is open!" };
+            l.Leaderboards = new[] { "board_act1" };
+            l.LeaderboardsIds = new[] { "leaderboard.act1" };
+            l.finishPrompt = act.At("FinishPrompt");
+            l.finishPrompt.Label("Text");
+        });
+        Button<UIButton>(act, "SurvivalBtn", levels, "OnTapSurvival", 300, 0);
+        act.At("SurvivalBtn/Locked").With<MeshRenderer>();
+        for (int s = 0; s < 3; s++)
+        {
+            GameObject star = act.At("SurvivalBtn/Stars/Star" + s);
+            star.With<UIStateToggleBtn>(t => t.states = new[] { "Lit", "Dark" });
+            star.With<MeshRenderer>();
+        }
+        levels.playIntroButton = Button<UIButton>(act, "PlayIntroBtn", levels, "OnPlayIntro", -300, 300);
+        return levels;
+    }
+
+    /// The level dialog: results, the level's turrets, the paid skip and the play buttons.
+    static void LevelDialog(Transform pm, UIPanelManager manager)
+    {
+        GameObject dialog = Panel(pm, "LevelInfo");
+        GameObject skip = Panel(pm, "SkipLevel");
+        skip.Label("Text", "Skip this level for 10 credits?");
+        UIScrollList turrets = dialog.At("TurretsGroup").With<UIScrollList>();
+        turrets.sceneItems = Assets.GunNames.Select(n => turrets.gameObject.At(n)).ToArray();
+        dialog.Label("ResultsGroup/SurvivedWaves/Score", "Waves: {0}");
+        dialog.At("GunPlaceholder");
+        LevelInfoDialogJs info = dialog.With<LevelInfoDialogJs>(d =>
+        {
+            d.StarsGroup = dialog.At("StarsGroup").transform;
+            d.Starts = Enumerable.Range(0, 3).Select(i => d.StarsGroup.gameObject.At("Star" + i).With<PackedSprite>()).ToArray();
+            d.TurretsGroup = turrets.transform;
+            d.SideMissionGroup = dialog.At("SideMission").transform;
+            d.SideMissionText = dialog.Label("SideMission/Text");
+            d.LevelNameLabel = dialog.Label("LevelName");
+            d.DebugLevelNameLabel = dialog.Label("DebugLevelName");
+            d.ScoreLabel = dialog.Label("Score", "Score: {0}");
+            d.MissionText = dialog.Label("Mission");
+            d.MissionWaves = dialog.Label("MissionWaves");
+            d.panelManager = manager;
+            d.newSign = Engine.Prefab(() => new GameObject("NewSign")).transform;
+        });
+        info.BigPlay = Button<UIBtnLoadScene>(dialog, "BigPlay", null, null, 0, -250);
+        info.Play = Button<UIBtnLoadScene>(dialog, "Play", info, "OnBringCover", 200, -250);
+        info.Leaderboards = Button<UIButton>(dialog, "LeaderboardsBtn", info, "ShowLeaderboard", 300, 250);
+        info.buySkipLevelBtn = Button<UIButton>(dialog, "BuySkipLevelBtn", info, "OnBuySkip", -200, -250);
+        Button<UIButton>(dialog, "BackBtn", info, "OnBack", -400, -300);
+        Button<UIButton>(skip, "SkipBtn", info, "OnSkipLevelAccepted", 0, -100);
+        Button<UIButton>(skip, "CancelBtn", skip.GetComponent<UIPanel>(), "Dismiss", 200, -100);
+    }
+
+    /// The credits shop: three packs; the store behind it answers unpaid.
+    static void StarsShop(Transform pm)
+    {
+        GameObject shop = Panel(pm, "CreditsInfo");
+        shop.Label("Text", "Get more credits");
+        shop.At("AppStorePrompt");
+        Button<UIButton>(shop, "CloseBtn", shop.GetComponent<UIPanel>(), "Dismiss", 400, 300);
+        shop.With<StarsDialog>(d =>
+        {
+            d.buttons = Enumerable.Range(1, 3).Select(i =>
+            {
+                UIButton b = Button<UIButton>(shop, "BuyBtn" + i, null, null, -200 + 200 * (i - 1), 0);
+                b.gameObject.Label("price_text");
+                b.spriteText = b.gameObject.Label("control_text");
+                return b;
+            }).ToArray();
+            d.purchaseComplete = "Thank you!";
+            d.buyingPrompt = "Buying...";
+        });
+        shop.With<Soomla.Store.AndroidInApp>();
+    }
+
+    /// The upgrades page: a button per turret that opens the turret's details.
+    static void Upgrades(Transform pm)
+    {
+        GameObject upgrades = Panel(pm, "Upgrades");
+        PanelButton(upgrades, "BackBtn", null, -400, -300, true);
+        GameObject details = Panel(pm, "TowerInfo");
+        Panel(pm, "UpgradeLocked").Label("Text", "Play on to unlock this turret.");
+        details.With<TurretDetailsDialog>(d =>
+        {
+            d.nameText = details.Label("Name");
+            d.descText = details.Label("Description");
+            d.turretsGroup = details.At("Turrets").transform;
+            foreach (string n in Assets.GunNames) d.turretsGroup.At(n);
+        });
+        Button<UIButton>(details, "CloseBtn", details.GetComponent<UIPanel>(), "Dismiss", 400, 300);
+        upgrades.With<UpgradesMenuControl>(u =>
+        {
+            u.turretButtons = Assets.GunNames.Select((n, i) =>
+            {
+                GameObject b = upgrades.At(n);
+                b.At("Locked");
+                b.At("icon");
+                b.Label("control_text", n);
+                b.With<TurretDetailsButton>();
+                Button<UIBtnChangePanel>(upgrades, n, null, null, -200 + 200 * i, 0);
+                return b.transform;
+            }).ToArray();
+        });
+    }
+}

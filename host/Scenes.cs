@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The scene builders, registered under the names the game loads: the first scene, the menu, the
+/// loading scenes, the intro and outro, and the levels.
+/// </summary>
+public static partial class Scenes
+{
+    public static void Register()
+    {
+        Assets.Make();
+        Engine.RegisterScene("loader", FirstScene);
+        Engine.RegisterScene("gameMenu", GameMenu);
+        for (int i = 1; i <= 4; i++) Engine.RegisterScene("loading" + i, LoadingScreen);
+        Engine.RegisterScene("Intro", () => Presenter(false));
+        Engine.RegisterScene("Outro", () => Presenter(true));
+        foreach (Level level in Assets.Levels.levels)
+        {
+            Level info = level;
+            Engine.RegisterScene(level.LevelName, () => Level(info));
+        }
+        Application.absoluteURL = new Uri(Resources.Folder + "/").AbsoluteUri;
+    }
+
+    /// The objects that live across scenes, and the loader that hands over to the menu.
+    static void FirstScene()
+    {
+        GameObject session = Build.Go("SessionManager");
+        session.With<SessionManager>(s =>
+        {
+            s.levelInfo = Assets.Levels;
+            s.products = new[] { 10, 30, 200 }.Select(n => new SessionManager.Product { identifier = n + "_stars", Stars = n }).ToArray();
+            s.loadingPanel = Engine.Prefab(() => new GameObject("LoadingPanel")).transform;
+            s.cloudPrompt = "Keep your progress in the cloud?";
+            s.totalLeaderboard = "total";
+            s.totalLeaderboardId = "leaderboard.total";
+        });
+        session.With<AndroidSessionManager>();
+        session.With<Soomla.Store.AndroidInAppInit>();
+        session.With<DontDestroyOnLoad>();
+
+        Build.Go("AudioManager").With<AudioManager>();
+
+        GameObject achievements = Build.Go("AchievementsManager");
+        achievements.With<AchievementsManager>(a =>
+        {
+            a.achievements = Assets.Achievements;
+            a.data = Assets.AchievementTexts;
+        });
+        achievements.With<DontDestroyOnLoad>();
+
+        Build.Go("Loader").With<Loader>(l =>
+        {
+            l.url = "bundle.unity3d";
+            l.loadLevel = "gameMenu";
+            l.logo = new Texture2D(256, 128);
+            l.guiSkin = ScriptableObject.CreateInstance<GUISkin>();
+        });
+        Camera("Main Camera", 0).Tagged("MainCamera");
+    }
+
+    static GameObject Camera(string name, int depth)
+    {
+        GameObject go = Build.Go(name);
+        go.With<Camera>(c => c.depth = depth);
+        return go;
+    }
+
+    /// The scene of loading1..loading4: a hint while the chosen level loads.
+    static void LoadingScreen()
+    {
+        Camera("Main Camera", 0).Tagged("MainCamera").Place(0, 0, -10);
+        GameObject root = Build.Go("Loading");
+        root.With<LoadingScene>();
+        root.With<LoadingHintsGenerator>(h =>
+        {
+            h.HintLabel = root.Label("Hint");
+            h.HintsSource = Assets.Hints;
+        });
+    }
+
+    /// The intro or outro: a presentation that runs on start and then loads the menu.
+    static void Presenter(bool outro)
+    {
+        Camera("Main Camera", 0).Tagged("MainCamera").Place(0, 0, -10);
+        GameObject root = Build.Go(outro ? "Outro" : "Intro");
+        root.With<IntroPresenter>(p =>
+        {
+            p.RunOnStart = true;
+            p.IsOutro = outro;
+            p.Duration = 5;
+            p.SceneToLoad = "gameMenu";
+        });
+    }
+}
