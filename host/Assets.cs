@@ -11,7 +11,8 @@ public static class Assets
     /// Campaign levels of act 1, then its survival level; scene names are lower case.
     public static readonly string[] Campaign = { "level01", "level02", "level03" };
     public const string Survival = "level01_sur";
-    public static readonly string[] GunNames = { "MachineGun", "GrenadeGun" };
+    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01" };
+    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun" };
 
     public static LevelInfo Levels;
     public static HintsList Hints;

@@ -39,6 +39,16 @@ public static class Build
         return c;
     }
 
+    /// Sets a field that the inspector shows but the script keeps private, as deserializing does.
+    public static T Set<T>(this T c, string field, object value) where T : Component
+    {
+        System.Reflection.FieldInfo f = null;
+        for (Type t = c.GetType(); f == null && t != null; t = t.BaseType)
+            f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+        f.SetValue(c, value);
+        return c;
+    }
+
     public static GameObject Tagged(this GameObject go, string tag)
     {
         go.tag = tag;

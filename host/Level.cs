@@ -4,8 +4,178 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+    /// Where the level's grid starts and how big a cell is.
+    public const float Cell = 2f;
+    public static readonly Vector3[] PathPoints = { new Vector3(-2, 0, 11), new Vector3(11, 0, 11), new Vector3(11, 0, 5), new Vector3(26, 0, 5) };
+
+    static int Layer(string name) { return LayerMask.NameToLayer(name); }
+
+    /// A plainly built level: grid, terrain, a waypoint path to the survivors' gate, the spawner and
+    /// its waves, the player, the shop and its turrets, and the in-level GUI.
     static void Level(Level info)
     {
-        Camera("Main Camera", 0).Tagged("MainCamera");
+        bool survival = info.LevelName.EndsWith("_sur");
+        GameObject controller = Build.Go("Controller").Tagged("MainCamera").Place(12, 26, -6);
+        controller.transform.rotation = Quaternion.Euler(60, 0, 0);
+        controller.With<Camera>(c => { c.fieldOfView = 60; c.depth = 0; });
+        controller.With<AudioListener>();
+        controller.With<CameraZoomWheelControl>(z => { z.minAltitude = 10; z.maxAltitude = 40; });
+        controller.With<CameraKeepTerrainInView>(k => { k.left = 0.5f; k.right = 0.5f; k.top = 0.5f; k.bottom = 0.5f; });
+        controller.With<GuiGameCameraControl>();
+
+        GameObject terrain = Build.Go("FlatTerrain");
+        terrain.layer = Layer("Terrain");
+        terrain.With<FlatTerrain>();
+        terrain.With<BoxCollider>(b => { b.center = new Vector3(12, -0.05f, 10); b.size = new Vector3(60, 0.1f, 50); });
+
+        Build.Go("Grid").Place(0, 0, 0).With<Grid>(g =>
+        {
+            g.transform.localScale = new Vector3(Cell, 1, Cell);
+            g.cols = 12;
+            g.rows = 10;
+            g.collisionMask = 1 << Layer("Obstacles") | 1 << Layer("Defenders");
+            g.PlaceTemplate = Engine.Prefab(() => new GameObject("PlaceIndicator")).transform;
+        });
+
+        WayPoint next = null;
+        for (int i = PathPoints.Length - 1; i >= 0; i--)
+        {
+            GameObject p = Build.Go(i == 0 ? "Start" : i == PathPoints.Length - 1 ? "Goal" : "WayPoint" + i);
+            p.transform.position = PathPoints[i];
+            WayPoint wp = p.With<WayPoint>(w => { w.width = 0.8f; });
+            wp.next = next;
+            next = wp;
+        }
+        next.gameObject.Tagged("StartGround");
+        Build.Go("Gate").Tagged("Gate").Place(PathPoints[PathPoints.Length - 1].x, 0, PathPoints[PathPoints.Length - 1].z);
+
+        Movement zombie = Zombie();
+        Build.Go("Player").With<Player>(p =>
+        {
+            p.money = 200;
+            p.health = 10;
+            p.sellSfx = new AudioClip { name = "sell" };
+        });
+        Build.Go("AttackerSpawner").With<AttackerSpawner>(s =>
+        {
+            s.autoPause = false;
+            s.hardcodedWaveDelay = 3;
+            s.waveDelay = 3;
+            s.gap = 0.8f;
+            if (survival)
+                s.waveGenerator = InfiniteWaves(zombie);
+            else
+                s.fixedWaves = Enumerable.Range(1, info.WavesCount).Select(n => new Wave
+                {
+                    items = Enumerable.Range(0, n + 1).Select(k => new WaveItem { delay = 1f, attacker = zombie }).ToArray(),
+                }).ToArray();
+            s.rushReward = Engine.Prefab(() => new GameObject("RushReward"));
+        });
+        Build.Go("BuyTurret").With<BuyTurret>(b =>
+        {
+            b.Set("guns", info.LevelGunPool);
+            b.levelInfo = Assets.Levels;
+            b.maxTurretsOnLevel = 10;
+            b.maxSnareOnLevel = 5;
+        }).gameObject.With<PlaceTurret>();
+        Build.Go("PointerManager").With<PointerManager>();
+        Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
+
+        GameObject control = Build.Go("GameControl");
+        GameObject gui = Gui(control.transform);
+        control.At("MusicPlayer").With<AudioSource>(a => { a.clip = new AudioClip { name = "music", length = 120 }; a.loop = true; });
+        control.At("MusicPlayer").With<AudioStreaming>();
+        control.With<GameControl>(g =>
+        {
+            g.summaryScreen = SummaryScreen();
+            g.winAudioClip = new AudioClip { name = "win" };
+            g.loseAudioClip = new AudioClip { name = "lose" };
+            g.starSound = new AudioClip { name = "star" };
+            g.leaderboard = info.Leaderboard;
+        });
+        Minigames(gui);
+        Build.Go("TutorialManager").With<GuiTutorialManager>(t =>
+        {
+            t.TutorialIconDialog = Engine.Prefab(() =>
+            {
+                GameObject d = new GameObject("TutorialDialogIcon");
+                d.Label("Label");
+                d.Label("LabelLong");
+                d.With<GuiTutorialDialog>();
+                d.With<RealTimeAnimation>();
+                d.Anim("Show", "Hide");
+                return d;
+            }).transform;
+        });
+    }
+
+    /// The zombie: it walks the path, takes damage, counts as a kill, and goes back to its pool.
+    static Movement Zombie()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject z = new GameObject("Zombie").Tagged("Attacker");
+            z.layer = Layer("Attackers");
+            z.With<SphereCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.radius = 0.6f; c.isTrigger = true; });
+            z.With<Rigidbody>(r => r.isKinematic = true);
+            z.With<Geometry>(g => { g.localCenter = new Vector3(0, 0.9f, 0); g.radius = 0.6f; });
+            z.At("Model").Anim("walk", "death");
+            z.At("Model").With<MeshRenderer>();
+            z.With<DamageReceiver>(d =>
+            {
+                d.health = 40;
+                d.value = 10;
+                d.Set("healthBar", HealthBarPrefab());
+            });
+            z.With<EventSource>(e => e.tags = new[] { "Zombie" });
+            z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
+            z.With<Recycling>(r => r.destroyOnLoad = true);
+            return z.With<Movement>(m => { m.maxSpeed = 2.5; m.healthPenalty = 1; }).gameObject;
+        }).GetComponent<Movement>();
+    }
+
+    static HealthBar HealthBarPrefab()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject h = new GameObject("HealthBar");
+            h.At("Indicator").With<UIProgressBar>();
+            h.With<Recycling>(r => r.destroyOnLoad = true);
+            return h.With<HealthBar>().gameObject;
+        }).GetComponent<HealthBar>();
+    }
+
+    static InfiniteGenerator InfiniteWaves(Movement zombie)
+    {
+        InfiniteGenerator g = ScriptableObject.CreateInstance<InfiniteGenerator>();
+        return g;
+    }
+
+    /// The summary screen shown when the level ends: result, score, stars and the next and replay buttons.
+    static GameObject SummaryScreen()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject s = new GameObject("SummaryScreen");
+            s.transform.position = new Vector3(2000, 90, 1000);
+            foreach (string n in new[] { "Background_Win", "Background_Loose", "Ribbon_win", "Ribbon_loose", "ImprovedResult" }) s.At(n);
+            foreach (string n in new[] { "Puchar_left", "Puchar_right" }) s.At(n).With<MeshRenderer>();
+            for (int i = 0; i < 3; i++)
+            {
+                s.At("Star_" + i).With<MeshRenderer>();
+                s.At("Star_" + i).Anim("StarShow");
+                s.At("Star_" + i + "_Back").With<MeshRenderer>();
+                s.At("Star_" + i + "_Back").Anim("StarShow");
+            }
+            s.Label("ResultText");
+            s.Label("Score");
+            s.Label("Score/Waves").gameObject.With<MeshRenderer>();
+            s.Label("Score/Scores");
+            UIBtnLoadScene next = s.Control<UIBtnLoadScene>("Next");
+            next.transform.localPosition = new Vector3(100, 0, -200);
+            next.gameObject.Label("control_text");
+            s.Control<UIBtnLoadScene>("Replay").transform.localPosition = new Vector3(-100, 0, -200);
+            return s;
+        });
     }
 }

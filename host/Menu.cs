@@ -127,8 +127,9 @@ public static partial class Scenes
             LevelSelectionButtonJs select = b.With<LevelSelectionButtonJs>(s => s.campaignLastLevel = false);
             UIBtnLoadScene button = Button<UIBtnLoadScene>(page, "Level" + (i + 1), select, "OnTap", -300 + 200 * i, 0);
             button.scene_info = Assets.Campaign[i];
+            button.spriteText = b.Label("control_text");
             button.level_index = i;
-            for (int s = 0; s < 3; s++) b.At("Stars").At("Star" + s).With<UIStateToggleBtn>(t => t.states = new[] { "Lit", "Dark" }).SetState(1);
+            for (int s = 0; s < 3; s++) b.At("Stars").At("Star" + s).With<UIStateToggleBtn>(t => t.states = new[] { "Lit", "Dark" }).Set("stateIndex", 1);
         }
         LevelsManager levels = act.With<LevelsManager>(l =>
         {
@@ -167,7 +168,7 @@ public static partial class Scenes
         GameObject skip = Panel(pm, "SkipLevel");
         skip.Label("Text", "Skip this level for 10 credits?");
         UIScrollList turrets = dialog.At("TurretsGroup").With<UIScrollList>();
-        turrets.sceneItems = Assets.GunNames.Select(n => turrets.gameObject.At(n)).ToArray();
+        turrets.sceneItems = Assets.Turrets.Select(n => turrets.gameObject.At(n)).ToArray();
         dialog.Label("ResultsGroup/SurvivedWaves/Score", "Waves: {0}");
         dialog.At("GunPlaceholder");
         LevelInfoDialogJs info = dialog.With<LevelInfoDialogJs>(d =>
@@ -228,12 +229,12 @@ public static partial class Scenes
             d.nameText = details.Label("Name");
             d.descText = details.Label("Description");
             d.turretsGroup = details.At("Turrets").transform;
-            foreach (string n in Assets.GunNames) d.turretsGroup.At(n);
+            foreach (string n in Assets.Turrets) d.turretsGroup.At(n);
         });
         Button<UIButton>(details, "CloseBtn", details.GetComponent<UIPanel>(), "Dismiss", 400, 300);
         upgrades.With<UpgradesMenuControl>(u =>
         {
-            u.turretButtons = Assets.GunNames.Select((n, i) =>
+            u.turretButtons = Assets.Turrets.Select((n, i) =>
             {
                 GameObject b = upgrades.At(n);
                 b.At("Locked");

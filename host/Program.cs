@@ -112,7 +112,8 @@ public class GameHost
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
-            Console.WriteLine("[host] cannot read command: " + line.Trim());
+            Console.WriteLine("[host] cannot read command: " + line.Trim() + " (" + e.Message + ")");
+            Console.WriteLine(e);
             return;
         }
         Engine.Step(Delta);

@@ -182,6 +182,14 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 
     public string StateName { get { return stateIndex >= 0 && stateIndex < states.Length ? states[stateIndex] : ""; } }
 
+    /// A state the player can see change: it prints one line.
+    public override void SetState(int index)
+    {
+        bool changed = index != stateIndex;
+        base.SetState(index);
+        if (changed) EZGUIOutput.Show("[state] " + EZGUIOutput.PathOf(gameObject) + ": " + StateName);
+    }
+
     public void SetToggleState(string stateName)
     {
         int index = Array.IndexOf(states, stateName);

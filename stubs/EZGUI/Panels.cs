@@ -69,11 +69,13 @@ public class UIPanelManager : MonoBehaviour
 
     void OnDestroy() { if (instance == this) instance = null; }
 
+    /// Only the panel that is current, else the initial one, stays; the others start hidden.
     void Start()
     {
+        UIPanelBase shown = m_Current ?? initialPanel;
         foreach (UIPanelBase p in GetComponentsInChildren<UIPanelBase>(true))
-            if (p != initialPanel) p.gameObject.SetActiveRecursively(false);
-        if (initialPanel != null && m_Current == null) BringIn(initialPanel, MENU_DIRECTION.Forwards);
+            if (p != shown) p.gameObject.SetActiveRecursively(false);
+        if (m_Current == null && initialPanel != null) BringIn(initialPanel, MENU_DIRECTION.Forwards);
     }
 
     UIPanelBase Find(string panelName)
@@ -151,12 +153,13 @@ public class UIScrollList : MonoBehaviour
     float m_Position;
     bool itemsAdded;
 
-    public int Count { get { return items.Count; } }
+    public int Count { get { Start(); return items.Count; } }
     public float ScrollPosition { get { return m_Position; } }
     public IUIListObject SnappedItem { get; private set; }
     /// Whether the list is being dragged at the moment.
     public bool ListMoved { get; private set; }
 
+    /// Takes the scene's items into the list, once; the list's readers call it too, so the items are there whatever runs first.
     public void Start()
     {
         if (itemsAdded) return;
@@ -164,14 +167,14 @@ public class UIScrollList : MonoBehaviour
         foreach (GameObject go in sceneItems) if (go != null) AddItem(go);
     }
 
-    public IUIListObject GetItem(int index) { return index >= 0 && index < items.Count ? items[index] : null; }
+    public IUIListObject GetItem(int index) { Start(); return index >= 0 && index < items.Count ? items[index] : null; }
 
     public IUIListObject AddItem(GameObject itemGO)
     {
         IUIListObject item = itemGO.GetComponent(typeof(IUIListObject)) as IUIListObject ?? itemGO.AddComponent<UIListItemContainer>();
         item.Index = items.Count;
         items.Add(item);
-        itemGO.transform.parent = transform;
+        itemGO.transform.parent = transform.Find("Mover") ?? transform;
         return item;
     }
 
@@ -287,8 +290,15 @@ public class UIManager : MonoBehaviour
         last = ptr;
         bool usable = target != null && target.controlIsEnabled && target.gameObject.activeInHierarchy;
         if (usable) hitUI.Add(ptr.id); else hitUI.Remove(ptr.id);
-        if (usable) target.OnInput(ref ptr);
-        listeners?.Invoke(ptr);
+        try
+        {
+            if (usable) target.OnInput(ref ptr);
+        }
+        catch (Exception e) { Debug.LogException(e); }
+        if (listeners != null)
+            foreach (PointerInfoDelegate listener in listeners.GetInvocationList())
+                try { listener(ptr); }
+                catch (Exception e) { Debug.LogException(e); }
         if (!ptr.active) last.initialObj = null;
     }
 

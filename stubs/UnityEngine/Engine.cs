@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
         internal static int deferWake;
         internal static string pendingLevel;
+        internal static bool unloading;
         internal static string loadedLevelName = "";
         internal static int loadedLevel = -1;
         internal static bool quitRequested;
@@ -75,6 +76,7 @@ namespace UnityEngine
         /// Forgets every object, timer and scene state: a fresh engine for the next run.
         public static void Reset()
         {
+            foreach (Behaviour b in liveBehaviours.ToList()) Call(b, "OnApplicationQuit");
             foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             liveBehaviours.Clear();
@@ -440,8 +442,13 @@ namespace UnityEngine
         {
             string name = pendingLevel;
             pendingLevel = null;
-            foreach (GameObject go in objects.ToList())
-                if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+            unloading = true;
+            try
+            {
+                foreach (GameObject go in objects.ToList())
+                    if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
+            }
+            finally { unloading = false; }
             foreach (Timer t in timers.ToList()) if (t.action != null) timers.Remove(t);
             loadedLevelName = name;
             loadedLevel = sceneOrder.IndexOf(name);

@@ -120,7 +120,15 @@ namespace UnityEngine
 
         public Component[] GetComponents(Type type)
         {
-            return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+            return Typed(type, components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToList());
+        }
+
+        /// An array whose element type is the one asked for, as the engine hands back.
+        static Component[] Typed(Type type, List<Component> list)
+        {
+            Component[] typed = (Component[]) Array.CreateInstance(typeof(Component).IsAssignableFrom(type) ? type : typeof(Component), list.Count);
+            list.CopyTo(typed);
+            return typed;
         }
 
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
@@ -141,7 +149,7 @@ namespace UnityEngine
             List<Component> list = new List<Component>();
             foreach (Transform t in m_Transform.Subtree())
                 if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
-            return list.ToArray();
+            return Typed(type, list);
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

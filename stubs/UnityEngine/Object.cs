@@ -90,6 +90,7 @@ namespace UnityEngine
             else target.keepOnLoad = true;
         }
 
+        /// The array has the element type asked for, so the caller may cast it to that.
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
@@ -100,7 +101,9 @@ namespace UnityEngine
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
             }
-            return found.ToArray();
+            Object[] typed = (Object[]) Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
@@ -211,11 +214,11 @@ namespace UnityEngine
 
         static bool Serialized(Type type)
         {
-            if (type.IsArray) return Serialized(type.GetElementType());
+            if (type.IsArray) return type.GetArrayRank() == 1 && !type.GetElementType().IsArray && Serialized(type.GetElementType());
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(type.GetGenericArguments()[0]);
             if (type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type)) return true;
             if (typeof(Delegate).IsAssignableFrom(type) || type.IsInterface || type == typeof(object) || type.IsAbstract) return false;
-            return type.Assembly == typeof(Object).Assembly || (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(ICollection).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null);
+            return type.IsDefined(typeof(SerializableAttribute), false) && !typeof(ICollection).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
         }
 
         internal static object CopyValue(object value, Dictionary<Object, Object> map, int depth)

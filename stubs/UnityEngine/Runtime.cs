@@ -75,7 +75,7 @@ namespace UnityEngine
         public static int loadedLevel { get { return Engine.loadedLevel; } }
         public static string loadedLevelName { get { return Engine.loadedLevelName; } }
         public static int levelCount { get { return Engine.SceneCount; } }
-        public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
+        public static bool isLoadingLevel { get { return Engine.pendingLevel != null || Engine.unloading; } }
 
         public static void LoadLevel(string name) { Engine.RequestLevel(name); }
         public static void LoadLevel(int index) { Engine.RequestLevel(Engine.SceneName(index)); }

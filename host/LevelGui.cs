@@ -1,0 +1,268 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    /// The GUI camera and what hangs below it: the turret shop bar, wave and countdown labels,
+    /// counters, money and health, time controls, the tower context menu and the power-up panel.
+    static GameObject Gui(Transform control)
+    {
+        GameObject gui = control.At("GuiCamera").Tagged("GuiCamera");
+        gui.transform.position = new Vector3(1000, 100, 1000);
+        gui.With<Camera>(c => { c.orthographic = true; c.orthographicSize = 384; c.depth = 10; c.cullingMask = 1 << Layer("GUI"); });
+
+        GameObject list = gui.At("BottomEdge/BuyTurretScrollBox");
+        list.transform.localPosition = new Vector3(0, -330, 10);
+        list.At("Mover");
+        UIScrollList scroll = list.With<UIScrollList>(l => l.viewableArea = new Vector2(600, 80));
+        scroll.sceneItems = Assets.GunNames.Where(n => n.EndsWith("_00")).Select((n, i) =>
+        {
+            GameObject item = list.At(n);
+            item.transform.localPosition = new Vector3(-250 + 100 * i, 0, 0);
+            UIRadioBtnNoToggle b = item.Control<UIRadioBtnNoToggle>(n.Substring(0, n.Length - 3) + "Btn");
+            b.gameObject.layer = Layer("GUI");
+            b.scriptWithMethodToInvoke = Turret(n);
+            b.gameObject.Label("MoneyLabel");
+            return item;
+        }).ToArray();
+
+        GameObject warning = gui.At("TopEdge/WarningText");
+        warning.With<SpriteText>();
+        warning.With<EZGuiColorAnimationHelper>();
+        warning.Anim("WarningTextShow");
+        gui.Label("TopEdge/WaveLabel/WaveCounter").gameObject.Anim("WaveCounterShowAnim");
+        GameObject first = gui.Label("TopEdge/WaveLabel/FirstWave", "First wave!").gameObject;
+        first.Anim("FirstWaveShowAnim", "FirstWaveLoopAnim", "FirstWaveHideAnim");
+        first.With<RealTimeAnimation>();
+        SpriteText countdown = gui.Label("TopEdge/Countdown");
+        countdown.RenderCamera = gui.GetComponent<Camera>();
+        UIButton rush = gui.Control<UIButton>("TopEdge/Countdown/Rush");
+        rush.gameObject.layer = Layer("GUI");
+        rush.transform.localPosition = new Vector3(0, 300, 10);
+        rush.gameObject.Anim("RushButtonShowAnim", "RushButtonHideAnim");
+        rush.gameObject.With<RealTimeAnimation>();
+        gui.At("TopEdge/Countdown/Rush/Progress").With<MeshRenderer>();
+
+        gui.Label("TopRightEdge/HideOnMinigames/MouseCounter");
+        gui.Label("TopRightEdge/HideOnMinigames/SnareCounter");
+        gui.At("TopRightEdge/HideOnMinigames/SnareIcon");
+
+        gui.Label("MoneyIndicator/Group/HealthLabel");
+        gui.Label("MoneyIndicator/Group/MoneyLabel");
+        gui.Label("MoneyIndicator/Group/CreditsLabel");
+        gui.At("MoneyIndicator/Group/HealthIcon").Anim("HealthIconPulse");
+        gui.At("MoneyIndicator/Group/Coins_PlusIcon").Anim("CoinsPlusPulse");
+        gui.With<GuiMoneyIndicator>();
+
+        gui.With<GuiBuyTurret>(b =>
+        {
+            b.ArrowTemplate = Engine.Prefab(() =>
+            {
+                GameObject a = new GameObject("PlaceArrow");
+                foreach (string n in new[] { "Circle3d_Red", "Circle3d_Green", "RangeIndicator_Red", "RangeIndicator_Green" }) a.At(n);
+                return a;
+            }).transform;
+            b.FloatingText = FloatingText();
+            b.lockIcon = Engine.Prefab(() => { GameObject l = new GameObject("LockIcon"); l.With<MeshRenderer>(); return l; }).transform;
+        });
+
+        GameObject question = gui.At("TowerContextMenu/Question");
+        gui.Control<UIButton>("TowerContextMenu/Question/YesBtn");
+        gui.Control<UIButton>("TowerContextMenu/Question/NoBtn");
+        gui.With<GuiTowerSelection>(t =>
+        {
+            t.ContextMenuPrefab = ContextMenu();
+            t.RangeIndicatorDummy = Engine.Prefab(() =>
+            {
+                GameObject r = new GameObject("RangeIndicator");
+                r.Anim("RangeShow", "RangeHide");
+                r.With<RealTimeAnimation>();
+                r.With<MeshRenderer>();
+                return r;
+            }).transform;
+            t.selectableLayers = 1 << Layer("Defenders");
+            t.screenMargins = new RectOffset(10, 10, 10, 10);
+            t.switchMargins = new RectOffset(50, 50, 50, 50);
+        });
+
+        UIButton Time(string name, float x) { UIButton b = gui.Control<UIButton>("LeftBottom/TimeControlGroup/" + name); b.transform.localPosition = new Vector3(x, -300, 10); return b; }
+        gui.At("LeftBottom/TimeControlGroup/PausedIcon").With<PackedSprite>();
+        gui.With<GuiTimeControl>(t =>
+        {
+            t.m_PlayButton = Time("PlayBtn", -480);
+            t.m_PauseButton = Time("PauseBtn", -430);
+            t.m_ForwardButton = Time("ForwardBtn", -380);
+            t.m_OptionsButton = Time("OptionsBtn", -330);
+            t.m_KillAll = Time("KillAllBtn", -280);
+            t.m_PausedText = gui.Label("LeftBottom/TimeControlGroup/PausedText", "Paused");
+            t.SpeedFactors = new System.Collections.Generic.List<float> { 1f, 2f };
+            t.SpeedFactorSounds = new[] { new AudioClip { name = "x1" }, new AudioClip { name = "x2" } };
+            t.m_PauseMenu = PauseMenu();
+            t.m_QuitPrompt = QuitPrompt();
+        });
+
+        GameObject powerups = gui.At("Powerups");
+        powerups.transform.localPosition = new Vector3(450, 0, 10);
+        foreach (EPowerupType type in Enum.GetValues(typeof(EPowerupType)))
+        {
+            UIButton b = powerups.Control<UIButton>(type + "/Button");
+            b.gameObject.layer = Layer("GUI");
+            b.transform.localPosition = new Vector3(0, 100 * (int) type, 0);
+            b.gameObject.Label("Text");
+            powerups.Control<UIButton>(type + "/ButtonDisabled").transform.localPosition = new Vector3(0, 100 * (int) type, 0);
+        }
+        powerups.With<ManualSlidePanel>();
+        powerups.With<GuiPowerupsManager>(p =>
+        {
+            p.HeroismFistFX = Engine.Prefab(() => { GameObject f = new GameObject("HeroismFist"); f.With<ParticleEmitter>(); f.With<FistParticleAnimator>(); return f; }).transform;
+            p.HeroismSparksFX = Engine.Prefab(() => { GameObject f = new GameObject("HeroismSparks"); f.With<ParticleEmitter>(); f.With<HeroismSparksParticleSpawner>(); return f; }).transform;
+        });
+        return gui;
+    }
+
+    static Recycling FloatingText()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject f = new GameObject("FloatingText");
+            f.Label("Text");
+            f.Anim("FloatingTextFly");
+            return f.With<Recycling>(r => r.autoReturnToPool = true).gameObject;
+        }).GetComponent<Recycling>();
+    }
+
+    /// The tower context menu: four submenus, each with a sell and an upgrade button.
+    static Recycling ContextMenu()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject m = new GameObject("TowerContextMenu");
+            m.transform.position = new Vector3(1000, 90, 1000);
+            foreach (string side in new[] { "TowerContextMenuTop", "TowerContextMenuBottom", "TowerContextMenuLeft", "TowerContextMenuRight" })
+            {
+                m.Control<UIButton>(side + "/SellButton").gameObject.layer = Layer("GUI");
+                m.Label(side + "/SellButton/SellCostLabel");
+                m.Control<UIButton>(side + "/UpgradeButton").gameObject.layer = Layer("GUI");
+                m.Label(side + "/UpgradeButton/UpgradeCostLabel");
+                m.Label(side + "/UpgradeButton/Level");
+                m.At(side).Anim("ButtonShow", "ButtonHide");
+            }
+            return m.With<Recycling>(r => r.destroyOnLoad = true).gameObject;
+        }).GetComponent<Recycling>();
+    }
+
+    static UIPanel PauseMenu()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject p = new GameObject("PauseMenu");
+            p.Label("DebugLevelName");
+            foreach (string n in new[] { "Resume", "Restart", "Quit" }) p.Control<UIButton>(n).gameObject.layer = Layer("GUI");
+            p.With<RealTimeAnimation>();
+            return p.With<UIPanel>().gameObject;
+        }).GetComponent<UIPanel>();
+    }
+
+    static UIPanel QuitPrompt()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject p = new GameObject("QuitPrompt");
+            p.Label("Prompt");
+            p.Control<UIBtnLoadScene>("Yes").gameObject.layer = Layer("GUI");
+            p.Control<UIButton>("No").gameObject.layer = Layer("GUI");
+            return p.With<UIPanel>().gameObject;
+        }).GetComponent<UIPanel>();
+    }
+
+    /// The power-up minigames: air strike, freeze and electrocute, each with its HUD.
+    static void Minigames(GameObject gui)
+    {
+        Transform Hud(string name, params string[] labels)
+        {
+            return Engine.Prefab(() =>
+            {
+                GameObject h = new GameObject(name);
+                foreach (string l in labels) h.Label(l);
+                h.Label("Instructions/Instructions");
+                h.Control<UIButton3D>("Group/CancelBtn");
+                h.At("Group/CancelBtn/X");
+                return h;
+            }).transform;
+        }
+        Build.Go("AirStrike").With<GuiAirStrikeGameplay>(a =>
+        {
+            a.AirStrikeHudPrefab = Hud("AirStrikeHud", "Counter/TimeCounter", "Counter/RocketCounter");
+            a.HitLayer = 1 << Layer("Terrain");
+        });
+        Build.Go("Freeze").With<GuiFreezeZombieGameplay>(f =>
+        {
+            f.FreezeHudPrefab = Hud("FreezeHud", "Group/TimeCounter");
+            f.IceblockPrefab = Engine.Prefab(() => { GameObject i = new GameObject("Iceblock"); i.With<ParticleEmitter>(); i.With<IceblockBehaviour>(b => b.Emitter = i.GetComponent<ParticleEmitter>()); return i; }).transform;
+            f.HitLayer = 1 << Layer("Attackers");
+        });
+        Build.Go("Electrocute").With<AudioSource>().gameObject.With<GuiElectrocuteGameplay>(e =>
+        {
+            e.HudPrefab = Hud("ElectrocuteHud", "Group/TimeCounter");
+            e.crossHair = Engine.Prefab(() => new GameObject("CrossHair")).transform;
+            e.ElectrifiedFX = Engine.Prefab(() => new GameObject("Electrified")).transform;
+            e.HitLayer = 1 << Layer("Attackers");
+        });
+    }
+
+    /// A turret of the shop: its properties, targeting, gun and upgrade to the next level.
+    static Properties Turret(string name)
+    {
+        string baseName = name.Substring(0, name.LastIndexOf('_'));
+        Properties next = Assets.GunNames.Contains(baseName + "_01") && name.EndsWith("_00") ? Turret(baseName + "_01") : null;
+        bool cannon = baseName == "GrenadeGun";
+        return Engine.Prefab(() =>
+        {
+            GameObject t = new GameObject(name).Tagged("Defender");
+            t.layer = Layer("Defenders");
+            t.With<BoxCollider>(b => { b.center = new Vector3(0, 0.5f, 0); b.size = new Vector3(1.5f, 1, 1.5f); });
+            t.At("move_helper").transform.localPosition = new Vector3(0, 1, 0);
+            t.At("move_helper/Barrel").transform.localPosition = new Vector3(0, 0.2f, 0.8f);
+            t.At("move_helper/Model").With<MeshRenderer>();
+            t.At("move_helper/Model").With<Animation>(a =>
+            {
+                a.playAutomatically = false;
+                a.clip = Build.Clip("shot", 0.2f);
+                a.clips = new[] { a.clip, Build.Clip("reload", 0.3f) };
+            });
+            t.With<Properties>(p =>
+            {
+                p.price = (cannon ? 120 : 80) + (next == null && name.EndsWith("_01") ? 60 : 0);
+                p.range = cannon ? 7 : 6;
+                p.damage = cannon ? 30 : 14;
+                p.reloadTime = cannon ? 1.2f : 0.5f;
+                p.CountTowardLimit = true;
+                p.CountTowardTrapsLimit = false;
+                p.placingType = PlacementType.Attack;
+            });
+            t.With<TurretControl>(c =>
+            {
+                c.muzzleSpeed = cannon ? 25 : 40;
+                c.ammunition = Bullet(baseName + "Shell");
+            });
+            t.With<TargetClosestToGoal>();
+            t.With<UpgradeManager>(u => { u.nextLevel = next; u.SellFactor = 0.8f; });
+            return t;
+        }).GetComponent<Properties>();
+    }
+
+    static KineticBehaviour Bullet(string name)
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject b = new GameObject(name);
+            b.layer = Layer("Projectiles");
+            b.With<KineticBehaviour>();
+            b.With<ProjectileBehaviour>(p => p.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne"));
+            b.With<ReturnToPoolOnCollision>();
+            b.With<Recycling>(r => r.destroyOnLoad = true);
+            return b;
+        }).GetComponent<KineticBehaviour>();
+    }
+}
