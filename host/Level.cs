@@ -17,7 +17,7 @@ public static partial class Scenes
         bool survival = info.LevelName.EndsWith("_sur");
         GameObject controller = Build.Go("Controller").Tagged("MainCamera").Place(12, 26, -6);
         controller.transform.rotation = Quaternion.Euler(60, 0, 0);
-        controller.With<Camera>(c => { c.fieldOfView = 60; c.depth = 0; });
+        controller.With<Camera>(c => { c.fieldOfView = 60; c.depth = 0; c.cullingMask = ~(1 << Layer("GUI")); });
         controller.With<AudioListener>();
         controller.With<CameraZoomWheelControl>(z => { z.minAltitude = 10; z.maxAltitude = 40; });
         controller.With<CameraKeepTerrainInView>(k => { k.left = 0.5f; k.right = 0.5f; k.top = 0.5f; k.bottom = 0.5f; });
@@ -37,19 +37,12 @@ public static partial class Scenes
             g.PlaceTemplate = Engine.Prefab(() => new GameObject("PlaceIndicator")).transform;
         });
 
-        WayPoint next = null;
-        for (int i = PathPoints.Length - 1; i >= 0; i--)
-        {
-            GameObject p = Build.Go(i == 0 ? "Start" : i == PathPoints.Length - 1 ? "Goal" : "WayPoint" + i);
-            p.transform.position = PathPoints[i];
-            WayPoint wp = p.With<WayPoint>(w => { w.width = 0.8f; });
-            wp.next = next;
-            next = wp;
-        }
-        next.gameObject.Tagged("StartGround");
+        WayPoint start = Path("Ground", PathPoints, 0.8f).Tagged("StartGround").GetComponent<WayPoint>();
+        WayPoint flyingStart = Path("Flying", new[] { new Vector3(-2, 3, 15), new Vector3(26, 3, 5) }, 0).Tagged("StartFlying").GetComponent<WayPoint>();
         Build.Go("Gate").Tagged("Gate").Place(PathPoints[PathPoints.Length - 1].x, 0, PathPoints[PathPoints.Length - 1].z);
 
-        Movement zombie = Zombie();
+        Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);
+        Movement bat = Zombie("Bat", "Airborne", 20, 3);
         Build.Go("Player").With<Player>(p =>
         {
             p.money = 200;
@@ -63,7 +56,7 @@ public static partial class Scenes
             s.waveDelay = 3;
             s.gap = 0.8f;
             if (survival)
-                s.waveGenerator = InfiniteWaves(zombie);
+                s.waveGenerator = InfiniteWaves(zombie, start, bat, flyingStart);
             else
                 s.fixedWaves = Enumerable.Range(1, info.WavesCount).Select(n => new Wave
                 {
@@ -109,13 +102,29 @@ public static partial class Scenes
         });
     }
 
-    /// The zombie: it walks the path, takes damage, counts as a kill, and goes back to its pool.
-    static Movement Zombie()
+    /// A path of waypoints through the points, each linked to the next; the first one is returned.
+    static GameObject Path(string name, Vector3[] points, float width)
+    {
+        GameObject root = Build.Go(name + "Path");
+        WayPoint next = null;
+        for (int i = points.Length - 1; i >= 0; i--)
+        {
+            GameObject p = root.At(name + i);
+            p.transform.position = points[i];
+            WayPoint wp = p.With<WayPoint>(w => w.width = width);
+            wp.next = next;
+            next = wp;
+        }
+        return next.gameObject;
+    }
+
+    /// An attacker: it walks its path, takes damage, counts as a kill, and goes back to its pool.
+    static Movement Zombie(string name, string layer, double health, double speed)
     {
         return Engine.Prefab(() =>
         {
-            GameObject z = new GameObject("Zombie").Tagged("Attacker");
-            z.layer = Layer("Attackers");
+            GameObject z = new GameObject(name).Tagged("Attacker");
+            z.layer = Layer(layer);
             z.With<SphereCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.radius = 0.6f; c.isTrigger = true; });
             z.With<Rigidbody>(r => r.isKinematic = true);
             z.With<Geometry>(g => { g.localCenter = new Vector3(0, 0.9f, 0); g.radius = 0.6f; });
@@ -123,14 +132,14 @@ public static partial class Scenes
             z.At("Model").With<MeshRenderer>();
             z.With<DamageReceiver>(d =>
             {
-                d.health = 40;
+                d.health = health;
                 d.value = 10;
                 d.Set("healthBar", HealthBarPrefab());
             });
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
             z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
             z.With<Recycling>(r => r.destroyOnLoad = true);
-            return z.With<Movement>(m => { m.maxSpeed = 2.5; m.healthPenalty = 1; }).gameObject;
+            return z.With<Movement>(m => { m.maxSpeed = speed; m.healthPenalty = 1; }).gameObject;
         }).GetComponent<Movement>();
     }
 
@@ -145,9 +154,15 @@ public static partial class Scenes
         }).GetComponent<HealthBar>();
     }
 
-    static InfiniteGenerator InfiniteWaves(Movement zombie)
+    /// The survival level's endless waves, from the ground and the flying path.
+    static InfiniteGenerator InfiniteWaves(Movement zombie, WayPoint start, Movement bat, WayPoint flyingStart)
     {
         InfiniteGenerator g = ScriptableObject.CreateInstance<InfiniteGenerator>();
+        g.groundPrefabs = new[] { zombie };
+        g.groundStartPoints = new[] { start };
+        g.airbornePrefabs = new[] { bat };
+        g.airborneStartPoints = new[] { flyingStart };
+        g.carrierPrefabs = new Carrier[0];
         return g;
     }
 

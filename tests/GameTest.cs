@@ -1,16 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh engine and a fresh data folder for each test; Step runs frames of game time.
+/// A fresh engine and a fresh data folder for each test; the game is started and its scenes are
+/// loaded through the host's builders, as the program does.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
     protected readonly string dataDir;
+    protected readonly List<string> log = new List<string>();
+    protected GameHost host;
 
     protected GameTest()
     {
@@ -18,15 +23,17 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         Engine.Reset();
+        Debug.Logged += log.Add;
     }
 
     public void Dispose()
     {
+        Debug.Logged -= log.Add;
         Engine.Reset();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 
-    protected const float Frame = 1f / 30f;
+    protected const float Frame = GameHost.Delta;
 
     protected static void Step(float seconds)
     {
@@ -36,5 +43,39 @@ public abstract class GameTest : IDisposable
     protected static T Add<T>(string name) where T : Component
     {
         return new GameObject(name).AddComponent<T>();
+    }
+
+    /// The program's start: the first scene with the session, then the scene asked for.
+    protected void StartIn(string scene)
+    {
+        host = new GameHost(false);
+        host.Start();
+        Application.LoadLevel(scene);
+        Engine.Step(Frame);
+        Engine.Step(Frame);
+    }
+
+    protected void Run(params string[] commands)
+    {
+        foreach (string c in commands) host.Execute(c);
+    }
+
+    protected static T Find<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponent<T>();
+    }
+
+    /// A zombie of the level, spawned at the path's start as its wave would.
+    protected static Movement SpawnZombie(Vector3? at = null)
+    {
+        Movement prefab = GameObject.FindGameObjectWithTag("StartGround") ? ZombiePrefab() : null;
+        GameObject z = AttackerSpawner.instance.spawn(prefab, GameObject.FindGameObjectWithTag("StartGround").GetComponent<WayPoint>());
+        if (at.HasValue) z.transform.position = at.Value;
+        return z.GetComponent<Movement>();
+    }
+
+    static Movement ZombiePrefab()
+    {
+        return AttackerSpawner.instance.fixedWaves[0].items[0].attacker;
     }
 }

@@ -34,7 +34,7 @@ public class InfiniteGenerator : WaveGenerator
 		}
 	}
 
-	public virtual IEnumerator  boss (int number)
+	public virtual IEnumerable  boss (int number)
 	{
 		yield return new WaitForSeconds(2);
 		Movement[] prefabs = groundPrefabs ;
@@ -69,7 +69,7 @@ public class InfiniteGenerator : WaveGenerator
 		}
 	}
 	
-	public virtual IEnumerator  level (int number)
+	public virtual IEnumerable  level (int number)
 	{
 		yield return new WaitForSeconds(1);
 		

@@ -69,9 +69,11 @@ public class UIPanelManager : MonoBehaviour
 
     void OnDestroy() { if (instance == this) instance = null; }
 
-    /// Only the panel that is current, else the initial one, stays; the others start hidden.
-    void Start()
+    /// Only the panel that is current, else the initial one, stays; the others are hidden once
+    /// every script of the scene has started.
+    System.Collections.IEnumerator Start()
     {
+        yield return new WaitForEndOfFrame();
         UIPanelBase shown = m_Current ?? initialPanel;
         foreach (UIPanelBase p in GetComponentsInChildren<UIPanelBase>(true))
             if (p != shown) p.gameObject.SetActiveRecursively(false);

@@ -105,6 +105,21 @@ namespace Soomla.Store
             StoreEvents.OnMarketItemsRefreshFinished(assets.GetCurrencyPacks().Select(p => p.PurchaseType.MarketItem).ToList());
         }
 
+        /// A new run of the game: no store, no balances, no listeners.
+        internal static void Reset()
+        {
+            assets = null;
+            balances.Clear();
+            payNext = false;
+            StoreEvents.OnSoomlaStoreInitialized = delegate { };
+            StoreEvents.OnMarketItemsRefreshStarted = delegate { };
+            StoreEvents.OnMarketItemsRefreshFinished = delegate { };
+            StoreEvents.OnMarketPurchaseStarted = delegate { };
+            StoreEvents.OnMarketPurchase = delegate { };
+            StoreEvents.OnMarketPurchaseCancelled = delegate { };
+            StoreEvents.OnCurrencyBalanceChanged = delegate { };
+        }
+
         /// A test's own call: the next purchase is paid by the market.
         public static void PayNextPurchaseForTest() { payNext = true; }
     }

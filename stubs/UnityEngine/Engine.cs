@@ -94,6 +94,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Physics.Reset();
             Social.Reset();
+            Soomla.Store.SoomlaStore.Reset();
         }
 
         /// Advances one frame by deltaTime seconds of unscaled time.

@@ -225,16 +225,29 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
-        static int m_Seed;
+        /// The generator's whole state is this one number (xorshift), so seed reads back the
+        /// state that the draws so far have left.
+        static int m_State = 0x2545F491;
+
         public static int seed
         {
-            get { return m_Seed; }
-            set { m_Seed = value; rng = new System.Random(value); }
+            get { return m_State; }
+            set { m_State = value == 0 ? 0x2545F491 : value; }
         }
-        public static float value { get { return (float) rng.NextDouble(); } }
-        public static float Range(float min, float max) { return min + (float) rng.NextDouble() * (max - min); }
-        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+
+        static uint Next()
+        {
+            uint x = (uint) m_State;
+            x ^= x << 13;
+            x ^= x >> 17;
+            x ^= x << 5;
+            m_State = (int) x;
+            return x;
+        }
+
+        public static float value { get { return Next() / (float) uint.MaxValue; } }
+        public static float Range(float min, float max) { return min + value * (max - min); }
+        public static int Range(int min, int max) { return max <= min ? min : min + (int) (Next() % (uint) ((long) max - min)); }
         public static Vector3 insideUnitSphere
         {
             get

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Damage and death of attackers, and what a death reaches: kill listeners, the player's money and
+/// kill count.
+/// </summary>
+public class CombatTests : GameTest
+{
+    [Fact]
+    public void AZombiesDeathReachesTheKillListenersAndPaysThePlayer()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        List<EventSource> killed = new List<EventSource>();
+        CompilerGenerated.ke listener = killed.Add;
+        EventSource.AddKillListener(listener);
+        try
+        {
+            Movement zombie = SpawnZombie();
+            Step(Frame * 2);
+            int money = Player.instance.money;
+
+            zombie.SendMessage("applyPierce", new DamageInfo(1000f));
+
+            Assert.Single(killed);
+            Assert.Same(zombie.GetComponent<EventSource>(), killed[0]);
+            Assert.Equal(money + zombie.DamageReceiver.value, Player.instance.money);
+            Assert.Equal(1, Player.instance.kills);
+            Assert.False(zombie.enabled);
+        }
+        finally
+        {
+            EventSource.RemoveKillListener(listener);
+        }
+    }
+
+    [Fact]
+    public void DamageBelowTheHealthOnlyWoundsAndADeadZombieCannotDieTwice()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Movement zombie = SpawnZombie();
+        Step(Frame * 2);
+        DamageReceiver receiver = zombie.DamageReceiver;
+        double health = receiver.health;
+        int money = Player.instance.money;
+
+        receiver.applyRawPierce(10f);
+        Assert.Equal(health - 10, receiver.health, 3);
+        Assert.Equal(0, Player.instance.kills);
+
+        receiver.applyPierce(new DamageInfo(1000f));
+        receiver.applyPierce(new DamageInfo(1000f));
+        Assert.Equal(1, Player.instance.kills);
+        Assert.Equal(money + receiver.value, Player.instance.money);
+        Assert.Equal(0, zombie.gameObject.layer);
+    }
+
+    [Fact]
+    public void EscapesTakeStarsButNeverTheLastOne()
+    {
+        StartIn("level01");
+        Player player = Player.instance;
+        Assert.Equal(3, player.getStarsScore());
+        player.addHealth(-1);
+        Assert.Equal(2, player.getStarsScore());
+        for (int i = 0; i < 6; i++) player.addHealth(-1);
+        Assert.Equal(1, player.getStarsScore());
+        Assert.Equal(3, player.health);
+    }
+}

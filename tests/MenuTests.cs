@@ -1,0 +1,68 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The menu's screens and the hand-over to a level, and pointer events shared out by priority.
+/// </summary>
+public class MenuTests : GameTest
+{
+    [Fact]
+    public void ATurretsDetailsButtonShowsTheDetailsDialogWithThatTurret()
+    {
+        StartIn("gameMenu");
+        Run("press UpgradesBtn", "press GrenadeGun");
+
+        TurretDetailsDialog dialog = Find<TurretDetailsDialog>("TowerInfo");
+        Assert.Equal("Cannon", dialog.nameText.Text);
+        Assert.Equal("Damages groups of zombies with explosive shells.", dialog.descText.Text);
+        Assert.True(dialog.turretsGroup.Find("GrenadeGun").gameObject.active);
+        Assert.False(dialog.turretsGroup.Find("MachineGun").gameObject.active);
+        Assert.Contains("[panel] PanelManager/TowerInfo brought in", log);
+    }
+
+    [Fact]
+    public void TheCreditsCounterFollowsTheCreditsAndItsTapOpensTheShop()
+    {
+        StartIn("gameMenu");
+        VirtualCurrencyControl counter = Find<VirtualCurrencyControl>("Credits");
+        Assert.Equal("0", counter.txt.Text);
+        SessionManager.instance.addCredits(7);
+        Assert.Equal("7", counter.txt.Text);
+
+        Run("press Credits");
+        Assert.True(GameObject.Find("CreditsInfo").active);
+        Assert.Contains("[panel] PanelManager/CreditsInfo brought in", log);
+    }
+
+    [Fact]
+    public void ALoadingSceneLoadsTheLevelItWasGiven()
+    {
+        StartIn("gameMenu");
+        LoadingScene.levelToLoad = "level02";
+        LoadingScene.hintPattern = "money";
+        Application.LoadLevel("loading3");
+        Step(Frame * 3);
+
+        Assert.Equal("level02", Application.loadedLevelName);
+        Assert.Equal("loading3", LoadingScene.LastLoadingLevel);
+        Assert.Contains(log, l => l.Contains("Loading/Hint") && l.Contains("Killed zombies pay for new turrets."));
+    }
+
+    [Fact]
+    public void APressOnTheGroundGoesToTheShopFirstAndOnlyOtherwiseMovesTheCamera()
+    {
+        StartIn("level01");
+        Transform camera = Camera.main.transform;
+        Vector3 start = camera.position;
+        Run("drag 500 380 460 380");
+        Assert.NotEqual(start.x, camera.position.x, 2);
+
+        Vector3 before = camera.position;
+        int money = Player.instance.money;
+        Vector3 cell = Camera.main.WorldToScreenPoint(Grid.instance.toWorldPos(4, 3));
+        Run("press MachineGunBtn", string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag 500 380 {0} {1}", cell.x, cell.y));
+        Assert.Equal(before, camera.position);
+        Assert.Equal(money - 80, Player.instance.money);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Defender"));
+    }
+}

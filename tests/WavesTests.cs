@@ -1,0 +1,95 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The spawner, its fixed and generated waves, and game time around them.
+/// </summary>
+public class WavesTests : GameTest
+{
+    [Fact]
+    public void TheSpawnerStopsGameTimeAtAWaveAndTheWaveRunsOnOnceTimeStarts()
+    {
+        host = new GameHost(false);
+        host.Start();
+        Application.LoadLevel("level01");
+        Engine.Step(Frame);
+        AttackerSpawner.instance.autoPause = true;
+        List<EventSource> spawned = new List<EventSource>();
+        CompilerGenerated.ke listener = spawned.Add;
+        EventSource.AddInstantiateListener(listener);
+        try
+        {
+            Step(1f);
+            Assert.Equal(0f, Time.timeScale);
+            Step(2f);
+            Assert.Empty(spawned);
+
+            GuiTimeControlInterface.InterfaceInstance.StartTime();
+            Assert.Equal(1f, Time.timeScale);
+            Step(8f);
+            Assert.NotEmpty(spawned);
+        }
+        finally
+        {
+            EventSource.RemoveInstantiateListener(listener);
+        }
+    }
+
+    [Fact]
+    public void TheSurvivalLevelsGeneratorKeepsSpawningWaves()
+    {
+        List<EventSource> spawned = new List<EventSource>();
+        CompilerGenerated.ke listener = spawned.Add;
+        EventSource.AddInstantiateListener(listener);
+        try
+        {
+            StartIn(Assets.Survival);
+            Assert.IsType<InfiniteGenerator>(AttackerSpawner.instance.waveGenerator);
+            Step(45f);
+            Assert.True(AttackerSpawner.instance.currentWave >= 2);
+            Assert.True(spawned.Count >= 5);
+        }
+        finally
+        {
+            EventSource.RemoveInstantiateListener(listener);
+        }
+    }
+
+    [Fact]
+    public void AFiniteGeneratorDrawsTheSameWavesFromTheSameSeedAndLeavesTheGlobalRandomAlone()
+    {
+        FiniteGenerator a = ScriptableObject.CreateInstance<FiniteGenerator>();
+        FiniteGenerator b = ScriptableObject.CreateInstance<FiniteGenerator>();
+        a.chaosSeed = b.chaosSeed = 51;
+        Random.seed = 7;
+        int[] first = Enumerable.Range(0, 5).Select(i => a.rnd()).ToArray();
+        Assert.Equal(7, Random.seed);
+        int[] second = Enumerable.Range(0, 5).Select(i => b.rnd()).ToArray();
+
+        Assert.Equal(first, second);
+        Assert.True(first.Distinct().Count() > 1);
+        b.chaosSeed = 52;
+        Assert.NotEqual(first[0], b.rnd());
+
+        a.size = 4;
+        Assert.Equal(4, ((IEnumerable)a).Cast<IEnumerable>().Count());
+        Assert.Equal(4, ((ICollection)a).Count);
+    }
+
+    [Fact]
+    public void TheWaveCounterNamesTheFinalWaveAndCountsOpenEnded()
+    {
+        StartIn("level01");
+        AttackerSpawner spawner = AttackerSpawner.instance;
+        Assert.Equal("Wave 1/3", spawner.GetWaveCounter());
+        spawner.currentWave = 3;
+        Assert.Equal("Final Wave", spawner.GetWaveCounter());
+        spawner.fixedWaves = new Wave[0];
+        spawner.waveGenerator = ScriptableObject.CreateInstance<InfiniteGenerator>();
+        spawner.currentWave = 12;
+        Assert.Equal("Wave 12", spawner.GetWaveCounter());
+    }
+}
