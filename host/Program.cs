@@ -29,6 +29,10 @@ public class GameHost
 {
     public const float Delta = 1f / 30f;
     readonly bool web;
+    Server.GameServer server;
+
+    /// The web build's session, as the page hands it to the game.
+    public const string WebSession = "session-1";
 
     public GameHost(bool web)
     {
@@ -39,13 +43,29 @@ public class GameHost
     {
         Screen.width = 1024;
         Screen.height = 768;
-        Scenes.Register();
+        if (web)
+        {
+            server = new Server.GameServer();
+            server.Start();
+            Application.ExternalCalled += AnswerPage;
+        }
+        Scenes.Register(server?.Url);
         Application.LoadLevel(0);
         Engine.Step(Delta);
     }
 
     public void Stop()
     {
+        if (server == null) return;
+        Application.ExternalCalled -= AnswerPage;
+        server.Stop();
+    }
+
+    /// The web page's part: it answers the game's querySession with the session id.
+    static void AnswerPage(string function, object[] args)
+    {
+        if (function == "querySession")
+            GameObject.Find((string) args[0]).SendMessage("setSession", WebSession);
     }
 
     public void Run(TextReader input)

@@ -8,10 +8,12 @@ using UnityEngine;
 /// </summary>
 public static partial class Scenes
 {
-    public static void Register()
+    /// With a server's address, the first scene is the web player's.
+    public static void Register(string serverUrl = null)
     {
         Assets.Make();
-        Engine.RegisterScene("loader", FirstScene);
+        Application.isWebPlayer = serverUrl != null;
+        Engine.RegisterScene("loader", serverUrl == null ? (Action) FirstScene : () => WebFirstScene(serverUrl));
         Engine.RegisterScene("gameMenu", GameMenu);
         for (int i = 1; i <= 4; i++) Engine.RegisterScene("loading" + i, LoadingScreen);
         Engine.RegisterScene("Intro", () => Presenter(false));
@@ -21,7 +23,27 @@ public static partial class Scenes
             Level info = level;
             Engine.RegisterScene(level.LevelName, () => Level(info));
         }
-        Application.absoluteURL = new Uri(Resources.Folder + "/").AbsoluteUri;
+        Application.absoluteURL = serverUrl == null ? new Uri(Resources.Folder + "/").AbsoluteUri : serverUrl + "game/index.html";
+    }
+
+    /// The web player's first scene: the game's server and Facebook in place of the session.
+    static void WebFirstScene(string serverUrl)
+    {
+        GameObject proxy = Build.Go("ServerProxy");
+        proxy.With<ServerProxy>(p => p.apiUrl = serverUrl);
+        proxy.With<DontDestroyOnLoad>();
+        GameObject facebook = Build.Go("Facebook");
+        facebook.With<Facebook>(f => f.apiUrl = serverUrl);
+        facebook.With<DontDestroyOnLoad>();
+        Build.Go("AudioManager").With<AudioManager>();
+        Build.Go("Loader").With<Loader>(l =>
+        {
+            l.url = "bundle.unity3d";
+            l.loadLevel = "gameMenu";
+            l.logo = new Texture2D(256, 128);
+            l.guiSkin = ScriptableObject.CreateInstance<GUISkin>();
+        });
+        Camera("Main Camera", 0).Tagged("MainCamera");
     }
 
     /// The objects that live across scenes, and the loader that hands over to the menu.
