@@ -109,16 +109,59 @@ public static partial class Scenes
             UIButton b = powerups.Control<UIButton>(type + "/Button");
             b.gameObject.layer = Layer("GUI");
             b.transform.localPosition = new Vector3(0, 100 * (int) type, 0);
-            b.gameObject.Label("Text");
-            powerups.Control<UIButton>(type + "/ButtonDisabled").transform.localPosition = new Vector3(0, 100 * (int) type, 0);
+            b.gameObject.Label("Text").gameObject.With<MeshRenderer>();
+            UIButton disabled = powerups.Control<UIButton>(type + "/ButtonDisabled");
+            disabled.transform.localPosition = new Vector3(0, 100 * (int) type, 0);
+            disabled.gameObject.At("PlusIcon").With<MeshRenderer>();
         }
         powerups.With<ManualSlidePanel>();
         powerups.With<GuiPowerupsManager>(p =>
         {
             p.HeroismFistFX = Engine.Prefab(() => { GameObject f = new GameObject("HeroismFist"); f.With<ParticleEmitter>(); f.With<FistParticleAnimator>(); return f; }).transform;
             p.HeroismSparksFX = Engine.Prefab(() => { GameObject f = new GameObject("HeroismSparks"); f.With<ParticleEmitter>(); f.With<HeroismSparksParticleSpawner>(); return f; }).transform;
+            p.m_SlowAllPowerup.Strength = 0.5f;
+            p.InfoPanelPrefab = PowerupShop();
+            p.SlowAllIconFX = Engine.Prefab(() => { GameObject i = new GameObject("SlowIcon"); i.With<SlowAllIconBehaviour>(); return i.With<Recycling>(r => r.destroyOnLoad = true).gameObject; }).GetComponent<Recycling>();
+            p.TeleporterPrefab = Engine.Prefab(() => { GameObject t = new GameObject("Teleporter"); t.At("teleport").With<ParticleSystem>(); return t.With<Teleporter>().gameObject; }).transform;
+            p.TeleportedUnitysCount = 3;
+            p.TeleportationDistance = 0.3f;
         });
         return gui;
+    }
+
+    /// The panel that sells a power-up for credits when none is left.
+    static PowerupInfoPanel PowerupShop()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject p = new GameObject("PowerupInfoPanel");
+            p.transform.position = new Vector3(1000, 80, 1000);
+            p.With<UIPanel>();
+            UIButton Buy(string name, float x)
+            {
+                UIButton b = p.Control<UIButton>(name);
+                b.gameObject.layer = Layer("GUI");
+                b.transform.localPosition = new Vector3(x, 0, 0);
+                b.spriteText = b.gameObject.Label("control_text");
+                b.gameObject.Label("CreditsCost");
+                return b;
+            }
+            p.With<PowerupInfoPanel>(i =>
+            {
+                i.Header = p.Label("Header");
+                i.Description = p.Label("Description");
+                i.PlayerBallance = p.Label("Balance");
+                i.BuyCost = p.Label("Cost");
+                i.BuyButton1 = Buy("BuyOneBtn", -100);
+                i.BuyButton3 = Buy("BuyThreeBtn", 0);
+                i.BuyButton5 = Buy("BuyFiveBtn", 100);
+                i.BackButton = Buy("BackBtn", 0);
+                i.BackButton.transform.localPosition = new Vector3(0, 0, -100);
+                i.IconsList = Enum.GetNames(typeof(EPowerupType)).Select(n => p.At("Icons/" + n).transform).ToArray();
+                i.GetMorePrefab = Engine.Prefab(() => { GameObject g = new GameObject("GetMoreCredits"); return g.With<UIPanel>().gameObject; }).GetComponent<UIPanel>();
+            });
+            return p;
+        }).GetComponent<PowerupInfoPanel>();
     }
 
     static Recycling FloatingText()
@@ -186,7 +229,9 @@ public static partial class Scenes
                 GameObject h = new GameObject(name);
                 foreach (string l in labels) h.Label(l);
                 h.Label("Instructions/Instructions");
-                h.Control<UIButton3D>("Group/CancelBtn");
+                UIButton3D cancel = h.Control<UIButton3D>("Group/CancelBtn");
+                cancel.gameObject.layer = Layer("GUI");
+                cancel.transform.localPosition = new Vector3(450, 330, 10);
                 h.At("Group/CancelBtn/X");
                 return h;
             }).transform;

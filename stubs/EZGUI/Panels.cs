@@ -259,14 +259,29 @@ public class UIManager : MonoBehaviour
     /// The host's side: a tap on the named control, as a player's finger would land on it.
     public bool Tap(string controlName)
     {
-        IUIObject control = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IUIObject>()
-            .FirstOrDefault(c => c.name == controlName && c.gameObject.activeInHierarchy);
+        IUIObject[] named = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<IUIObject>()
+            .Where(c => c.name == controlName && c.gameObject.activeInHierarchy).ToArray();
+        Vector3 pos = Vector3.zero;
+        IUIObject control = named.FirstOrDefault(c => OnScreen(c, out pos)) ?? named.FirstOrDefault();
         if (control == null) return false;
-        Camera cam = Camera.main;
-        Vector3 pos = cam != null ? cam.WorldToScreenPoint(control.transform.position) : Vector3.zero;
         Dispatch(POINTER_INFO.INPUT_EVENT.PRESS, pos, control);
         Dispatch(POINTER_INFO.INPUT_EVENT.TAP, pos, control);
         return true;
+    }
+
+    /// Whether a camera that draws the control's layer has it in front and on the screen, and where.
+    static bool OnScreen(IUIObject control, out Vector3 screen)
+    {
+        screen = Vector3.zero;
+        foreach (Camera cam in Camera.allCameras.OrderByDescending(c => c.depth))
+        {
+            if ((cam.cullingMask & (1 << control.gameObject.layer)) == 0) continue;
+            Vector3 vp = cam.WorldToViewportPoint(control.transform.position);
+            if (vp.z <= 0f || vp.z > cam.farClipPlane || vp.x < 0f || vp.x > 1f || vp.y < 0f || vp.y > 1f) continue;
+            screen = cam.ViewportToScreenPoint(vp);
+            return true;
+        }
+        return false;
     }
 
     void Dispatch(POINTER_INFO.INPUT_EVENT evt, Vector3 screenPos, IUIObject target)

@@ -1,0 +1,99 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The power-ups of a level: each one used as its button uses it.
+/// </summary>
+public class PowerupTests : GameTest
+{
+    Movement zombie;
+
+    void StartWithAZombie()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        zombie = SpawnZombie();
+        zombie.DamageReceiver.health = 1000;
+        Step(2f);
+    }
+
+    [Fact]
+    public void HeroismBoostsThePlacedTurretsForItsDurationAndUsesOnePowerup()
+    {
+        StartWithAZombie();
+        Properties turret = (Properties)Object.Instantiate(GameObject.Find("MachineGunBtn").GetComponent<UIRadioBtnNoToggle>().scriptWithMethodToInvoke, Grid.instance.toWorldPos(4, 3), Quaternion.identity);
+        Step(Frame);
+        float damage = turret.getDamage();
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Heroism, 1, false);
+
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Heroism);
+        Assert.Equal(damage * 1.5f, turret.getDamage(), 3);
+        Assert.Equal(turret.reloadTime * 0.5f, turret.getReloadTime(), 3);
+        Step(6.5f);
+        Assert.Equal(damage, turret.getDamage(), 3);
+    }
+
+    [Fact]
+    public void SlowAllSlowsEveryAttackerUntilItRunsOut()
+    {
+        StartWithAZombie();
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.SlowAll, 1, false);
+        Vector3 a = zombie.transform.position;
+        Step(1f);
+        float normal = Vector3.Distance(a, zombie.transform.position);
+
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.SlowAll);
+        Assert.Equal(0.5f, MovementInterface.speedScale);
+        a = zombie.transform.position;
+        Step(1f);
+        Assert.InRange(Vector3.Distance(a, zombie.transform.position), normal * 0.4f, normal * 0.55f);
+        Step(10f);
+        Assert.Equal(1f, MovementInterface.speedScale);
+    }
+
+    [Fact]
+    public void TeleportThrowsTheAttackersBackAlongThePath()
+    {
+        StartWithAZombie();
+        Step(4f);
+        float left = zombie.getDistanceToFinish();
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Teleport, 1, false);
+
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Teleport);
+        Assert.True(zombie.isTeleporting());
+        Step(3f);
+        Assert.True(zombie.getDistanceToFinish() > left);
+    }
+
+    [Fact]
+    public void FreezeLetsThePlayerTapAZombieWhichThenStandsStill()
+    {
+        StartWithAZombie();
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Freeze, 1, false);
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Freeze);
+        Assert.True(GuiFreezeZombieGameplay.Instance.MinigameRunning);
+
+        Vector3 screen = Camera.main.WorldToScreenPoint(Geometry.GetCenter(zombie.gameObject));
+        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", screen.x, screen.y));
+        Step(0.5f);
+        Assert.True(zombie.isFrozen());
+        Vector3 at = zombie.transform.position;
+        Step(1f);
+        Assert.Equal(at, zombie.transform.position);
+    }
+
+    [Fact]
+    public void WithNonePowerupLeftItsShopSellsSomeForCredits()
+    {
+        StartWithAZombie();
+        SessionManager.instance.addCredits(20);
+        int credits = SessionManager.instance.getCredits();
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Freeze);
+        Assert.False(GuiFreezeZombieGameplay.Instance.MinigameRunning);
+        Assert.Contains("[text] PowerupInfoPanel(Clone)/Header: FREEZE", log);
+
+        Run("press BuyThreeBtn");
+        Assert.Equal(credits - 9, SessionManager.instance.getCredits());
+        Assert.Equal(9, GuiPowerupsManager.Instance.RefundPowerups());
+    }
+}
