@@ -50,9 +50,9 @@ public static class Assets
         KillCountAchievement kills = new KillCountAchievement();
         kills.name = "Killer";
         kills.achievId = "achievement.killer";
-        kills.tag = "Attacker";
-        kills.threshold = 100;
+        kills.tag = "Zombie";
+        kills.threshold = 3;
         Achievements = new ScriptableObject[] { kills };
-        AchievementTexts = new TextAsset("name, title, description\nKiller, Killer, Kill 100 zombies\n");
+        AchievementTexts = new TextAsset("name, title, description\nKiller, Killer, Kill 3 zombies in a night\n");
     }
 }

@@ -72,6 +72,9 @@ public static partial class Scenes
             b.maxSnareOnLevel = 5;
         }).gameObject.With<PlaceTurret>();
         Build.Go("PointerManager").With<PointerManager>();
+        Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
+        Build.Go("CollectionManager").With<CollectionManager>(c =>
+            c.collectables = new[] { new Droppable { item = Coin(), probability = 0.3f, period = 0 } });
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
 
         GameObject control = Build.Go("GameControl");
@@ -152,6 +155,26 @@ public static partial class Scenes
             h.With<Recycling>(r => r.destroyOnLoad = true);
             return h.With<HealthBar>().gameObject;
         }).GetComponent<HealthBar>();
+    }
+
+    /// A coin a killed zombie may drop: it falls, lands, and pays when the player picks it up.
+    static GameObject Coin()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject c = new GameObject("Coin");
+            c.layer = Layer("Collectables");
+            c.At("Group").With<MeshRenderer>();
+            c.With<SphereCollider>(s => s.radius = 0.8f);
+            c.With<Recycling>(r => r.destroyOnLoad = true);
+            c.With<Collectable>(k =>
+            {
+                k.cashAmount = 5;
+                k.floatingText = FloatingText();
+                k.timeOut = 10;
+            });
+            return c;
+        });
     }
 
     /// The survival level's endless waves, from the ground and the flying path.

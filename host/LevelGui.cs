@@ -86,7 +86,7 @@ public static partial class Scenes
             t.switchMargins = new RectOffset(50, 50, 50, 50);
         });
 
-        UIButton Time(string name, float x) { UIButton b = gui.Control<UIButton>("LeftBottom/TimeControlGroup/" + name); b.transform.localPosition = new Vector3(x, -300, 10); return b; }
+        UIButton Time(string name, float x) { UIButton b = gui.Control<UIButton>("LeftBottom/TimeControlGroup/" + name); b.gameObject.layer = Layer("GUI"); b.transform.localPosition = new Vector3(x, -300, 10); return b; }
         gui.At("LeftBottom/TimeControlGroup/PausedIcon").With<PackedSprite>();
         gui.With<GuiTimeControl>(t =>
         {
@@ -202,6 +202,7 @@ public static partial class Scenes
             GameObject p = new GameObject("PauseMenu");
             p.Label("DebugLevelName");
             foreach (string n in new[] { "Resume", "Restart", "Quit" }) p.Control<UIButton>(n).gameObject.layer = Layer("GUI");
+            p.Anim("PauseMenuShow");
             p.With<RealTimeAnimation>();
             return p.With<UIPanel>().gameObject;
         }).GetComponent<UIPanel>();
@@ -213,7 +214,10 @@ public static partial class Scenes
         {
             GameObject p = new GameObject("QuitPrompt");
             p.Label("Prompt");
-            p.Control<UIBtnLoadScene>("Yes").gameObject.layer = Layer("GUI");
+            UIBtnLoadScene yes = p.Control<UIBtnLoadScene>("Yes");
+            yes.gameObject.layer = Layer("GUI");
+            yes.scene = "gameMenu";
+            yes.gameObject.With<UISwitchPanel>();
             p.Control<UIButton>("No").gameObject.layer = Layer("GUI");
             return p.With<UIPanel>().gameObject;
         }).GetComponent<UIPanel>();

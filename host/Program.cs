@@ -105,10 +105,10 @@ public class GameHost
                 case "drag":
                     float x1 = Number(w[1]), y1 = Number(w[2]), x2 = Number(w[3]), y2 = Number(w[4]);
                     Pointer(POINTER_INFO.INPUT_EVENT.PRESS, x1, y1, true);
-                    for (int i = 1; i <= 10; i++)
+                    for (int i = 1; i <= 3; i++)
                     {
                         Engine.Step(Delta);
-                        Pointer(POINTER_INFO.INPUT_EVENT.DRAG, x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10, true);
+                        Pointer(POINTER_INFO.INPUT_EVENT.DRAG, x1 + (x2 - x1) * i / 3, y1 + (y2 - y1) * i / 3, true);
                     }
                     Engine.Step(Delta);
                     Pointer(POINTER_INFO.INPUT_EVENT.RELEASE, x2, y2, false);

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Achievements, scores and leaderboards, reported to the game services of a signed-in player.
+/// </summary>
+public class GameServicesTests : GameTest
+{
+    void KillZombies(int count)
+    {
+        AttackerSpawner.instance.StopAllCoroutines();
+        for (int i = 0; i < count; i++)
+        {
+            Movement zombie = SpawnZombie();
+            Step(0.5f);
+            zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        }
+    }
+
+    [Fact]
+    public void TheKillAchievementIsReportedOnceItsThresholdIsReachedByASignedInPlayer()
+    {
+        StartIn("level01");
+        Run("signin Ann");
+        KillZombies(2);
+        Assert.DoesNotContain(log, l => l.Contains("report progress"));
+        KillZombies(2);
+        Assert.Single(log.FindAll(l => l == "[social] report progress achievement.killer 100"));
+    }
+
+    [Fact]
+    public void WithoutSigningInNothingIsReportedAndTheLeaderboardAsksToSignIn()
+    {
+        StartIn("level01");
+        KillZombies(3);
+        Assert.DoesNotContain(log, l => l.Contains("report progress"));
+        SessionManagerInterface.StoreData("SkipIntro", 1);
+        Application.LoadLevel("gameMenu");
+        Step(Frame * 3);
+        Run("press PlayBtn", "press LeaderboardsBtn");
+        Assert.Contains("Logging in google services failed", log);
+        Assert.DoesNotContain("[social] leaderboard", log);
+
+        Run("signin Ann", "press LeaderboardsBtn");
+        Assert.Contains("[social] leaderboard", log);
+    }
+
+    [Fact]
+    public void AWonLevelStoresItsStarsAndScoreAndReportsTheScoreToTheLeaderboards()
+    {
+        StartIn("level01");
+        Run("signin Ann");
+        KillZombies(2);
+        GameControl.instance.GameFinished(true);
+        Step(3f);
+        Assert.Contains(log, l => l.StartsWith("[social] report score") && l.EndsWith("to leaderboard.level01"));
+        System.Collections.Hashtable read = null;
+        SessionManager.retrieveData(new[] { "Stars.level01", "Score.level01" }, d => read = d);
+        Assert.Equal(3, System.Convert.ToInt32(read["Stars.level01"]));
+        Assert.NotNull(read["Score.level01"]);
+        Assert.Equal("level01", SessionManager.instance.wonLevel);
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The level's pause menu: resume, restart and quit.
+/// </summary>
+public class PauseTests : GameTest
+{
+    [Fact]
+    public void ThePauseMenuStopsTimeAndResumeStartsItAgain()
+    {
+        StartIn("level01");
+        Run("press OptionsBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.Find("PauseMenu(Clone)"));
+
+        Run("press Resume", "wait 3");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.Find("PauseMenu(Clone)"));
+    }
+
+    [Fact]
+    public void RestartAsksAndThenLoadsTheLevelAgainWhileQuitGoesBackToTheMenu()
+    {
+        StartIn("level01");
+        Run("press OptionsBtn", "press Restart", "press No");
+        Assert.NotNull(GameObject.Find("PauseMenu(Clone)"));
+        Run("press Restart", "press Yes", "wait 0.1");
+        Assert.Contains(log, l => l.StartsWith("[analytics] restartLevel"));
+        Assert.Equal(2, log.FindAll(l => l == "[scene] level01").Count);
+
+        Run("press OptionsBtn", "press Quit", "press Yes", "wait 0.1");
+        Assert.Equal("gameMenu", Application.loadedLevelName);
+    }
+}
