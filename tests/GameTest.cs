@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,6 +25,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         Engine.Reset();
+        FreshRun();
         Debug.Logged += log.Add;
     }
 
@@ -31,6 +34,25 @@ public abstract class GameTest : IDisposable
         Debug.Logged -= log.Add;
         Engine.Reset();
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    static List<(FieldInfo field, object value)> initialStatics;
+
+    /// Each test is a new run of the program: the game's static fields go back to the values they
+    /// had when it started, and collections they held are emptied.
+    static void FreshRun()
+    {
+        initialStatics ??= typeof(SessionManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null))).ToList();
+        foreach ((FieldInfo field, object value) in initialStatics)
+        {
+            field.SetValue(null, value);
+            if (value is IList list && !list.IsFixedSize) list.Clear();
+            else if (value is IDictionary dictionary) dictionary.Clear();
+            else value?.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(value, null);
+        }
     }
 
     protected const float Frame = GameHost.Delta;

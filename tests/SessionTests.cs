@@ -22,6 +22,7 @@ public class SessionTests : GameTest
         // A new run of the program: nothing of the last session is left in memory.
         Engine.Reset();
         SessionManager.instance = null;
+        SessionManagerInterface.singleton = null;
         StartIn("gameMenu");
         Hashtable read = null;
         SessionManager.retrieveData(new[] { "Stars.level01" }, data => read = data);
