@@ -74,13 +74,32 @@ public static partial class Scenes
 
         GameObject extras = Panel(pm, "Extras");
         PanelButton(extras, "BackBtn", null, -400, -300, true);
-        Panel(pm, "ResetGame");
+        GameObject options = Panel(pm, "Options");
+        OptionsPage optionsPage = options.With<OptionsPage>();
+        PanelButton(options, "BackBtn", null, -400, -300, true);
+        GameObject reset = Panel(pm, "ResetGame");
+        reset.Label("Text", "Start the game over? All progress is lost.");
+        Button<UIButton>(reset, "ResetYesBtn", optionsPage, "Reset", -100, -100);
+        Button<UIButton>(reset, "ResetNoBtn", reset.GetComponent<UIPanel>(), "Dismiss", 100, -100);
+        GameObject cloudPrompt = Panel(pm, "CloudPrompt");
+        cloudPrompt.Label("Text");
+        CloudPanel cloud = cloudPrompt.With<CloudPanel>();
+        Button<UIButton>(cloudPrompt, "CloudYesBtn", cloud, "EnableCloud", -100, -100);
+        Button<UIButton>(cloudPrompt, "CloudNoBtn", cloudPrompt.GetComponent<UIPanel>(), "Dismiss", 100, -100);
+        GameObject cloudButton = options.At("CloudBtn");
+        UIButton cloudToggle = Button<UIButton>(options, "CloudBtn", null, null, 0, 100);
+        cloudToggle.spriteText = cloudButton.Label("control_text", "iCloud");
+        GameObject offIcon = cloudButton.At("OffIcon");
+        offIcon.With<PackedSprite>();
+        cloudToggle.scriptWithMethodToInvoke = cloudButton.With<CloudButton>(c => c.offIcon = offIcon.With<MeshRenderer>());
+        cloudToggle.methodToInvoke = "Toggle";
         extras.With<ExtrasMenuControl>(e =>
         {
             e.creditsBtn = PanelButton(extras, "CreditsBtn", "Credits", 0, 100);
             e.tipsBtn = PanelButton(extras, "TipsBtn", "Tips", 0, 0);
             e.introBtn = Button<UIButton>(extras, "IntroBtn", e, "StartIntro", 0, -100);
             e.statisticsBtn = Button<UIButton>(extras, "StatisticsBtn", null, null, 0, -200);
+            Button<UIButton>(extras, "ResetGameBtn", e, "OnResetGameBtn", 0, -300);
         });
         GameObject creditsPage = Panel(pm, "Credits");
         PanelButton(creditsPage, "BackBtn", null, -400, -300, true);
@@ -107,9 +126,6 @@ public static partial class Scenes
         GameObject presenter = Panel(pm, "IntroPresenter");
         presenter.With<IntroPresenter>(p => { p.RunOnStart = false; p.Duration = 5; });
 
-        GameObject options = Panel(pm, "Options");
-        options.With<OptionsPage>();
-        PanelButton(options, "BackBtn", null, -400, -300, true);
     }
 
     /// Act 1's map: a button per campaign level with its stars, the survival button and the leaderboards.

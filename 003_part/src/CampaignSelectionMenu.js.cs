@@ -51,7 +51,7 @@ public class CampaignSelectionMenu : MonoBehaviour
         if (param == UIPanelManager.SHOW_MODE.BringInForward || param == UIPanelManager.SHOW_MODE.BringInBack)
         {
             ResetContent();
-            SessionManager.instance.AddReadDataListener(new CompilerGenerated.__nab477638d5982bcff214d02e(this.ResetContent));
+            SessionManager.instance.AddReadDataListener(new System.Action(this.ResetContent));
         }
         else
         {
@@ -61,7 +61,7 @@ public class CampaignSelectionMenu : MonoBehaviour
                 num = listbox.SnappedItem.Index;
             }
             PlayerPrefs.SetInt(RuntimeServices.op_Addition("LastPlayed", name), num);
-            SessionManager.instance.RemoveReadDataListener(new CompilerGenerated.__nab477638d5982bcff214d02e(this.ResetContent));
+            SessionManager.instance.RemoveReadDataListener(new System.Action(this.ResetContent));
         }
     }
 
@@ -69,7 +69,7 @@ public class CampaignSelectionMenu : MonoBehaviour
     {
         if ((SessionManagerInterface.singleton) != null)
         {
-            SessionManager.instance.RemoveReadDataListener(new CompilerGenerated.__nab477638d5982bcff214d02e(this.ResetContent));
+            SessionManager.instance.RemoveReadDataListener(new System.Action(this.ResetContent));
         }
     }
 

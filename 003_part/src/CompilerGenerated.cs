@@ -16,8 +16,6 @@ namespace CompilerGenerated
 
     public delegate void kf();
 
-    public delegate void __nab477638d5982bcff214d02e();
-
     public delegate void WaveFinishedListener(int wave);
 
     public delegate void kj(Hashtable data);

@@ -38,12 +38,12 @@ public class LevelsManager : UnityEngine.MonoBehaviour {
 			return;
 		ResetContent();
 		// Refreshes again whenever session data is re-read.
-		SessionManager.instance.AddReadDataListener(new CompilerGenerated.__nab477638d5982bcff214d02e(ResetContent));
+		SessionManager.instance.AddReadDataListener(ResetContent);
 	}
 
 	public virtual void OnDisable() {
 		if (SessionManager.instance != null)
-			SessionManager.instance.RemoveReadDataListener(new CompilerGenerated.__nab477638d5982bcff214d02e(ResetContent));
+			SessionManager.instance.RemoveReadDataListener(ResetContent);
 	}
 
 	public virtual void ResetContent() {

@@ -20,7 +20,7 @@ public static class FlurryProxy
 /// The device's cloud document store: one document kept in a file under persistentDataPath.
 public static class CloudProxy
 {
-    static string objectName, readMethod, mergeMethod;
+    static string objectName, readMethod;
 
     /// The object and methods that hear of a document read or merged on another device.
     static string DocumentPath { get { return Path.Combine(Application.persistentDataPath, "cloud.json"); } }
@@ -30,7 +30,6 @@ public static class CloudProxy
     {
         objectName = gameObjectName;
         readMethod = readDataMethod;
-        mergeMethod = mergeDataMethod;
     }
 
     /// One device, one document: there is never a conflict to merge.
@@ -39,7 +38,13 @@ public static class CloudProxy
     public static bool IsAvailable() { return true; }
     public static bool CanBeUsed() { return true; }
     public static bool IsEnabled() { return File.Exists(EnabledPath) && File.ReadAllText(EnabledPath) == "1"; }
-    public static void SetEnabled(bool enabled) { File.WriteAllText(EnabledPath, enabled ? "1" : "0"); }
+    /// Switching the store reads the document again and hands it to the callback object, as the device does.
+    public static void SetEnabled(bool enabled)
+    {
+        File.WriteAllText(EnabledPath, enabled ? "1" : "0");
+        GameObject receiver = objectName == null ? null : GameObject.Find(objectName);
+        if (receiver != null) receiver.SendMessage(readMethod, ReadFile(), SendMessageOptions.DontRequireReceiver);
+    }
 
     /// The text of the document version at path (here the one document).
     public static string ReadPath(string path) { return File.Exists(path) ? File.ReadAllText(path) : ""; }
