@@ -11,8 +11,15 @@ public static class Assets
     /// Campaign levels of act 1, then its survival level; scene names are lower case.
     public static readonly string[] Campaign = { "level01", "level02", "level03" };
     public const string Survival = "level01_sur";
-    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01" };
-    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun" };
+    /// Every turret and trap of the game's shop, and which of them each level offers.
+    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00" };
+    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun", "TeslaGun", "SnareTrap", "Farm", "LaserGun", "Hammer" };
+    static readonly string[][] Pools =
+    {
+        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01" },
+        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00" },
+        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00" },
+    };
 
     public static LevelInfo Levels;
     public static HintsList Hints;
@@ -22,8 +29,7 @@ public static class Assets
     public static void Make()
     {
         if (Levels != null) return;
-        GunPool pool = ScriptableObject.CreateInstance<GunPool>();
-        pool.gunNames = GunNames;
+        GunPool[] pools = Pools.Select(names => { GunPool p = ScriptableObject.CreateInstance<GunPool>(); p.gunNames = names; return p; }).ToArray();
         Levels = ScriptableObject.CreateInstance<LevelInfo>();
         Levels.name = "LevelInfo";
         Levels.playableScenesStart = 8;
@@ -31,7 +37,7 @@ public static class Assets
         {
             LevelName = n,
             DisplayedName = n.EndsWith("_sur") ? "Survival" : "Night " + (i + 1),
-            LevelGunPool = pool,
+            LevelGunPool = pools[Math.Min(i, pools.Length - 1)],
             Leaderboard = "board_" + n,
             LeaderboardId = "leaderboard." + n,
             hintPattern = ".*",

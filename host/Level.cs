@@ -73,8 +73,9 @@ public static partial class Scenes
         }).gameObject.With<PlaceTurret>();
         Build.Go("PointerManager").With<PointerManager>();
         Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
+        CoinPrefab = Coin().GetComponent<Collectable>();
         Build.Go("CollectionManager").With<CollectionManager>(c =>
-            c.collectables = new[] { new Droppable { item = Coin(), probability = 0.3f, period = 0 } });
+            c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } });
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
 
         GameObject control = Build.Go("GameControl");
@@ -156,6 +157,8 @@ public static partial class Scenes
             return h.With<HealthBar>().gameObject;
         }).GetComponent<HealthBar>();
     }
+
+    static Collectable CoinPrefab;
 
     /// A coin a killed zombie may drop: it falls, lands, and pays when the player picks it up.
     static GameObject Coin()

@@ -19,7 +19,7 @@ public static partial class Scenes
         scroll.sceneItems = Assets.GunNames.Where(n => n.EndsWith("_00")).Select((n, i) =>
         {
             GameObject item = list.At(n);
-            item.transform.localPosition = new Vector3(-250 + 100 * i, 0, 0);
+            item.transform.localPosition = new Vector3(-250 + 80 * i, 0, 0);
             UIRadioBtnNoToggle b = item.Control<UIRadioBtnNoToggle>(n.Substring(0, n.Length - 3) + "Btn");
             b.gameObject.layer = Layer("GUI");
             b.scriptWithMethodToInvoke = Turret(n);
@@ -258,47 +258,6 @@ public static partial class Scenes
             e.ElectrifiedFX = Engine.Prefab(() => new GameObject("Electrified")).transform;
             e.HitLayer = 1 << Layer("Attackers");
         });
-    }
-
-    /// A turret of the shop: its properties, targeting, gun and upgrade to the next level.
-    static Properties Turret(string name)
-    {
-        string baseName = name.Substring(0, name.LastIndexOf('_'));
-        Properties next = Assets.GunNames.Contains(baseName + "_01") && name.EndsWith("_00") ? Turret(baseName + "_01") : null;
-        bool cannon = baseName == "GrenadeGun";
-        return Engine.Prefab(() =>
-        {
-            GameObject t = new GameObject(name).Tagged("Defender");
-            t.layer = Layer("Defenders");
-            t.With<BoxCollider>(b => { b.center = new Vector3(0, 0.5f, 0); b.size = new Vector3(1.5f, 1, 1.5f); });
-            t.At("move_helper").transform.localPosition = new Vector3(0, 1, 0);
-            t.At("move_helper/Barrel").transform.localPosition = new Vector3(0, 0.2f, 0.8f);
-            t.At("move_helper/Model").With<MeshRenderer>();
-            t.At("move_helper/Model").With<Animation>(a =>
-            {
-                a.playAutomatically = false;
-                a.clip = Build.Clip("shot", 0.2f);
-                a.clips = new[] { a.clip, Build.Clip("reload", 0.3f) };
-            });
-            t.With<Properties>(p =>
-            {
-                p.price = (cannon ? 120 : 80) + (next == null && name.EndsWith("_01") ? 60 : 0);
-                p.range = cannon ? 7 : 6;
-                p.damage = cannon ? 30 : 14;
-                p.reloadTime = cannon ? 1.2f : 0.5f;
-                p.CountTowardLimit = true;
-                p.CountTowardTrapsLimit = false;
-                p.placingType = PlacementType.Attack;
-            });
-            t.With<TurretControl>(c =>
-            {
-                c.muzzleSpeed = cannon ? 25 : 40;
-                c.ammunition = Bullet(baseName + "Shell");
-            });
-            t.With<TargetClosestToGoal>();
-            t.With<UpgradeManager>(u => { u.nextLevel = next; u.SellFactor = 0.8f; });
-            return t;
-        }).GetComponent<Properties>();
     }
 
     static KineticBehaviour Bullet(string name)

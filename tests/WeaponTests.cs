@@ -1,0 +1,97 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The turrets and traps beyond the machine gun, each bought from the shop bar and placed on the
+/// grid, doing its own kind of harm.
+/// </summary>
+public class WeaponTests : GameTest
+{
+    Properties Place(string kind, int col, int row)
+    {
+        Vector3 cell = Camera.main.WorldToScreenPoint(Grid.instance.toWorldPos(col, row));
+        Run("press " + kind + "Btn", string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", cell.x, cell.y));
+        return Object.FindObjectsOfType<Properties>().Single(p => p.name.StartsWith(kind + "_"));
+    }
+
+    void StartWithMoney()
+    {
+        StartIn("level03");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Player.instance.money = 1000;
+    }
+
+    [Fact]
+    public void TheTeslaGunArcsToAZombieInRangeAndHurtsIt()
+    {
+        StartWithMoney();
+        Place("TeslaGun", 4, 3);
+        Movement zombie = SpawnZombie(new Vector3(11, 0, 9));
+        double health = zombie.DamageReceiver.health;
+        Step(1f);
+        Assert.True(zombie.DamageReceiver.health < health);
+        Assert.NotEmpty(Object.FindObjectsOfType<LightningBolt>());
+    }
+
+    [Fact]
+    public void TheSnareTrapOnThePathHoldsAndHurtsTheFirstZombieThenGoes()
+    {
+        StartWithMoney();
+        Properties trap = Place("SnareTrap", 3, 5);
+        Movement zombie = SpawnZombie(new Vector3(5, 0, 11));
+        double health = zombie.DamageReceiver.health;
+        Step(1.5f);
+        Assert.True(zombie.DamageReceiver.health < health);
+        Assert.False(zombie.enabled);
+        Step(3f);
+        Assert.True(zombie.enabled);
+        Assert.False(trap); Assert.DoesNotContain(log, l => l.Contains("xception"));
+    }
+
+    [Fact]
+    public void TheLaserGunBurnsAZombieInRange()
+    {
+        StartWithMoney();
+        Place("LaserGun", 4, 3);
+        Movement zombie = SpawnZombie(new Vector3(11, 0, 9));
+        double health = zombie.DamageReceiver.health;
+        Step(1.5f);
+        Assert.True(zombie.DamageReceiver.health < health);
+    }
+
+    [Fact]
+    public void TheHammerStrikesAZombieBesideIt()
+    {
+        StartWithMoney();
+        Place("Hammer", 4, 4);
+        Movement zombie = SpawnZombie(new Vector3(11, 0, 9));
+        double health = zombie.DamageReceiver.health;
+        Step(2f);
+        Assert.True(zombie.DamageReceiver.health < health);
+    }
+
+    [Fact]
+    public void TheGrenadeGunsShellHurtsEveryZombieWhereItBursts()
+    {
+        StartWithMoney();
+        Place("GrenadeGun", 4, 3);
+        Movement first = SpawnZombie(new Vector3(11, 0, 9));
+        Movement second = SpawnZombie(new Vector3(11, 0, 9.5f));
+        double health = first.DamageReceiver.health;
+        Step(1.5f);
+        Assert.True(first.DamageReceiver.health < health);
+        Assert.True(second.DamageReceiver.health < health);
+    }
+
+    [Fact]
+    public void TheFarmThrowsCoinsWhenAWaveEnds()
+    {
+        StartWithMoney();
+        Place("Farm", 4, 3);
+        AttackerSpawner.instance.waveFinished();
+        Step(2f);
+        Assert.Contains(Object.FindObjectsOfType<Collectable>(), c => c.gameObject.activeInHierarchy);
+    }
+}
