@@ -16,11 +16,11 @@ public static partial class Scenes
         list.transform.localPosition = new Vector3(0, -330, 10);
         list.At("Mover");
         UIScrollList scroll = list.With<UIScrollList>(l => l.viewableArea = new Vector2(600, 80));
-        scroll.sceneItems = Assets.GunNames.Where(n => n.EndsWith("_00")).Select((n, i) =>
+        scroll.sceneItems = Assets.GunNames.Where(n => n.EndsWith("_00") || !n.Contains('_')).Select((n, i) =>
         {
             GameObject item = list.At(n);
             item.transform.localPosition = new Vector3(-250 + 80 * i, 0, 0);
-            UIRadioBtnNoToggle b = item.Control<UIRadioBtnNoToggle>(n.Substring(0, n.Length - 3) + "Btn");
+            UIRadioBtnNoToggle b = item.Control<UIRadioBtnNoToggle>(n.Replace("_00", "") + "Btn");
             b.gameObject.layer = Layer("GUI");
             b.scriptWithMethodToInvoke = Turret(n);
             b.gameObject.Label("MoneyLabel");
@@ -55,6 +55,7 @@ public static partial class Scenes
         gui.At("MoneyIndicator/Group/Coins_PlusIcon").Anim("CoinsPlusPulse");
         gui.With<GuiMoneyIndicator>();
 
+        gui.At("AirStrikeDrag");
         gui.With<GuiBuyTurret>(b =>
         {
             b.ArrowTemplate = Engine.Prefab(() =>
@@ -244,6 +245,7 @@ public static partial class Scenes
         {
             a.AirStrikeHudPrefab = Hud("AirStrikeHud", "Counter/TimeCounter", "Counter/RocketCounter");
             a.HitLayer = 1 << Layer("Terrain");
+            a.Projectile = Rocket();
         });
         Build.Go("Freeze").With<GuiFreezeZombieGameplay>(f =>
         {
@@ -257,6 +259,7 @@ public static partial class Scenes
             e.crossHair = Engine.Prefab(() => new GameObject("CrossHair")).transform;
             e.ElectrifiedFX = Engine.Prefab(() => new GameObject("Electrified")).transform;
             e.HitLayer = 1 << Layer("Attackers");
+            e.LightningPrefab = Lightning().transform;
         });
     }
 

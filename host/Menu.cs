@@ -239,7 +239,10 @@ public static partial class Scenes
         GameObject upgrades = Panel(pm, "Upgrades");
         PanelButton(upgrades, "BackBtn", null, -400, -300, true);
         GameObject details = Panel(pm, "TowerInfo");
-        Panel(pm, "UpgradeLocked").Label("Text", "Play on to unlock this turret.");
+        GameObject locked = Build.Go("UpgradeLocked").Place(0, 0, 500);
+        locked.With<UIPanel>();
+        locked.Label("Text", "Play on to unlock this turret.");
+        Button<UIButton>(locked, "OkBtn", locked.GetComponent<UIPanel>(), "Dismiss", 0, -100);
         details.With<TurretDetailsDialog>(d =>
         {
             d.nameText = details.Label("Name");
@@ -257,7 +260,7 @@ public static partial class Scenes
                 b.At("icon");
                 b.Label("control_text", n);
                 b.With<TurretDetailsButton>();
-                Button<UIBtnChangePanel>(upgrades, n, null, null, -200 + 200 * i, 0);
+                Button<UIBtnChangePanel>(upgrades, n, null, null, -360 + 120 * i, 0);
                 return b.transform;
             }).ToArray();
         });

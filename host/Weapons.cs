@@ -8,6 +8,7 @@ public static partial class Scenes
     /// targeting, its own weapon script, and the upgrade to the next level where the pool has one.
     static Properties Turret(string name)
     {
+        if (name == "RocketStrike") return RocketStrike();
         string kind = name.Substring(0, name.LastIndexOf('_'));
         int level = int.Parse(name.Substring(name.LastIndexOf('_') + 1));
         string nextName = kind + "_" + (level + 1).ToString("00");
@@ -97,6 +98,38 @@ public static partial class Scenes
             t.With<UpgradeManager>(u => { u.nextLevel = next; u.SellFactor = 0.8f; });
             return t;
         }).GetComponent<Properties>();
+    }
+
+    /// The rocket strike: bought by a tap on the ground, where its first rocket lands; the player's
+    /// taps aim the rest (GuiAirStrikeGameplay).
+    static Properties RocketStrike()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject r = new GameObject("RocketStrike");
+            MonoBehaviour strike = ((MonoBehaviour)r.AddComponent("RocketStrike")).Set("amount", 5);
+            r.With<BuyOnDropProperties>(p =>
+            {
+                p.price = 150;
+                p.damage = 60;
+                p.placingType = PlacementType.Ref;
+                p.DragIcon = "AirStrikeDrag";
+                p.hudOwner = strike;
+            });
+            return r;
+        }).GetComponent<Properties>();
+    }
+
+    /// A rocket of the air strike: it flies from the launch point to its target and bursts there.
+    static Transform Rocket()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject r = new GameObject("Rocket");
+            r.With<RocketBehaviour>(b => b.TargetingCrosshair = Engine.Prefab(() => new GameObject("Crosshair")).transform);
+            r.With<Explosives>(e => { e.targetLayer = 1 << Layer("Attackers"); e.damage = 60; });
+            return r;
+        }).transform;
     }
 
     /// A gun that turns towards its target and fires its ammunition at it.

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,28 @@ public class MenuTests : GameTest
         Assert.True(dialog.turretsGroup.Find("GrenadeGun").gameObject.active);
         Assert.False(dialog.turretsGroup.Find("MachineGun").gameObject.active);
         Assert.Contains("[panel] PanelManager/TowerInfo brought in", log);
+    }
+
+    static bool Locked(string turret)
+    {
+        return GameObject.Find("Upgrades").transform.Find(turret + "/Locked").gameObject.active;
+    }
+
+    [Fact]
+    public void ATurretIsLockedOnTheUpgradesPageUntilALevelThatOffersItIsOpen()
+    {
+        StartIn("gameMenu");
+        Run("press UpgradesBtn", "press TeslaGun");
+        Assert.True(Locked("TeslaGun"));
+        Assert.False(Locked("MachineGun"));
+        Assert.Contains("[panel] UpgradeLocked brought in", log);
+
+        SessionManagerInterface.StoreData("Stars.level01", 3);
+        Application.LoadLevel("gameMenu");
+        Step(Frame * 2);
+        Run("press UpgradesBtn", "press TeslaGun");
+        Assert.False(Locked("TeslaGun"));
+        Assert.Equal("TeslaGun", Find<TurretDetailsDialog>("TowerInfo").turretsGroup.Cast<Transform>().Single(t => t.gameObject.active).name);
     }
 
     [Fact]

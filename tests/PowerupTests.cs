@@ -83,6 +83,23 @@ public class PowerupTests : GameTest
     }
 
     [Fact]
+    public void ElectrocuteZapsTheZombiesWhereThePlayerPressesUntilItsChargeRunsOut()
+    {
+        StartWithAZombie();
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Electrocute, 1, false);
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Electrocute);
+        Assert.True(GuiElectrocuteGameplay.Instance.MinigameRunning);
+
+        double health = zombie.DamageReceiver.health;
+        Vector3 screen = Camera.main.WorldToScreenPoint(zombie.transform.position);
+        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {1}", screen.x, screen.y));
+        Step(0.2f);
+        Assert.True(zombie.DamageReceiver.health < health);
+        Step(10f);
+        Assert.False(GuiElectrocuteGameplay.Instance.MinigameRunning);
+    }
+
+    [Fact]
     public void WithNonePowerupLeftItsShopSellsSomeForCredits()
     {
         StartWithAZombie();

@@ -94,4 +94,26 @@ public class WeaponTests : GameTest
         Step(2f);
         Assert.Contains(Object.FindObjectsOfType<Collectable>(), c => c.gameObject.activeInHierarchy);
     }
+
+    [Fact]
+    public void TheRocketStrikeLandsItsFirstRocketWhereItWasDroppedAndTheNextTapsAimTheRest()
+    {
+        StartWithMoney();
+        Movement zombie = SpawnZombie(new Vector3(5, 0, 11));
+        zombie.enabled = false;
+        zombie.DamageReceiver.health = 1000;
+        Vector3 at = Camera.main.WorldToScreenPoint(zombie.transform.position);
+        string tap = string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y);
+        Run("press RocketStrikeBtn", tap);
+        Step(6f);
+        Assert.True(GuiAirStrikeGameplay.Instance.MinigameRunning);
+        Assert.Equal(850, Player.instance.money);
+        double health = zombie.DamageReceiver.health;
+        Assert.True(health < 1000);
+
+        Run(tap);
+        Step(6f);
+        Assert.True(zombie.DamageReceiver.health < health);
+        Assert.Contains("[text] GuiCamera/AirStrikeHud(Clone)/Counter/RocketCounter: x3", log);
+    }
 }
