@@ -51,7 +51,7 @@ public static partial class Scenes
         GameObject campaignMenu = Panel(pm, "CampaignMenu");
         Button<UIButton>(campaignMenu, "LeaderboardsBtn", campaignMenu.At("LeaderboardsBtn").With<CrystalButton>(), "ShowLeaderboards", 300, -300);
         PanelButton(campaignMenu, "BackBtn", null, -400, -300, true);
-        UIScrollList campaigns = campaignMenu.At("Campaigns").With<UIScrollList>();
+        UIScrollList campaigns = campaignMenu.At("MapsScroll").With<UIScrollList>();
         GameObject item = campaigns.gameObject.At("Act1");
         GameObject page = item.At("Frame/Content");
         CampaignContentControl content = page.With<CampaignContentControl>(c => { c.pageIndex = 0; c.levelManager = act; c.levelOffset = 0; c.levelCount = 10; });
@@ -164,9 +164,11 @@ public static partial class Scenes
             l.LeaderboardsIds = new[] { "leaderboard.act1" };
             l.finishPrompt = act.At("FinishPrompt");
             l.finishPrompt.Label("Text");
+            Button<UIButton>(l.finishPrompt, "OkBtn", l.finishPrompt.With<HidePanel>(), "OnBack", 0, -100);
         });
         Button<UIButton>(act, "SurvivalBtn", levels, "OnTapSurvival", 300, 0);
         act.At("SurvivalBtn/Locked").With<MeshRenderer>();
+        act.At("SurvivalBtn/Locked").Anim("Unlock");
         for (int s = 0; s < 3; s++)
         {
             GameObject star = act.At("SurvivalBtn/Stars/Star" + s);
@@ -174,6 +176,8 @@ public static partial class Scenes
             star.With<MeshRenderer>();
         }
         levels.playIntroButton = Button<UIButton>(act, "PlayIntroBtn", levels, "OnPlayIntro", -300, 300);
+        // Saved hidden: the page fills itself, and shows the act's finish notice, when brought in.
+        act.SetActiveRecursively(false);
         return levels;
     }
 

@@ -56,4 +56,26 @@ public class OptionsTests : GameTest
         Assert.Equal(0, Stored("Stars.level01"));
         Assert.True(GameObject.Find("Level2").GetComponent<UIBtnLoadScene>().controlIsEnabled);
     }
+
+    [Fact]
+    public void WinningTheActsLastLevelShowsTheNoticeThatThenUnlocksSurvival()
+    {
+        StartIn("gameMenu");
+        SessionManagerInterface.StoreData("SkipIntro", 1);
+        Run("press PlayBtn", "press CampaignBtn");
+        UIButton survival = GameObject.Find("SurvivalBtn").GetComponent<UIButton>();
+        Assert.False(survival.controlIsEnabled);
+
+        foreach (string level in Assets.Campaign) SessionManagerInterface.StoreData("Stars." + level, 2);
+        SessionManager.instance.wonLevel = "level03";
+        Application.LoadLevel("gameMenu");
+        Run("wait 0.1", "press PlayBtn", "press CampaignBtn");
+        survival = GameObject.Find("SurvivalBtn").GetComponent<UIButton>();
+        Assert.False(survival.controlIsEnabled);
+        Assert.Contains("[text] PanelManager/Act1/FinishPrompt/Text: The farm is safe. Survival is open!", log);
+
+        Run("press OkBtn", "wait 3");
+        Assert.True(survival.controlIsEnabled);
+        Assert.False(UIManager.instance.blockInput);
+    }
 }
