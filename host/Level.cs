@@ -93,17 +93,44 @@ public static partial class Scenes
         Minigames(gui);
         Build.Go("TutorialManager").With<GuiTutorialManager>(t =>
         {
-            t.TutorialIconDialog = Engine.Prefab(() =>
-            {
-                GameObject d = new GameObject("TutorialDialogIcon");
-                d.Label("Label");
-                d.Label("LabelLong");
-                d.With<GuiTutorialDialog>();
-                d.With<RealTimeAnimation>();
-                d.Anim("Show", "Hide");
-                return d;
-            }).transform;
+            t.TutorialIconDialog = TutorialDialog();
+            t.electroPowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Electrocute: press where the zombies walk and drag the storm after them." };
+            t.freezePowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Freeze: tap a zombie to lock it in ice." };
+            t.heroPowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Heroism: your towers fire harder and faster for a while." };
+            t.slowPowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Slow: every zombie walks slower for a while." };
+            t.teleportPowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Teleport: the zombies are thrown back along their path." };
+            // The level that brings in the tesla gun opens with a hint on it.
+            if (info.LevelName == "level02")
+                t.CustomSequence = new[] { new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "The tesla gun zaps several zombies at once.", IconToDisplay = GuiTutorialManager.CustomTutorialPhase.EIcon.Tesla } };
         });
+    }
+
+    /// The guide's dialog: typed text, an icon per turret kind, and the button that closes it.
+    static Transform TutorialDialog()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject d = new GameObject("TutorialDialogIcon");
+            d.transform.position = new Vector3(1000, 100, 1010);
+            d.With<BoxCollider>(b => b.size = new Vector3(600, 200, 1)).gameObject.layer = Layer("GUI");
+            d.Label("Label");
+            d.Label("LabelLong");
+            d.At("Tesla_icon").With<PackedSprite>();
+            d.At("Tesla_icon").With<ActivableElement>();
+            UIButton3D button = d.Control<UIButton3D>("TutorialButton");
+            button.gameObject.layer = Layer("GUI");
+            Animation anim = d.Anim("Show", "Hide", "TutorialDialogIdle");
+            d.With<RealTimeAnimation>();
+            d.With<GuiTutorialDialog>(g =>
+            {
+                g.m_Button = button;
+                g.TapText = d.At("TapText").transform;
+                g.ShowAnim = anim.clips[0];
+                g.HideAnim = anim.clips[1];
+                g.MumblingSounds = new[] { new AudioClip { name = "mumble" } };
+            });
+            return d;
+        }).transform;
     }
 
     /// A path of waypoints through the points, each linked to the next; the first one is returned.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The level's pause menu: resume, restart and quit.
+/// The level's pause menu: resume, restart and quit; and the guide's hint that holds the level.
 /// </summary>
 public class PauseTests : GameTest
 {
@@ -31,5 +31,19 @@ public class PauseTests : GameTest
 
         Run("press OptionsBtn", "press Quit", "press Yes", "wait 0.1");
         Assert.Equal("gameMenu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void TheGuidesHintHoldsTheLevelUntilItsButtonIsPressed()
+    {
+        StartIn("level02");
+        Run("wait 2");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains(log, l => l.EndsWith("TutorialDialogIcon(Clone)/Label: The tesla gun zaps several zombies at once."));
+
+        Run("press TutorialButton", "wait 2");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(GuiTutorialManager.Instance.CustomSequenceFinished);
+        Assert.False(GameObject.Find("TutorialDialogIcon(Clone)"));
     }
 }

@@ -12,6 +12,8 @@ public class PowerupTests : GameTest
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
+        foreach (string power in new[] { "Electrocute", "Freeze", "Heroism", "SlowAll", "Teleport" })
+            PlayerPrefs.SetInt(power + "Explained", 1);
         zombie = SpawnZombie();
         zombie.DamageReceiver.health = 1000;
         Step(2f);
@@ -31,6 +33,25 @@ public class PowerupTests : GameTest
         Assert.Equal(turret.reloadTime * 0.5f, turret.getReloadTime(), 3);
         Step(6.5f);
         Assert.Equal(damage, turret.getDamage(), 3);
+    }
+
+    [Fact]
+    public void APowersFirstUseEverIsExplainedWhileTheLevelWaits()
+    {
+        StartIn("level01");
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Heroism, 2, false);
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Heroism);
+        Run("wait 3");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("[text] TutorialDialogIcon(Clone)/LabelLong: Heroism: your towers fire harder and faster for a while.", log);
+
+        Run("press TutorialButton", "wait 7");
+        Assert.Equal(1f, Time.timeScale);
+        log.Clear();
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Heroism);
+        Run("wait 1");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain(log, l => l.Contains("TutorialDialogIcon(Clone) shown"));
     }
 
     [Fact]
