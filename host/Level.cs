@@ -168,6 +168,7 @@ public static partial class Scenes
                 d.Set("healthBar", HealthBarPrefab());
             });
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
+            z.With<CollectableDropper>(c => { c.probability = 0.02f; c.items = new[] { Heart() }; });
             z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
             z.With<Recycling>(r => r.destroyOnLoad = true);
             return z.With<Movement>(m => { m.maxSpeed = speed; m.healthPenalty = 1; }).gameObject;
@@ -205,6 +206,20 @@ public static partial class Scenes
             });
             return c;
         });
+    }
+
+    /// A heart that a killed zombie may drop: picked up, it gives the survivors one health back.
+    static Collectable Heart()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject h = new GameObject("Heart");
+            h.layer = Layer("Collectables");
+            h.At("Group").With<MeshRenderer>();
+            h.With<SphereCollider>(s => s.radius = 0.8f);
+            h.With<CollectableHealth>(c => c.amount = 1);
+            return h.With<Collectable>(k => { k.floatingText = FloatingText(); k.timeOut = 10; }).gameObject;
+        }).GetComponent<Collectable>();
     }
 
     /// The survival level's endless waves, from the ground and the flying path.

@@ -27,4 +27,23 @@ public class CollectTests : GameTest
         Assert.Equal(money + 5, Player.instance.money);
         Assert.False(coin.gameObject.active);
     }
+
+    [Fact]
+    public void AZombieMayDropAHeartThatGivesTheSurvivorsHealthWhenPickedUp()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        CollectionManager.instance.collectables[0].probability = 0;
+        Movement zombie = SpawnZombie();
+        zombie.GetComponent<CollectableDropper>().probability = 1;
+        Step(2f);
+        Player.instance.health = 5;
+        zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        Step(1f);
+
+        Vector3 at = Camera.main.WorldToScreenPoint(GameObject.Find("Heart").transform.position);
+        Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", at.x - 5, at.y, at.x + 5, at.y), "wait 0.1");
+        Assert.Equal(6, Player.instance.health);
+        Assert.Null(GameObject.Find("Heart"));
+    }
 }

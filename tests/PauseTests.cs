@@ -7,10 +7,10 @@ using Xunit;
 public class PauseTests : GameTest
 {
     [Fact]
-    public void ThePauseMenuStopsTimeAndResumeStartsItAgain()
+    public void TheBackKeyOpensThePauseMenuWhichStopsTimeUntilResume()
     {
         StartIn("level01");
-        Run("press OptionsBtn");
+        Run("key Escape");
         Assert.Equal(0f, Time.timeScale);
         Assert.NotNull(GameObject.Find("PauseMenu(Clone)"));
 
