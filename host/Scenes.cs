@@ -36,14 +36,7 @@ public static partial class Scenes
         facebook.With<Facebook>(f => f.apiUrl = serverUrl);
         facebook.With<DontDestroyOnLoad>();
         Build.Go("AudioManager").With<AudioManager>();
-        Build.Go("Loader").With<Loader>(l =>
-        {
-            l.url = "bundle.unity3d";
-            l.loadLevel = "gameMenu";
-            l.logo = new Texture2D(256, 128);
-            l.guiSkin = ScriptableObject.CreateInstance<GUISkin>();
-        });
-        Camera("Main Camera", 0).Tagged("MainCamera");
+        Loader();
     }
 
     /// The objects that live across scenes, and the loader that hands over to the menu.
@@ -73,6 +66,12 @@ public static partial class Scenes
         });
         achievements.With<DontDestroyOnLoad>();
 
+        Loader();
+    }
+
+    /// The loader that opens the menu, and the first scene's camera.
+    static void Loader()
+    {
         Build.Go("Loader").With<Loader>(l =>
         {
             l.url = "bundle.unity3d";
