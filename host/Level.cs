@@ -39,6 +39,7 @@ public static partial class Scenes
 
         WayPoint start = Path("Ground", PathPoints, 0.8f).Tagged("StartGround").GetComponent<WayPoint>();
         WayPoint flyingStart = Path("Flying", new[] { new Vector3(-2, 3, 15), new Vector3(26, 3, 5) }, 0).Tagged("StartFlying").GetComponent<WayPoint>();
+        Build.Go("PathHelper").With<PathHelperGenerator>(p => p.HelperArrow = Engine.Prefab(() => new GameObject("PathArrow").With<PathHelperArrow>().gameObject).transform);
         Build.Go("Gate").Tagged("Gate").Place(PathPoints[PathPoints.Length - 1].x, 0, PathPoints[PathPoints.Length - 1].z);
 
         Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);

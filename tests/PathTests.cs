@@ -9,6 +9,17 @@ using Xunit;
 public class PathTests : GameTest
 {
     [Fact]
+    public void ArrowsPointAlongThePathAndFlagItsTurns()
+    {
+        StartIn("level01");
+        PathHelperArrow[] arrows = UnityEngine.Object.FindObjectsOfType<PathHelperArrow>();
+        // An arrow on every other tile of the path; the bend into the last leg is a left turn.
+        Assert.Equal(8, arrows.Length);
+        Assert.Equal(Grid.instance.toWorldPos(5, 2), System.Linq.Enumerable.Single(arrows, a => a.TurnLeft).transform.position);
+        Assert.DoesNotContain(arrows, a => a.TurnRight);
+    }
+
+    [Fact]
     public void AZombieWalksThePathToTheGoalAndTheSurvivorsLoseHealth()
     {
         StartIn("level01");
