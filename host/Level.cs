@@ -39,8 +39,22 @@ public static partial class Scenes
 
         WayPoint start = Path("Ground", PathPoints, 0.8f).Tagged("StartGround").GetComponent<WayPoint>();
         WayPoint flyingStart = Path("Flying", new[] { new Vector3(-2, 3, 15), new Vector3(26, 3, 5) }, 0).Tagged("StartFlying").GetComponent<WayPoint>();
-        Build.Go("PathHelper").With<PathHelperGenerator>(p => p.HelperArrow = Engine.Prefab(() => new GameObject("PathArrow").With<PathHelperArrow>().gameObject).transform);
-        Build.Go("Gate").Tagged("Gate").Place(PathPoints[PathPoints.Length - 1].x, 0, PathPoints[PathPoints.Length - 1].z);
+        // The path's arrows show while the level's intro plays.
+        controller.With<PathHelperGenerator>(p =>
+        {
+            p.HelperArrow = Engine.Prefab(() => new GameObject("PathArrow").With<PathHelperArrow>().gameObject).transform;
+            p.enabled = false;
+        });
+        GameObject gate = Build.Go("Gate").Tagged("Gate").Place(PathPoints[PathPoints.Length - 1].x, 0, PathPoints[PathPoints.Length - 1].z);
+        gate.Anim("reveal");
+        gate.With<RevealAnimator>();
+        if (info.LevelName == "level02")
+        {
+            GameObject intro = Build.Go("IntroAnim").Place(-2, 15, 4);
+            intro.With<Camera>(c => { c.depth = 1; c.enabled = false; });
+            intro.Anim("flyover").playAutomatically = true;
+            intro.With<IntroControl>();
+        }
 
         Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);
         Movement bat = Zombie("Bat", "Airborne", 20, 3);

@@ -9,14 +9,23 @@ using Xunit;
 public class PathTests : GameTest
 {
     [Fact]
-    public void ArrowsPointAlongThePathAndFlagItsTurns()
+    public void TheLevelsIntroShowsThePathsArrowsAndHoldsTheZombiesAndInputUntilItEnds()
     {
-        StartIn("level01");
+        StartIn("level02");
         PathHelperArrow[] arrows = UnityEngine.Object.FindObjectsOfType<PathHelperArrow>();
         // An arrow on every other tile of the path; the bend into the last leg is a left turn.
         Assert.Equal(8, arrows.Length);
         Assert.Equal(Grid.instance.toWorldPos(5, 2), System.Linq.Enumerable.Single(arrows, a => a.TurnLeft).transform.position);
         Assert.DoesNotContain(arrows, a => a.TurnRight);
+        Assert.True(UIManager.instance.blockInput);
+        Assert.False(AttackerSpawner.instance.enabled);
+
+        Run("wait 2");
+        Assert.Null(GameObject.Find("IntroAnim"));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<PathHelperArrow>());
+        Assert.False(UIManager.instance.blockInput);
+        Assert.True(AttackerSpawner.instance.enabled);
+        Assert.True(GameObject.Find("Gate").GetComponent<RevealAnimator>().m_Revealing);
     }
 
     [Fact]

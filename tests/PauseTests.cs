@@ -37,7 +37,7 @@ public class PauseTests : GameTest
     public void TheGuidesHintHoldsTheLevelUntilItsButtonIsPressed()
     {
         StartIn("level02");
-        Run("wait 2");
+        Run("wait 4");
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains(log, l => l.EndsWith("TutorialDialogIcon(Clone)/Label: The tesla gun zaps several zombies at once."));
 
