@@ -54,6 +54,17 @@ public static partial class Scenes
         gui.At("MoneyIndicator/Group/HealthIcon").Anim("HealthIconPulse");
         gui.At("MoneyIndicator/Group/Coins_PlusIcon").Anim("CoinsPlusPulse");
         gui.With<GuiMoneyIndicator>();
+        IngameTransactionPanel transactions = TransactionShop();
+        foreach (string icon in new[] { "Coins_PlusIcon", "HealthIcon" })
+        {
+            GameObject plus = gui.At("MoneyIndicator/Group/" + icon);
+            BuyButton buy = plus.With<BuyButton>(b =>
+            {
+                b.TransactionPanel = transactions;
+                b.TransactionType = icon == "HealthIcon" ? IngameTransactionPanel.ETransaction.BuyHearts : IngameTransactionPanel.ETransaction.BuyCoins;
+            });
+            gui.Control<UIButton>("MoneyIndicator/Group/" + icon, buy, "OnTap").gameObject.layer = Layer("GUI");
+        }
 
         gui.At("AirStrikeDrag");
         gui.With<GuiBuyTurret>(b =>
@@ -163,6 +174,42 @@ public static partial class Scenes
             });
             return p;
         }).GetComponent<PowerupInfoPanel>();
+    }
+
+    /// The panel that sells coins or survivors for credits during a level.
+    static IngameTransactionPanel TransactionShop()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject p = new GameObject("TransactionPanel");
+            p.transform.position = new Vector3(1000, 80, 1000);
+            return p.With<IngameTransactionPanel>(t =>
+            {
+                t.Header = p.Label("Header");
+                t.Description = p.Label("Description");
+                t.PlayerBallance = p.Label("Balance");
+                t.BuyButtons = Enumerable.Range(0, 3).Select(i =>
+                {
+                    UIButton b = p.Control<UIButton>("Offer" + i);
+                    b.gameObject.layer = Layer("GUI");
+                    b.transform.localPosition = new Vector3(-100 + 100 * i, 0, 0);
+                    b.spriteText = b.gameObject.Label("control_text");
+                    b.gameObject.Label("CreditsCost");
+                    return b;
+                }).ToArray();
+                t.BackButton = p.Control<UIButton>("CloseBtn");
+                t.BackButton.gameObject.layer = Layer("GUI");
+                t.BackButton.transform.localPosition = new Vector3(0, -100, 0);
+                t.IconsList = new[] { p.At("Icons/Coins").transform, p.At("Icons/Heart").transform };
+                t.CoinsCost = new[] { Offer(5, 100), Offer(10, 250), Offer(20, 600) };
+                t.HearsCost = new[] { Offer(5, 1), Offer(10, 3), Offer(20, 7) };
+            }).gameObject;
+        }).GetComponent<IngameTransactionPanel>();
+    }
+
+    static IngameTransactionPanel.Offer Offer(int cost, int quantity)
+    {
+        return new IngameTransactionPanel.Offer { cost = cost, quantity = quantity };
     }
 
     static Recycling FloatingText()

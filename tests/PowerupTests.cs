@@ -134,4 +134,22 @@ public class PowerupTests : GameTest
         Assert.Equal(credits - 9, SessionManager.instance.getCredits());
         Assert.Equal(9, GuiPowerupsManager.Instance.RefundPowerups());
     }
+
+    [Fact]
+    public void TheMoneyShopSellsCoinsForCreditsWhileTheLevelWaits()
+    {
+        StartIn("level01");
+        SessionManager.instance.addCredits(12);
+        int money = Player.instance.money;
+        Run("press Coins_PlusIcon");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("[text] TransactionPanel(Clone)/Offer2/CreditsCost: 20", log);
+        Assert.False(GameObject.Find("Offer2").GetComponent<UIButton>().controlIsEnabled);
+
+        Run("press Offer1", "wait 3");
+        Assert.Equal(money + 250, Player.instance.money);
+        Assert.Equal(2, SessionManager.instance.getCredits());
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Contains(log, l => l.StartsWith("[analytics] purchaseCoins"));
+    }
 }
