@@ -64,6 +64,7 @@ public static partial class Scenes
                 b.TransactionType = icon == "HealthIcon" ? IngameTransactionPanel.ETransaction.BuyHearts : IngameTransactionPanel.ETransaction.BuyCoins;
             });
             gui.Control<UIButton>("MoneyIndicator/Group/" + icon, buy, "OnTap").gameObject.layer = Layer("GUI");
+            plus.transform.localPosition = new Vector3(icon == "HealthIcon" ? 300 : 420, 330, 10);
         }
 
         gui.At("AirStrikeDrag");
