@@ -88,7 +88,7 @@ public static partial class Scenes
         }).gameObject.With<PlaceTurret>();
         Build.Go("PointerManager").With<PointerManager>();
         Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
-        CoinPrefab = Coin().GetComponent<Collectable>();
+        CoinPrefab = Coin();
         Build.Go("CollectionManager").With<CollectionManager>(c =>
             c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } });
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
@@ -204,36 +204,34 @@ public static partial class Scenes
     static Collectable CoinPrefab;
 
     /// A coin a killed zombie may drop: it falls, lands, and pays when the player picks it up.
-    static GameObject Coin()
+    static Collectable Coin()
     {
-        return Engine.Prefab(() =>
-        {
-            GameObject c = new GameObject("Coin");
-            c.layer = Layer("Collectables");
-            c.At("Group").With<MeshRenderer>();
-            c.With<SphereCollider>(s => s.radius = 0.8f);
-            c.With<Recycling>(r => r.destroyOnLoad = true);
-            c.With<Collectable>(k =>
-            {
-                k.cashAmount = 5;
-                k.floatingText = FloatingText();
-                k.timeOut = 10;
-            });
-            return c;
-        });
+        return Pickup("Coin", 5, c => c.With<Recycling>(r => r.destroyOnLoad = true));
     }
 
     /// A heart that a killed zombie may drop: picked up, it gives the survivors one health back.
     static Collectable Heart()
     {
+        return Pickup("Heart", 0, h => h.With<CollectableHealth>(c => c.amount = 1));
+    }
+
+    /// A pickup that falls where a zombie died and is collected by a swipe over it; kind adds what
+    /// the pickup is.
+    static Collectable Pickup(string name, int cash, Action<GameObject> kind)
+    {
         return Engine.Prefab(() =>
         {
-            GameObject h = new GameObject("Heart");
-            h.layer = Layer("Collectables");
-            h.At("Group").With<MeshRenderer>();
-            h.With<SphereCollider>(s => s.radius = 0.8f);
-            h.With<CollectableHealth>(c => c.amount = 1);
-            return h.With<Collectable>(k => { k.floatingText = FloatingText(); k.timeOut = 10; }).gameObject;
+            GameObject c = new GameObject(name);
+            c.layer = Layer("Collectables");
+            c.At("Group").With<MeshRenderer>();
+            c.With<SphereCollider>(s => s.radius = 0.8f);
+            kind(c);
+            return c.With<Collectable>(k =>
+            {
+                k.cashAmount = cash;
+                k.floatingText = FloatingText();
+                k.timeOut = 10;
+            }).gameObject;
         }).GetComponent<Collectable>();
     }
 

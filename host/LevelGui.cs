@@ -150,15 +150,7 @@ public static partial class Scenes
             GameObject p = new GameObject("PowerupInfoPanel");
             p.transform.position = new Vector3(1000, 80, 1000);
             p.With<UIPanel>();
-            UIButton Buy(string name, float x)
-            {
-                UIButton b = p.Control<UIButton>(name);
-                b.gameObject.layer = Layer("GUI");
-                b.transform.localPosition = new Vector3(x, 0, 0);
-                b.spriteText = b.gameObject.Label("control_text");
-                b.gameObject.Label("CreditsCost");
-                return b;
-            }
+            UIButton Buy(string name, float x) { return ShopButton(p, name, x); }
             p.With<PowerupInfoPanel>(i =>
             {
                 i.Header = p.Label("Header");
@@ -189,15 +181,7 @@ public static partial class Scenes
                 t.Header = p.Label("Header");
                 t.Description = p.Label("Description");
                 t.PlayerBallance = p.Label("Balance");
-                t.BuyButtons = Enumerable.Range(0, 3).Select(i =>
-                {
-                    UIButton b = p.Control<UIButton>("Offer" + i);
-                    b.gameObject.layer = Layer("GUI");
-                    b.transform.localPosition = new Vector3(-100 + 100 * i, 0, 0);
-                    b.spriteText = b.gameObject.Label("control_text");
-                    b.gameObject.Label("CreditsCost");
-                    return b;
-                }).ToArray();
+                t.BuyButtons = Enumerable.Range(0, 3).Select(i => ShopButton(p, "Offer" + i, -100 + 100 * i)).ToArray();
                 t.BackButton = p.Control<UIButton>("CloseBtn");
                 t.BackButton.gameObject.layer = Layer("GUI");
                 t.BackButton.transform.localPosition = new Vector3(0, -100, 0);
@@ -206,6 +190,17 @@ public static partial class Scenes
                 t.HearsCost = new[] { Offer(5, 1), Offer(10, 3), Offer(20, 7) };
             }).gameObject;
         }).GetComponent<IngameTransactionPanel>();
+    }
+
+    /// A buy button of a shop panel, with its text and its price in credits.
+    static UIButton ShopButton(GameObject panel, string name, float x)
+    {
+        UIButton b = panel.Control<UIButton>(name);
+        b.gameObject.layer = Layer("GUI");
+        b.transform.localPosition = new Vector3(x, 0, 0);
+        b.spriteText = b.gameObject.Label("control_text");
+        b.gameObject.Label("CreditsCost");
+        return b;
     }
 
     static IngameTransactionPanel.Offer Offer(int cost, int quantity)
