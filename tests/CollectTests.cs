@@ -7,6 +7,13 @@ using Xunit;
 /// </summary>
 public class CollectTests : GameTest
 {
+    /// A short swipe across a point of the level, where the main camera shows it.
+    static string SwipeOver(Vector3 world)
+    {
+        Vector3 at = Camera.main.WorldToScreenPoint(world);
+        return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", at.x - 5, at.y, at.x + 5, at.y);
+    }
+
     [Fact]
     public void AKilledZombieDropsACoinThatASwipeOverItPicksUp()
     {
@@ -22,8 +29,7 @@ public class CollectTests : GameTest
         Assert.True(coin.collider.enabled);
 
         int money = Player.instance.money;
-        Vector3 at = Camera.main.WorldToScreenPoint(coin.transform.position);
-        Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", at.x - 5, at.y, at.x + 5, at.y));
+        Run(SwipeOver(coin.transform.position));
         Assert.Equal(money + 5, Player.instance.money);
         Assert.False(coin.gameObject.active);
     }
@@ -41,8 +47,7 @@ public class CollectTests : GameTest
         zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
         Step(1f);
 
-        Vector3 at = Camera.main.WorldToScreenPoint(GameObject.Find("Heart").transform.position);
-        Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", at.x - 5, at.y, at.x + 5, at.y), "wait 0.1");
+        Run(SwipeOver(GameObject.Find("Heart").transform.position), "wait 0.1");
         Assert.Equal(6, Player.instance.health);
         Assert.Null(GameObject.Find("Heart"));
     }

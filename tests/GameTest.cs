@@ -82,6 +82,20 @@ public abstract class GameTest : IDisposable
         foreach (string c in commands) host.Execute(c);
     }
 
+    /// The input script's tap on a point of the level, where the main camera shows it.
+    protected static string TapAt(Vector3 world)
+    {
+        Vector3 at = Camera.main.WorldToScreenPoint(world);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y);
+    }
+
+    /// A turret or trap of the shop bar, bought and placed on a cell of the grid as a player does.
+    protected Properties Place(string kind, int col, int row)
+    {
+        Run("press " + kind + "Btn", TapAt(Grid.instance.toWorldPos(col, row)));
+        return UnityEngine.Object.FindObjectsOfType<Properties>().Single(p => p.name.StartsWith(kind + "_"));
+    }
+
     protected static T Find<T>(string name) where T : Component
     {
         return GameObject.Find(name).GetComponent<T>();

@@ -94,8 +94,7 @@ public class PowerupTests : GameTest
         GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Freeze);
         Assert.True(GuiFreezeZombieGameplay.Instance.MinigameRunning);
 
-        Vector3 screen = Camera.main.WorldToScreenPoint(Geometry.GetCenter(zombie.gameObject));
-        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", screen.x, screen.y));
+        Run(TapAt(Geometry.GetCenter(zombie.gameObject)));
         Step(0.5f);
         Assert.True(zombie.isFrozen());
         Vector3 at = zombie.transform.position;

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -7,29 +6,17 @@ using Xunit;
 /// </summary>
 public class TowerTests : GameTest
 {
-    Properties PlaceMachineGun()
-    {
-        Vector3 cell = Camera.main.WorldToScreenPoint(Grid.instance.toWorldPos(4, 3));
-        Run("press MachineGunBtn", Tap(cell));
-        return GameObject.FindGameObjectWithTag("Defender").GetComponent<Properties>();
-    }
-
-    static string Tap(Vector3 screen)
-    {
-        return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", screen.x, screen.y);
-    }
-
     [Fact]
     public void ATappedTurretIsSelectedAndItsUpgradeReplacesItForThePriceDifference()
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
         Player.instance.money = 500;
-        Properties turret = PlaceMachineGun();
+        Properties turret = Place("MachineGun", 4, 3);
         Assert.Equal("MachineGun_00(Clone)", turret.name);
         Assert.Equal(420, Player.instance.money);
 
-        Run(Tap(Camera.main.WorldToScreenPoint(turret.transform.position + new Vector3(0, 0.5f, 0))));
+        Run(TapAt(turret.transform.position + new Vector3(0, 0.5f, 0)));
         Assert.Same(turret, GuiTowerSelection.Instance.SelectedTurret);
         int upgrade = turret.GetComponent<UpgradeManager>().getUpgradePrice();
         Assert.Equal(60, upgrade);
@@ -47,9 +34,9 @@ public class TowerTests : GameTest
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
-        Properties turret = PlaceMachineGun();
+        Properties turret = Place("MachineGun", 4, 3);
         int money = Player.instance.money;
-        Run(Tap(Camera.main.WorldToScreenPoint(turret.transform.position + new Vector3(0, 0.5f, 0))), "press SellButton");
+        Run(TapAt(turret.transform.position + new Vector3(0, 0.5f, 0)), "press SellButton");
         Assert.True(turret);
 
         Run("press YesBtn");

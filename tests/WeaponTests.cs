@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,13 +8,6 @@ using Xunit;
 /// </summary>
 public class WeaponTests : GameTest
 {
-    Properties Place(string kind, int col, int row)
-    {
-        Vector3 cell = Camera.main.WorldToScreenPoint(Grid.instance.toWorldPos(col, row));
-        Run("press " + kind + "Btn", string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", cell.x, cell.y));
-        return Object.FindObjectsOfType<Properties>().Single(p => p.name.StartsWith(kind + "_"));
-    }
-
     void StartWithMoney()
     {
         StartIn("level03");
@@ -98,8 +90,7 @@ public class WeaponTests : GameTest
         Movement zombie = SpawnZombie(new Vector3(5, 0, 11));
         zombie.enabled = false;
         zombie.DamageReceiver.health = 1000;
-        Vector3 at = Camera.main.WorldToScreenPoint(zombie.transform.position);
-        string tap = string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y);
+        string tap = TapAt(zombie.transform.position);
         Run("press RocketStrikeBtn", tap);
         Step(6f);
         Assert.True(GuiAirStrikeGameplay.Instance.MinigameRunning);
