@@ -167,12 +167,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Component c in components.ToList())
-                if (c is MonoBehaviour mb && !mb.destroyed)
-                    received |= Engine.Message(mb, methodName, value, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            Deliver("SendMessage", new[] { this }, methodName, value, options);
         }
 
         public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -181,14 +176,7 @@ namespace UnityEngine
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
-            bool received = false;
-            foreach (Transform t in m_Transform.Subtree().ToList())
-                if (t.gameObject.activeInHierarchy)
-                    foreach (Component c in t.gameObject.components.ToList())
-                        if (c is MonoBehaviour mb && !mb.destroyed)
-                            received |= Engine.Message(mb, methodName, parameter, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            Deliver("BroadcastMessage", m_Transform.Subtree().ToList().Where(t => t.gameObject.activeInHierarchy).Select(t => t.gameObject), methodName, parameter, options);
         }
 
         public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -197,13 +185,24 @@ namespace UnityEngine
 
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
+            Deliver("SendMessageUpwards", Ancestors(), methodName, value, options);
+        }
+
+        IEnumerable<GameObject> Ancestors()
+        {
+            for (Transform t = m_Transform; t != null; t = t.parent) yield return t.gameObject;
+        }
+
+        /// Calls the method on every live script of the objects, in turn; with RequireReceiver, no receiver is an error.
+        static void Deliver(string kind, IEnumerable<GameObject> objects, string methodName, object value, SendMessageOptions options)
+        {
             bool received = false;
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.components.ToList())
+            foreach (GameObject go in objects)
+                foreach (Component c in go.components.ToList())
                     if (c is MonoBehaviour mb && !mb.destroyed)
                         received |= Engine.Message(mb, methodName, value, true);
             if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+                Debug.LogError(kind + " " + methodName + " has no receiver!");
         }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
