@@ -92,6 +92,7 @@ public static partial class Scenes
         Build.Go("CollectionManager").With<CollectionManager>(c =>
             c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } });
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
+        Build.Go("ObstackleIndicator").With<ObstackleIndicator>(o => o.indicator = Engine.Prefab(() => new GameObject("TargetArrow").With<MeshRenderer>().gameObject));
 
         GameObject control = Build.Go("GameControl");
         GameObject gui = Gui(control.transform);
@@ -183,6 +184,7 @@ public static partial class Scenes
                 d.Set("healthBar", HealthBarPrefab());
             });
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
+            z.With<ForceTarget>(f => f.arrowOffset = new Vector3(0, 2, 0));
             z.With<CollectableDropper>(c => { c.probability = 0.02f; c.items = new[] { Heart() }; });
             z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
             z.With<Recycling>(r => r.destroyOnLoad = true);

@@ -86,15 +86,18 @@ public static partial class Scenes
         gui.With<GuiTowerSelection>(t =>
         {
             t.ContextMenuPrefab = ContextMenu();
+            t.FloatingText = FloatingText();
             t.RangeIndicatorDummy = Engine.Prefab(() =>
             {
                 GameObject r = new GameObject("RangeIndicator");
                 r.Anim("RangeShow", "RangeHide");
                 r.With<RealTimeAnimation>();
                 r.With<MeshRenderer>();
+                r.With<RangeIndicatorBehaviour>();
                 return r;
             }).transform;
-            t.selectableLayers = 1 << Layer("Defenders");
+            // Turrets are selected; a tapped attacker becomes the turrets' forced target.
+            t.selectableLayers = 1 << Layer("Defenders") | 1 << Layer("Attackers") | 1 << Layer("Airborne");
             t.screenMargins = new RectOffset(10, 10, 10, 10);
             t.switchMargins = new RectOffset(50, 50, 50, 50);
         });

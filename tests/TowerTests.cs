@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,12 +18,18 @@ public class TowerTests : GameTest
         Assert.Equal("MachineGun_00(Clone)", turret.name);
         Assert.Equal(420, Player.instance.money);
 
+        Player.instance.money = 50;
+        Step(1f);
         Run(TapAt(turret.transform.position + new Vector3(0, 0.5f, 0)));
         Assert.Same(turret, GuiTowerSelection.Instance.SelectedTurret);
-        int upgrade = turret.GetComponent<UpgradeManager>().getUpgradePrice();
-        Assert.Equal(60, upgrade);
-
+        Assert.Contains("[text] TowerContextMenu(Clone)/TowerContextMenuTop/UpgradeButton/UpgradeCostLabel: 60", log);
+        Assert.Contains("[text] TowerContextMenu(Clone)/TowerContextMenuTop/UpgradeButton/Level: Level 1", log);
         Run("press UpgradeButton");
+        Assert.True(turret);
+        Assert.Equal(50, Player.instance.money);
+
+        Player.instance.addMoney(370);
+        Run("wait 0.1", "press UpgradeButton");
         Properties upgraded = GameObject.FindGameObjectWithTag("Defender").GetComponent<Properties>();
         Assert.Equal("MachineGun_01(Clone)", upgraded.name);
         Assert.Equal(420 - 60, Player.instance.money);
@@ -43,5 +51,29 @@ public class TowerTests : GameTest
         Assert.False(turret);
         Assert.Equal(money + 60, Player.instance.money);
         Assert.True(Grid.instance.canPlace(4, 3, PlacementType.Attack));
+    }
+
+    [Fact]
+    public void ATappedZombieBecomesTheTargetOfEveryTurretInRangeUntilItDies()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Properties turret = Place("MachineGun", 4, 3);
+        List<Transform> targets = new List<Transform>();
+        turret.GetComponent<Targeting>().AddTargetListener(targets.Add);
+        Time.timeScale = 0;
+        Movement first = SpawnZombie(new Vector3(11, 0, 8));
+        Movement second = SpawnZombie(new Vector3(11, 0, 7));
+        Step(Frame);
+        Transform other = targets.Last() == first.transform ? second.transform : first.transform;
+
+        Run(TapAt(other.position + new Vector3(0, 0.9f, 0)));
+        Assert.Same(other, ForceTarget.forcedTarget);
+        Assert.Null(GuiTowerSelection.Instance.SelectedTurret);
+        Assert.Same(other, targets.Last());
+
+        other.SendMessage("applyPierce", new DamageInfo(float.PositiveInfinity));
+        Step(Frame);
+        Assert.NotSame(other, targets.Last());
     }
 }

@@ -84,15 +84,18 @@ public class Targeting : MonoBehaviour
     {
         bool hadTargets = inRange.Count > 0;
         inRange = new List<Transform>();
-        if (pathInRange.Count > 0)
+        // The target the player forced (ForceTarget) is the only one reported while it lives in range.
+        Transform forced = ForceTarget.forcedTarget;
+        if (forced && forced.gameObject.layer != 0 && InRange(forced))
+        {
+            inRange.Add(forced);
+        }
+        else if (pathInRange.Count > 0)
         {
             int attackers = 1 << LayerMask.NameToLayer("Attackers") | 1 << LayerMask.NameToLayer("Airborne");
-            Vector3 center = transform.position;
             foreach (GameObject attacker in GameObject.FindGameObjectsWithTag("Attacker"))
             {
-                Vector3 offset = attacker.transform.position - center;
-                offset.y = 0;
-                if (((1 << attacker.layer) & attackers) != 0 && offset.magnitude <= props.range)
+                if (((1 << attacker.layer) & attackers) != 0 && InRange(attacker.transform))
                 {
                     inRange.Add(attacker.transform);
                 }
@@ -102,5 +105,12 @@ public class Targeting : MonoBehaviour
         {
             OnRange(inRange);
         }
+    }
+
+    private bool InRange(Transform target)
+    {
+        Vector3 offset = target.position - transform.position;
+        offset.y = 0;
+        return offset.magnitude <= props.range;
     }
 }

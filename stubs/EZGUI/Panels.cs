@@ -305,8 +305,10 @@ public class UIManager : MonoBehaviour
             Physics.Raycast(ptr.ray, out ptr.hitInfo);
         }
         last = ptr;
-        bool usable = target != null && target.controlIsEnabled && target.gameObject.activeInHierarchy;
-        if (usable) hitUI.Add(ptr.id); else hitUI.Remove(ptr.id);
+        // A disabled control still takes the pointer from the world; it only does not answer.
+        bool hit = target != null && target.gameObject.activeInHierarchy;
+        bool usable = hit && target.controlIsEnabled;
+        if (hit) hitUI.Add(ptr.id); else hitUI.Remove(ptr.id);
         try
         {
             if (usable) target.OnInput(ref ptr);

@@ -38,7 +38,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
+        /// A material always has a shader; one made in code starts with the engine's default.
+        public Shader shader = Shader.Find("Diffuse");
         public Color color = Color.white;
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
