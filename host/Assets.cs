@@ -53,12 +53,44 @@ public static class Assets
             new HintsList.Hint { name = "money", hint = "Killed zombies pay for new turrets." },
         };
 
-        KillCountAchievement kills = new KillCountAchievement();
-        kills.name = "Killer";
-        kills.achievId = "achievement.killer";
-        kills.tag = "Zombie";
-        kills.threshold = 3;
-        Achievements = new ScriptableObject[] { kills };
-        AchievementTexts = new TextAsset("name, title, description\nKiller, Killer, Kill 3 zombies in a night\n");
+        Achievements = new ScriptableObject[]
+        {
+            Achievement<KillCountAchievement>("Killer", a => { a.tag = "Zombie"; a.threshold = 3; }),
+            Achievement<CoinCountAchievement>("Collector", a => a.threshold = 300),
+            Achievement<GunUseAchievement>("Gunner", a => { a.allowTag = "MachineGun"; a.disallowTag = "GrenadeGun"; }),
+            Achievement<InstantiateCountAchievement>("Builder", a => { a.tag = "Turret"; a.threshold = 5; }),
+            Achievement<LevelWonAchievement>("FirstNight", a => a.levelName = Campaign[0]),
+            Achievement<NoScratchAchievement>("NoScratch", a => { a.minLevels = 1; a.minStars = 3; }),
+            Achievement<PlayTimeAchievement>("Veteran", a => a.time = 600),
+            Achievement<PowerupCountAchievement>("Empowered", a => a.minUseCount = 3),
+            Achievement<RunCountAchievement>("Regular", a => a.runs = 3),
+            Achievement<RushCountAchievement>("Rusher", a => a.threshold = 2),
+            Achievement<ScoreImproveAchievement>("Improver", a => a.improvements = 1),
+            Achievement<SurvivalAchievement>("Survivor", a => a.threshold = 5),
+        };
+        AchievementTexts = new TextAsset("name, title, description\n" +
+            "Killer, Killer, Kill 3 zombies in a night\n" +
+            "Collector, Collector, Earn 300 coins\n" +
+            "Gunner, Gunner, Win a night with machine guns alone and no power\n" +
+            "Builder, Builder, Build 5 turrets\n" +
+            "FirstNight, First night, Survive the first night\n" +
+            "NoScratch, No scratch, Win a night with 3 stars\n" +
+            "Veteran, Veteran, Play for 10 minutes\n" +
+            "Empowered, Empowered, Use 3 powers\n" +
+            "Regular, Regular, Start the game 3 times\n" +
+            "Rusher, Rusher, Rush 2 waves\n" +
+            "Improver, Improver, Beat your own score\n" +
+            "Survivor, Survivor, Survive 5 waves of survival\n");
+    }
+
+    /// An achievement asset, as the project holds it: its OnEnable runs in the copies that the
+    /// scene's AchievementsManager makes.
+    static T Achievement<T>(string name, Action<T> init) where T : ZalrizoAchievement, new()
+    {
+        T a = new T();
+        a.name = name;
+        a.achievId = "achievement." + name.ToLowerInvariant();
+        init(a);
+        return a;
     }
 }

@@ -58,6 +58,7 @@ public static partial class Scenes
 
         Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);
         Movement bat = Zombie("Bat", "Airborne", 20, 3);
+        CoinPrefab = Coin();
         Build.Go("Player").With<Player>(p =>
         {
             p.money = 200;
@@ -71,13 +72,14 @@ public static partial class Scenes
             s.waveDelay = 3;
             s.gap = 0.8f;
             if (survival)
-                s.waveGenerator = InfiniteWaves(zombie, start, bat, flyingStart);
+                s.waveGenerator = EndlessWaves(zombie, bat);
             else
                 s.fixedWaves = Enumerable.Range(1, info.WavesCount).Select(n => new Wave
                 {
                     items = Enumerable.Range(0, n + 1).Select(k => new WaveItem { delay = 1f, attacker = zombie }).ToArray(),
                 }).ToArray();
-            s.rushReward = Engine.Prefab(() => new GameObject("RushReward"));
+            // A rushed wave drops a coin for each second left on its countdown.
+            s.rushReward = CoinPrefab.gameObject;
         });
         Build.Go("BuyTurret").With<BuyTurret>(b =>
         {
@@ -85,13 +87,14 @@ public static partial class Scenes
             b.levelInfo = Assets.Levels;
             b.maxTurretsOnLevel = 10;
             b.maxSnareOnLevel = 5;
+            b.floatingText = FloatingText();
         }).gameObject.With<PlaceTurret>();
         Build.Go("PointerManager").With<PointerManager>();
         Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
-        CoinPrefab = Coin();
         Build.Go("CollectionManager").With<CollectionManager>(c =>
             c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } });
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
+        Achievements();
         Build.Go("ObstackleIndicator").With<ObstackleIndicator>(o => o.indicator = Engine.Prefab(() => new GameObject("TargetArrow").With<MeshRenderer>().gameObject));
 
         GameObject control = Build.Go("GameControl");
@@ -165,8 +168,9 @@ public static partial class Scenes
         return next.gameObject;
     }
 
-    /// An attacker: it walks its path, takes damage, counts as a kill, and goes back to its pool.
-    static Movement Zombie(string name, string layer, double health, double speed)
+    /// An attacker: it walks its path under its own health bar, takes damage, counts as a kill and
+    /// is removed after its death; kind adds what else it is (a carrier, a boss).
+    static Movement Zombie(string name, string layer, double health, double speed, Action<GameObject> kind = null)
     {
         return Engine.Prefab(() =>
         {
@@ -181,26 +185,16 @@ public static partial class Scenes
             {
                 d.health = health;
                 d.value = 10;
-                d.Set("healthBar", HealthBarPrefab());
+                d.Set("healthBar", z.At("HealthBar").With<HealthBar>());
             });
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
             z.With<ForceTarget>(f => f.arrowOffset = new Vector3(0, 2, 0));
             z.With<CollectableDropper>(c => { c.probability = 0.02f; c.items = new[] { Heart() }; });
+            z.At("HealthBar/Indicator").With<UIProgressBar>();
             z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
-            z.With<Recycling>(r => r.destroyOnLoad = true);
+            kind?.Invoke(z);
             return z.With<Movement>(m => { m.maxSpeed = speed; m.healthPenalty = 1; }).gameObject;
         }).GetComponent<Movement>();
-    }
-
-    static HealthBar HealthBarPrefab()
-    {
-        return Engine.Prefab(() =>
-        {
-            GameObject h = new GameObject("HealthBar");
-            h.At("Indicator").With<UIProgressBar>();
-            h.With<Recycling>(r => r.destroyOnLoad = true);
-            return h.With<HealthBar>().gameObject;
-        }).GetComponent<HealthBar>();
     }
 
     static Collectable CoinPrefab;
@@ -237,15 +231,17 @@ public static partial class Scenes
         }).GetComponent<Collectable>();
     }
 
-    /// The survival level's endless waves, from the ground and the flying path.
-    static InfiniteGenerator InfiniteWaves(Movement zombie, WayPoint start, Movement bat, WayPoint flyingStart)
+    /// The survival level's endless waves (a size of 0): zombies and bats, from wave 10 the
+    /// carriers whose crew jumps off when they die, and a boss every tenth wave.
+    static FiniteGenerator EndlessWaves(Movement zombie, Movement bat)
     {
-        InfiniteGenerator g = ScriptableObject.CreateInstance<InfiniteGenerator>();
-        g.groundPrefabs = new[] { zombie };
-        g.groundStartPoints = new[] { start };
-        g.airbornePrefabs = new[] { bat };
-        g.airborneStartPoints = new[] { flyingStart };
-        g.carrierPrefabs = new Carrier[0];
+        FiniteGenerator g = ScriptableObject.CreateInstance<FiniteGenerator>();
+        g.size = 0;
+        g.attackerChoice = ScriptableObject.CreateInstance<AttackerChoice>();
+        g.attackerChoice.groundUnits = new[] { zombie, Zombie("Runner", "Attackers", 20, 4) };
+        g.attackerChoice.airborneUnits = new[] { bat };
+        g.attackerChoice.carrierUnits = new[] { Zombie("Carrier", "Attackers", 60, 2, c => c.With<Carrier>()).GetComponent<Carrier>() };
+        g.attackerChoice.bossUnits = new[] { Zombie("Boss", "Attackers", 400, 1.5, b => b.With<DeathFocus>()) };
         return g;
     }
 

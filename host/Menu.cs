@@ -32,6 +32,7 @@ public static partial class Scenes
     static void GameMenu()
     {
         Camera("Main Camera", 0).Tagged("MainCamera").Place(0, 0, -500).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 384; });
+        Achievements();
         Transform pm = Build.Go("PanelManager").transform;
         UIPanelManager manager = pm.gameObject.With<UIPanelManager>();
 

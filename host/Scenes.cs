@@ -58,15 +58,18 @@ public static partial class Scenes
 
         Build.Go("AudioManager").With<AudioManager>();
 
-        GameObject achievements = Build.Go("AchievementsManager");
-        achievements.With<AchievementsManager>(a =>
+        Loader();
+    }
+
+    /// The menu's and each level's achievements: made when the scene starts, so those that follow a
+    /// level find its spawner and gate.
+    static void Achievements()
+    {
+        Build.Go("AchievementsManager").With<AchievementsManager>(a =>
         {
             a.achievements = Assets.Achievements;
             a.data = Assets.AchievementTexts;
         });
-        achievements.With<DontDestroyOnLoad>();
-
-        Loader();
     }
 
     /// The loader that opens the menu, and the first scene's camera.

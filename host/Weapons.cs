@@ -22,6 +22,7 @@ public static partial class Scenes
             t.At("move_helper/Barrel").transform.localPosition = new Vector3(0, 0.2f, 0.8f);
             t.At("move_helper/Model").With<MeshRenderer>();
             t.With<AudioSource>(a => a.clip = new AudioClip { name = kind });
+            t.With<EventSource>(e => e.tags = new[] { "Turret", kind });
             Properties p = t.With<Properties>(x =>
             {
                 x.price = 80 + 60 * level;

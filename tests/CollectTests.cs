@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -50,5 +51,28 @@ public class CollectTests : GameTest
         Run(SwipeOver(GameObject.Find("Heart").transform.position), "wait 0.1");
         Assert.Equal(6, Player.instance.health);
         Assert.Null(GameObject.Find("Heart"));
+    }
+
+    [Fact]
+    public void RushingAWaveDropsACoinForEachSecondLeftThatThePlayerPicksUp()
+    {
+        StartIn("level01");
+        CollectionManager.instance.collectables[0].probability = 0;
+        GameObject countdown = GameObject.FindWithTag("GuiCamera").transform.Find("TopEdge/Countdown").gameObject;
+        for (int i = 0; i < 60 && !countdown.activeInHierarchy; i++)
+        {
+            Step(0.5f);
+            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
+        }
+        Assert.Equal(2, AttackerSpawner.instance.currentWave);
+        Run("press Rush");
+        Assert.Contains("Wave rushed", log);
+        Collectable[] coins = Object.FindObjectsOfType<Collectable>().Where(c => c.gameObject.active).ToArray();
+        Assert.InRange(coins.Length, 1, 3);
+
+        Step(1f);
+        int money = Player.instance.money;
+        Run(SwipeOver(coins[0].transform.position));
+        Assert.True(Player.instance.money >= money + 5);
     }
 }

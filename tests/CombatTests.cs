@@ -70,4 +70,27 @@ public class CombatTests : GameTest
         Assert.Equal(1, player.getStarsScore());
         Assert.Equal(3, player.health);
     }
+
+    [Fact]
+    public void EachZombieIsANewOneWithItsOwnHealthBarThatCanBeKilledAfterAnotherDiedOrEscaped()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Movement first = SpawnZombie();
+        Step(Frame * 2);
+        first.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        Assert.Contains("[text] FloatingText(Clone)/Text: +10", log);
+        Step(3f);
+        Assert.False(first);
+
+        Movement escaping = SpawnZombie();
+        Step(Frame * 2);
+        Object.Destroy(escaping.gameObject);
+        Movement next = SpawnZombie();
+        Step(Frame * 2);
+        Assert.Equal("Attacker", next.tag);
+        next.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        Assert.Equal(2, Player.instance.kills);
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
+    }
 }

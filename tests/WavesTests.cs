@@ -38,24 +38,40 @@ public class WavesTests : GameTest
         }
     }
 
-    [Fact]
-    public void TheSurvivalLevelsGeneratorKeepsSpawningWaves()
+    /// Steps the game, killing each attacker that comes, until one whose name starts so appears.
+    static GameObject KillAllUntil(string name)
     {
-        List<EventSource> spawned = new List<EventSource>();
-        CompilerGenerated.ke listener = spawned.Add;
-        EventSource.AddInstantiateListener(listener);
-        try
+        for (float t = 0; t < 600; t += 0.5f)
         {
-            StartIn(Assets.Survival);
-            Assert.IsType<InfiniteGenerator>(AttackerSpawner.instance.waveGenerator);
-            Step(45f);
-            Assert.True(AttackerSpawner.instance.currentWave >= 2);
-            Assert.True(spawned.Count >= 5);
+            Step(0.5f);
+            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker"))
+            {
+                if (a.name.StartsWith(name)) return a;
+                a.SendMessage("applyPierce", new DamageInfo(float.PositiveInfinity));
+            }
         }
-        finally
-        {
-            EventSource.RemoveInstantiateListener(listener);
-        }
+        throw new Xunit.Sdk.XunitException("no " + name + " came");
+    }
+
+    [Fact]
+    public void SurvivalIsEndlessWithABossEveryTenthWaveAndCarriersThatDropTheirCrew()
+    {
+        StartIn(Assets.Survival);
+        AttackerSpawner spawner = AttackerSpawner.instance;
+        Assert.True(spawner.isInfinite());
+        GameObject boss = KillAllUntil("Boss");
+        Assert.Equal(10, spawner.currentWave);
+        Assert.Contains("unlock: Survivorachievement.survivor", log);
+        boss.SendMessage("applyPierce", new DamageInfo(float.PositiveInfinity));
+        Assert.Same(boss.transform, Camera.main.GetComponent<SmoothLookAtAndZoom>().target);
+        Step(0.2f);
+        Assert.True(Time.timeScale < 1);
+
+        GameObject carrier = KillAllUntil("Carrier");
+        Assert.Equal(11, spawner.currentWave);
+        carrier.SendMessage("applyPierce", new DamageInfo(float.PositiveInfinity));
+        Step(1f);
+        Assert.Equal(4, GameObject.FindGameObjectsWithTag("Attacker").Count(a => a.name.EndsWith("(Clone)")));
     }
 
     [Fact]

@@ -172,9 +172,9 @@ public class AndroidSessionManager : MonoBehaviour {
             char[] delimiterChars = {' '};
             string[] split = data.Split(delimiterChars);
 
-            // Convert.ToInt32 throws FormatException on a non-numeric count; the result callback
-            // is ignored.
-            PlayGamesPlatform.Instance.IncrementAchievement(split[0], Convert.ToInt32(split[1]), (bool success) => {
+            // The count may be fractional (a percentage); it is rounded. The result callback is
+            // ignored.
+            PlayGamesPlatform.Instance.IncrementAchievement(split[0], Convert.ToInt32(Convert.ToSingle(split[1])), (bool success) => {
             });
         }
       
