@@ -12,13 +12,13 @@ public static class Assets
     public static readonly string[] Campaign = { "level01", "level02", "level03" };
     public const string Survival = "level01_sur";
     /// Every turret and trap of the game's shop, and which of them each level offers.
-    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike" };
-    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun", "TeslaGun", "SnareTrap", "Farm", "LaserGun", "Hammer", "RocketStrike" };
+    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" };
+    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun", "TeslaGun", "SnareTrap", "Farm", "LaserGun", "Hammer", "RocketStrike", "NukeStrike" };
     static readonly string[][] Pools =
     {
         new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01" },
         new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00" },
-        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike" },
+        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" },
     };
 
     public static LevelInfo Levels;

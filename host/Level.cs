@@ -92,7 +92,8 @@ public static partial class Scenes
         Build.Go("PointerManager").With<PointerManager>();
         Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
         Build.Go("CollectionManager").With<CollectionManager>(c =>
-            c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } });
+            c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } }
+                .Concat(Enum.GetValues(typeof(EPowerupType)).Cast<EPowerupType>().Select(t => new Droppable { item = PowerupDrop(t).gameObject, probability = 0.04f, period = 0 })).ToArray());
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
         Achievements();
         Build.Go("ObstackleIndicator").With<ObstackleIndicator>(o => o.indicator = Engine.Prefab(() => new GameObject("TargetArrow").With<MeshRenderer>().gameObject));
@@ -211,8 +212,20 @@ public static partial class Scenes
         return Pickup("Heart", 0, h => h.With<CollectableHealth>(c => c.amount = 1));
     }
 
+    /// A power-up that a killed zombie may drop: picked up, its icon flies to the power's slot and
+    /// adds one to it (CollectablePowerup).
+    static Collectable PowerupDrop(EPowerupType type)
+    {
+        return Pickup(type + "Drop", 0, d => d.With<Collectable>(k => k.sprite = Engine.Prefab(() =>
+        {
+            GameObject icon = new GameObject(type + "Pickup").Tagged("CollectablePowerup");
+            icon.With<CollectablePowerup>(p => p.PowerupType = type);
+            return icon.With<PackedSprite>().gameObject;
+        }).GetComponent<PackedSprite>()));
+    }
+
     /// A pickup that falls where a zombie died and is collected by a swipe over it; kind adds what
-    /// the pickup is.
+    /// the pickup is. It shows its amount, or flies its sprite where it goes.
     static Collectable Pickup(string name, int cash, Action<GameObject> kind)
     {
         return Engine.Prefab(() =>
@@ -225,7 +238,7 @@ public static partial class Scenes
             return c.With<Collectable>(k =>
             {
                 k.cashAmount = cash;
-                k.floatingText = FloatingText();
+                k.floatingText = k.sprite == null ? FloatingText() : null;
                 k.timeOut = 10;
             }).gameObject;
         }).GetComponent<Collectable>();

@@ -68,6 +68,7 @@ public static partial class Scenes
         }
 
         gui.At("AirStrikeDrag");
+        gui.At("NukeDrag");
         gui.With<GuiBuyTurret>(b =>
         {
             b.ArrowTemplate = Engine.Prefab(() =>
@@ -120,15 +121,22 @@ public static partial class Scenes
 
         GameObject powerups = gui.At("Powerups");
         powerups.transform.localPosition = new Vector3(450, 0, 10);
+        // A column of slots down the right edge, each with its count, its empty (buy) button, and
+        // beside it the icon with the time left while the power works.
         foreach (EPowerupType type in Enum.GetValues(typeof(EPowerupType)))
         {
+            float y = 250 - 80 * (int) type;
+            powerups.At(type.ToString()).transform.localPosition = new Vector3(0, y, 0);
             UIButton b = powerups.Control<UIButton>(type + "/Button");
             b.gameObject.layer = Layer("GUI");
-            b.transform.localPosition = new Vector3(0, 100 * (int) type, 0);
             b.gameObject.Label("Text").gameObject.With<MeshRenderer>();
             UIButton disabled = powerups.Control<UIButton>(type + "/ButtonDisabled");
-            disabled.transform.localPosition = new Vector3(0, 100 * (int) type, 0);
+            disabled.gameObject.layer = Layer("GUI");
             disabled.gameObject.At("PlusIcon").With<MeshRenderer>();
+            GameObject icon = powerups.At(type + "Icon");
+            icon.transform.localPosition = new Vector3(-90, y, 0);
+            icon.Label("Text");
+            icon.With<AudioSource>();
         }
         powerups.With<ManualSlidePanel>();
         powerups.With<GuiPowerupsManager>(p =>

@@ -9,6 +9,7 @@ public static partial class Scenes
     static Properties Turret(string name)
     {
         if (name == "RocketStrike") return RocketStrike();
+        if (name == "NukeStrike") return NukeStrike();
         string kind = name.Substring(0, name.LastIndexOf('_'));
         int level = int.Parse(name.Substring(name.LastIndexOf('_') + 1));
         string nextName = kind + "_" + (level + 1).ToString("00");
@@ -118,6 +119,26 @@ public static partial class Scenes
                 p.hudOwner = strike;
             });
             return r;
+        }).GetComponent<Properties>();
+    }
+
+    /// The nuke: bought by a tap on the ground, it falls from the sky onto that point and then hurts
+    /// every attacker on the level.
+    static Properties NukeStrike()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject n = new GameObject("NukeStrike");
+            n.transform.rotation = Quaternion.Euler(-90, 0, 0);
+            n.With<NukeBehaviour>(b => { b.FallTime = 2; b.Velocity = 20; });
+            n.With<NukeBuyOnDrop>(p =>
+            {
+                p.price = 300;
+                p.damage = 10000;
+                p.placingType = PlacementType.Ref;
+                p.DragIcon = "NukeDrag";
+            });
+            return n;
         }).GetComponent<Properties>();
     }
 

@@ -75,4 +75,23 @@ public class CollectTests : GameTest
         Run(SwipeOver(coins[0].transform.position));
         Assert.True(Player.instance.money >= money + 5);
     }
+
+    [Fact]
+    public void AZombieMayDropAPowerupWhoseIconFliesToItsSlotWhenPickedUp()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        foreach (Droppable d in CollectionManager.instance.collectables)
+            d.probability = ((GameObject)d.item).name == "FreezeDrop" ? 1 : 0;
+        Movement zombie = SpawnZombie();
+        Step(2f);
+        zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        Step(1f);
+
+        Run(SwipeOver(GameObject.Find("FreezeDrop(Clone)").transform.position));
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("CollectablePowerup"));
+        Run("wait 5");
+        Assert.Empty(GameObject.FindGameObjectsWithTag("CollectablePowerup"));
+        Assert.Contains("[text] GuiCamera/Powerups/Freeze/Button/Text: x1", log);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -115,17 +116,22 @@ public class PowerupTests : GameTest
         Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {0} {1}", screen.x, screen.y));
         Step(0.2f);
         Assert.True(zombie.DamageReceiver.health < health);
+        Assert.Contains(log, l => l.StartsWith("[analytics] usePowerup") && l.Contains("powerupName=Electrocute"));
         Step(10f);
         Assert.False(GuiElectrocuteGameplay.Instance.MinigameRunning);
     }
 
     [Fact]
-    public void WithNonePowerupLeftItsShopSellsSomeForCredits()
+    public void TappingAnEmptySlotOnScreenOpensTheShopOfItsPowerWhichSellsSomeForCredits()
     {
         StartWithAZombie();
+        Camera gui = GameObject.FindWithTag("GuiCamera").GetComponent<Camera>();
+        Vector3[] slots = System.Linq.Enumerable.Select((EPowerupType[])System.Enum.GetValues(typeof(EPowerupType)), t => gui.WorldToScreenPoint(GuiPowerupsManager.Instance.GetTargetPosition(t))).ToArray();
+        Assert.All(slots, s => { Assert.InRange(s.x, 0, Screen.width); Assert.InRange(s.y, 0, Screen.height); });
         SessionManager.instance.addCredits(20);
         int credits = SessionManager.instance.getCredits();
-        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Freeze);
+        Vector3 freeze = slots[(int)EPowerupType.Freeze];
+        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", freeze.x, freeze.y));
         Assert.False(GuiFreezeZombieGameplay.Instance.MinigameRunning);
         Assert.Contains("[text] PowerupInfoPanel(Clone)/Header: FREEZE", log);
 

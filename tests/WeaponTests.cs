@@ -103,4 +103,18 @@ public class WeaponTests : GameTest
         Assert.True(zombie.DamageReceiver.health < health);
         Assert.Contains("[text] GuiCamera/AirStrikeHud(Clone)/Counter/RocketCounter: x3", log);
     }
+
+    [Fact]
+    public void TheNukeFallsWhereItIsDroppedAndKillsEveryZombieOnTheLevel()
+    {
+        StartWithMoney();
+        Player.instance.addMoney(0);
+        Step(Frame);
+        Movement[] zombies = { SpawnZombie(new Vector3(0, 0, 11)), SpawnZombie(new Vector3(20, 0, 5)) };
+        Run("press NukeStrikeBtn", TapAt(new Vector3(11, 0, 8)));
+        Assert.Equal(700, Player.instance.money);
+        Step(3f);
+        Assert.All(zombies, z => Assert.False(z.DamageReceiver.enabled));
+        Assert.Equal(2, Player.instance.kills);
+    }
 }

@@ -183,7 +183,7 @@ public class GuiElectrocuteGameplay : MonoBehaviour {
 		SessionManagerInterface.singleton.FirePowerup();
 		
 		// Send the Powerup Used Message
-		GuiPowerupManagerInterface.InterfaceInstance.FireConsumePowerup(EPowerupType.Teleport.ToString());
+		GuiPowerupManagerInterface.InterfaceInstance.FireConsumePowerup(EPowerupType.Electrocute.ToString());
 		// Slow motion lasts only while an area is being chosen. Real time resumes as soon as the
 		// zone is placed.
 		GuiBuyTurret.Instance.SetSlomo(false);
