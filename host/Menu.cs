@@ -36,6 +36,9 @@ public static partial class Scenes
         Transform pm = Build.Go("PanelManager").transform;
         UIPanelManager manager = pm.gameObject.With<UIPanelManager>();
 
+        // The credits shop comes first: its dialog reads its prompt before the main menu's counter
+        // hides it.
+        StarsShop(pm);
         GameObject main = Panel(pm, "MainMenu");
         manager.initialPanel = main.GetComponent<UIPanel>();
         OmmitIntroButton play = main.At("PlayBtn").With<OmmitIntroButton>(o => { o.PanelManager = manager; o.DestinationPanel = "CampaignMenu"; });
@@ -70,7 +73,6 @@ public static partial class Scenes
         });
 
         LevelDialog(pm, manager);
-        StarsShop(pm);
         Upgrades(pm);
 
         GameObject extras = Panel(pm, "Extras");
@@ -216,7 +218,9 @@ public static partial class Scenes
         Button<UIButton>(skip, "CancelBtn", skip.GetComponent<UIPanel>(), "Dismiss", 200, -100);
     }
 
-    /// The credits shop: three packs; the store behind it answers unpaid.
+    /// The credits shop: three packs; the store behind it answers unpaid. Its AndroidInAppInit
+    /// takes the buttons' purchases to the store and shows the packs' prices; the session's
+    /// AndroidInApp, kept across scenes, credits what is paid.
     static void StarsShop(Transform pm)
     {
         GameObject shop = Panel(pm, "CreditsInfo");
@@ -235,7 +239,7 @@ public static partial class Scenes
             d.purchaseComplete = "Thank you!";
             d.buyingPrompt = "Buying...";
         });
-        shop.With<Soomla.Store.AndroidInApp>();
+        shop.With<Soomla.Store.AndroidInAppInit>();
     }
 
     /// The upgrades page: a button per turret that opens the turret's details.

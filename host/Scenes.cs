@@ -53,7 +53,7 @@ public static partial class Scenes
             s.totalLeaderboardId = "leaderboard.total";
         });
         session.With<AndroidSessionManager>();
-        session.With<Soomla.Store.AndroidInAppInit>();
+        session.With<Soomla.Store.AndroidInApp>();
         session.With<DontDestroyOnLoad>();
 
         Build.Go("AudioManager").With<AudioManager>();

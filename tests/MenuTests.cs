@@ -55,6 +55,7 @@ public class MenuTests : GameTest
         Run("press Credits");
         Assert.True(GameObject.Find("CreditsInfo").active);
         Assert.Contains("[panel] PanelManager/CreditsInfo brought in", log);
+        Assert.Equal("Get more credits", GameObject.Find("CreditsInfo").transform.Find("Text").GetComponent<SpriteText>().Text);
     }
 
     [Fact]

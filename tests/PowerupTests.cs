@@ -137,6 +137,7 @@ public class PowerupTests : GameTest
 
         Run("press BuyThreeBtn");
         Assert.Equal(credits - 9, SessionManager.instance.getCredits());
+        Assert.Equal("[text] GuiCamera/MoneyIndicator/Group/CreditsLabel: " + (credits - 9), log.Last(l => l.Contains("CreditsLabel")));
         Assert.Equal(9, GuiPowerupsManager.Instance.RefundPowerups());
     }
 

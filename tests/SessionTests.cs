@@ -46,9 +46,14 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void APaidStorePurchaseAddsThePacksCredits()
+    public void APaidStorePurchaseAddsThePacksCreditsOnceAfterSeveralMenuVisits()
     {
         StartIn("gameMenu");
+        for (int i = 0; i < 2; i++)
+        {
+            Application.LoadLevel("gameMenu");
+            Step(Frame * 2);
+        }
         Run("press Credits");
         int credits = SessionManager.instance.Credits;
         Soomla.Store.SoomlaStore.PayNextPurchaseForTest();

@@ -106,6 +106,11 @@ public class Player : PlayerInterface {
 
 	public void Start() {
 		AttackerSpawner.instance.AddWaveFinishedListener(waveFinished);
+		if (SessionManager.instance) SessionManager.instance.AddCreditsListener(creditsChanged);
+	}
+
+	public void creditsChanged(int credits) {
+		CreditsChanged = true;
 	}
 
 	public void waveFinished(int number) {
@@ -122,6 +127,7 @@ public class Player : PlayerInterface {
 	}
 
 	public void OnDestroy() {
+		if (SessionManager.instance) SessionManager.instance.RemoveCreditsListener(creditsChanged);
 		instance = null;
 		PlayerInterface.Instance = null;
 	}
