@@ -27,6 +27,15 @@ public static partial class Scenes
             return item;
         }).ToArray();
 
+        string[] specials = { "BuyCoinsBtn", "BuyHeartsBtn", "BuyTurretsBtn", "BuyCreditsBtn", "BuySkipLevelBtn" };
+        for (int i = 0; i < specials.Length; i++)
+        {
+            UIRadioBtnNoToggle special = gui.Control<UIRadioBtnNoToggle>("BottomEdge/" + specials[i]);
+            special.gameObject.layer = Layer("GUI");
+            special.transform.localPosition = new Vector3(100 + 70 * i, -260, 10);
+        }
+        Build.Go("PurchaseManager").With<GuiPurchaseManager>(p => p.PurchaseDialogPrefab = PurchaseDialog());
+
         GameObject warning = gui.At("TopEdge/WarningText");
         warning.With<SpriteText>();
         warning.With<EZGuiColorAnimationHelper>();
@@ -178,6 +187,22 @@ public static partial class Scenes
             });
             return p;
         }).GetComponent<PowerupInfoPanel>();
+    }
+
+    /// The dialog of the shop bar's purchase buttons: what is bought, its cost and the balance in
+    /// credits, and the buy, cancel and get-more buttons.
+    static Transform PurchaseDialog()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject d = new GameObject("PurchaseDialog");
+            d.transform.position = new Vector3(1000, 80, 1000);
+            foreach (string label in new[] { "Header", "CostLabel", "CreditsLabel" }) d.Label(label);
+            ShopButton(d, "BuyBtn", -100);
+            ShopButton(d, "CancelBtn", 100);
+            ShopButton(d, "GetMoreBtn", 0).transform.localPosition = new Vector3(0, -100, 0);
+            return d;
+        }).transform;
     }
 
     /// The panel that sells coins or survivors for credits during a level.

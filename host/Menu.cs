@@ -53,7 +53,9 @@ public static partial class Scenes
         LevelsManager act = Act(pm, manager);
 
         GameObject campaignMenu = Panel(pm, "CampaignMenu");
-        Button<UIButton>(campaignMenu, "LeaderboardsBtn", campaignMenu.At("LeaderboardsBtn").With<CrystalButton>(), "ShowLeaderboards", 300, -300);
+        CrystalButton services = campaignMenu.At("LeaderboardsBtn").With<CrystalButton>();
+        Button<UIButton>(campaignMenu, "LeaderboardsBtn", services, "ShowLeaderboards", 300, -300);
+        Button<UIButton>(campaignMenu, "AchievementsBtn", services, "ShowAchievements", 150, -300);
         PanelButton(campaignMenu, "BackBtn", null, -400, -300, true);
         UIScrollList campaigns = campaignMenu.At("MapsScroll").With<UIScrollList>();
         GameObject item = campaigns.gameObject.At("Act1");

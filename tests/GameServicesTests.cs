@@ -41,8 +41,28 @@ public class GameServicesTests : GameTest
         Assert.Contains("Logging in google services failed", log);
         Assert.DoesNotContain("[social] leaderboard", log);
 
-        Run("signin Ann", "press LeaderboardsBtn");
+        Run("signin Ann", "press LeaderboardsBtn", "press AchievementsBtn");
         Assert.Contains("[social] leaderboard", log);
+        Assert.Contains("[social] achievements", log);
+        Run("press CampaignBtn", "press Level1", "press LeaderboardsBtn");
+        Assert.Contains("[game kit] leaderboard board_level01", log);
+    }
+
+    [Fact]
+    public void ASignedInPlayersRushesCoinsAndWinsAreReportedAsAchievements()
+    {
+        StartIn("level01");
+        Run("signin Ann");
+        KillZombies(3);
+        AttackerSpawner.instance.SkipCountdown();
+        AttackerSpawner.instance.SkipCountdown();
+        GameControl.instance.GameFinished(true);
+        Step(3f);
+        foreach (string won in new[] { "rusher", "firstnight", "noscratch" })
+            Assert.Contains("[social] report progress achievement." + won + " 100", log);
+        Assert.Contains("[play games] increment achievement.collector by 30", log);
+        Assert.Contains(log, l => l.StartsWith("[play games] increment achievement.veteran by "));
+        Assert.DoesNotContain(log, l => l.Contains("Exception"));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Linq;
 using Boo.Lang;
 using UnityEngine;
 using Xunit;
@@ -59,6 +60,25 @@ public class SessionTests : GameTest
         Soomla.Store.SoomlaStore.PayNextPurchaseForTest();
         Run("press BuyBtn2");
         Assert.Equal(credits + 30, SessionManager.instance.Credits);
+    }
+
+    [Fact]
+    public void TheShopBarSellsHeartsForCreditsAndSkipsTheLevel()
+    {
+        StartIn("level01");
+        SessionManager.instance.addCredits(20);
+        int health = Player.instance.health;
+        Run("press BuyHeartsBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("[text] PurchaseDialog(Clone)/CostLabel: 3", log);
+        Run("press BuyBtn", "wait 0.1");
+        Assert.Equal(health + 3, Player.instance.health);
+        Assert.Equal(17, SessionManager.instance.getCredits());
+        Assert.Equal("[text] GuiCamera/MoneyIndicator/Group/CreditsLabel: 17", log.Last(l => l.Contains("CreditsLabel")));
+
+        Run("press BuySkipLevelBtn", "press BuyBtn", "wait 3");
+        Assert.Equal(2, SessionManager.instance.getCredits());
+        Assert.Contains("[text] SummaryScreen(Clone)/ResultText: You Win!", log);
     }
 
     [Fact]

@@ -316,6 +316,14 @@ public class GuiBuyTurret : GuiButTurretInterface
 			}
 		}
 		
+		// The bar's purchase buttons: coins, hearts, turrets, credits and skipping the level.
+		foreach (string special in new[] { "BuyCoinsBtn", "BuyHeartsBtn", "BuyTurretsBtn", "BuyCreditsBtn", "BuySkipLevelBtn" })
+		{
+			Transform specialButton = transform.Find("BottomEdge/" + special);
+			if (specialButton != null)
+				specialButton.GetComponent<UIRadioBtnNoToggle>().AddInputDelegate(OnSpecialButtonInput);
+		}
+
 		UpdateButtons(true);
 		PointerManager.instance.AddInputListener(0f, OnInputDelegate);
 		GuiAirStrikeGameplay.Instance.OnMinigameStart += OnGameplayActivated;

@@ -150,6 +150,7 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 	public virtual void InitWithInfo(Level info, System.Boolean alreadyPlayed) {
 		if (info == null)
 			return;
+		leaderboard = info.Leaderboard;
 		System.Collections.Generic.HashSet<System.String> newGuns = SessionManager.instance.levelInfo.getNewGuns(sceneName);
 		// An empty DisplayedName falls back to LevelName.
 		LevelNameLabel.Text = info.DisplayedName != System.String.Empty ? info.DisplayedName : info.LevelName;
