@@ -119,6 +119,9 @@ public class GameHost
                     Engine.Step(Delta);
                     Input.SetKey(key, false);
                     break;
+                case "zoom":
+                    Engine.SendGUIEvent(new Event { type = EventType.ScrollWheel, delta = new Vector2(0, Number(w[1])) });
+                    break;
                 case "signin":
                     Social.SignIn(w.Length > 1 ? w[1] : "Player", "player-1");
                     break;

@@ -94,4 +94,34 @@ public class CollectTests : GameTest
         Assert.Empty(GameObject.FindGameObjectsWithTag("CollectablePowerup"));
         Assert.Contains("[text] GuiCamera/Powerups/Freeze/Button/Text: x1", log);
     }
+
+    [Fact]
+    public void AfterACoinIsSweptUpTheNextTapPlacesATurretWhereItFalls()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        CollectionManager.instance.collectables[0].probability = 1;
+        Movement zombie = SpawnZombie();
+        Step(2f);
+        zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        Step(1f);
+        Run(SwipeOver(Object.FindObjectOfType<Collectable>().transform.position));
+        Assert.False(Object.FindObjectOfType<GuiGameCameraControl>().IsDragging());
+        Vector3 camera = Camera.main.transform.position;
+
+        Properties turret = Place("MachineGun", 4, 3);
+        Assert.Equal(camera, Camera.main.transform.position);
+        Assert.Equal(Grid.instance.toWorldPos(4, 3).x, turret.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void TheScrollWheelZoomsTheLevelsCameraWithinItsAltitudes()
+    {
+        StartIn("level01");
+        float altitude = Camera.main.transform.position.y;
+        Run("zoom 20", "wait 2");
+        Assert.True(Camera.main.transform.position.y > altitude);
+        Run("zoom -1000", "wait 2");
+        Assert.Equal(10f, Camera.main.transform.position.y, 3);
+    }
 }

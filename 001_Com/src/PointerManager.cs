@@ -72,7 +72,8 @@ public class PointerManager : MonoBehaviour
         foreach (KeyValuePair<float, UIManager.PointerInfoDelegate> listener in listeners.ToArray())
         {
             listener.Value(ptr);
-            if (used)
+            // A release reaches every listener, as each may have seen the press.
+            if (used && ptr.evt != POINTER_INFO.INPUT_EVENT.RELEASE)
             {
                 break;
             }

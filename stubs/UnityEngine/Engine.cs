@@ -128,6 +128,15 @@ namespace UnityEngine
                 if (b.live && b.started && !b.destroyed) Call(b, message);
         }
 
+        /// An input event of the immediate-mode GUI (a turn of the scroll wheel): each live script's
+        /// OnGUI sees it as Event.current.
+        public static void SendGUIEvent(Event e)
+        {
+            Event.current = e;
+            try { ForLive("OnGUI"); }
+            finally { Event.current = new Event { type = EventType.Repaint }; }
+        }
+
         internal static void Register(GameObject go) { objects.Add(go); }
 
         internal static IEnumerable<GameObject> AllObjects() { return objects.Where(o => !o.destroyed).ToList(); }
