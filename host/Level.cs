@@ -56,6 +56,12 @@ public static partial class Scenes
             intro.With<IntroControl>();
         }
 
+        // A crate the turrets can be forced onto, and a scarecrow that pays for being tapped.
+        Obstacle("Crate", new Vector3(5, 0, 15));
+        GameObject scarecrow = Build.Go("Scarecrow").Place(19, 0, 15);
+        scarecrow.With<BoxCollider>(b => { b.center = new Vector3(0, 1, 0); b.size = new Vector3(1, 2, 1); });
+        scarecrow.With<SceneClickableObject>(c => { c.TapCount = 3; c.TapMoneyCount = 1; c.FinalMoneyCount = 10; c.DestroyImmediatly = true; });
+
         Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);
         Movement bat = Zombie("Bat", "Airborne", 20, 3);
         CoinPrefab = Coin();
@@ -179,23 +185,42 @@ public static partial class Scenes
             z.layer = Layer(layer);
             z.With<SphereCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.radius = 0.6f; c.isTrigger = true; });
             z.With<Rigidbody>(r => r.isKinematic = true);
-            z.With<Geometry>(g => { g.localCenter = new Vector3(0, 0.9f, 0); g.radius = 0.6f; });
             z.At("Model").Anim("walk", "death");
-            z.At("Model").With<MeshRenderer>();
-            z.With<DamageReceiver>(d =>
-            {
-                d.health = health;
-                d.value = 10;
-                d.Set("healthBar", z.At("HealthBar").With<HealthBar>());
-            });
+            Damageable(z, health, 10, 0.6f);
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
-            z.With<ForceTarget>(f => f.arrowOffset = new Vector3(0, 2, 0));
             z.With<CollectableDropper>(c => { c.probability = 0.02f; c.items = new[] { Heart() }; });
-            z.At("HealthBar/Indicator").With<UIProgressBar>();
-            z.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
             kind?.Invoke(z);
             return z.With<Movement>(m => { m.maxSpeed = speed; m.healthPenalty = 1; }).gameObject;
         }).GetComponent<Movement>();
+    }
+
+    /// What zombies and obstacles share: a body at the given radius, health and its bar, the
+    /// reward for a kill, the player's forced targeting, and the death that removes it.
+    static void Damageable(GameObject go, double health, int value, float radius)
+    {
+        go.With<Geometry>(g => { g.localCenter = new Vector3(0, 0.9f, 0); g.radius = radius; });
+        go.At("Model").With<MeshRenderer>();
+        go.At("HealthBar/Indicator").With<UIProgressBar>();
+        go.With<DamageReceiver>(d =>
+        {
+            d.health = health;
+            d.value = value;
+            d.Set("healthBar", go.At("HealthBar").With<HealthBar>());
+        });
+        go.With<ForceTarget>(f => f.arrowOffset = new Vector3(0, 2, 0));
+        go.With<KillAnimation>(k => { k.destroyDelayMin = 0.5f; k.destroyDelayMax = 1f; });
+    }
+
+    /// An obstacle on the grid: its cell takes no turret until it is destroyed, which pays and
+    /// counts in the score.
+    static GameObject Obstacle(string name, Vector3 at)
+    {
+        GameObject o = Build.Go(name).Tagged("Obstackle").Place(at.x, 0, at.z);
+        o.layer = Layer("Obstacles");
+        o.With<BoxCollider>(b => { b.center = new Vector3(0, 0.9f, 0); b.size = new Vector3(1.5f, 1.8f, 1.5f); });
+        o.At("Model").Anim("death");
+        Damageable(o, 60, 20, 0.9f);
+        return o;
     }
 
     static Collectable CoinPrefab;

@@ -106,8 +106,8 @@ public static partial class Scenes
                 r.With<RangeIndicatorBehaviour>();
                 return r;
             }).transform;
-            // Turrets are selected; a tapped attacker becomes the turrets' forced target.
-            t.selectableLayers = 1 << Layer("Defenders") | 1 << Layer("Attackers") | 1 << Layer("Airborne");
+            // Turrets are selected; a tapped attacker or obstacle becomes the turrets' forced target.
+            t.selectableLayers = 1 << Layer("Defenders") | 1 << Layer("Attackers") | 1 << Layer("Airborne") | 1 << Layer("Obstacles");
             t.screenMargins = new RectOffset(10, 10, 10, 10);
             t.switchMargins = new RectOffset(50, 50, 50, 50);
         });
@@ -349,7 +349,7 @@ public static partial class Scenes
             GameObject b = new GameObject(name);
             b.layer = Layer("Projectiles");
             b.With<KineticBehaviour>();
-            b.With<ProjectileBehaviour>(p => p.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne"));
+            b.With<ProjectileBehaviour>(p => p.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne") | 1 << Layer("Obstacles"));
             b.With<ReturnToPoolOnCollision>();
             b.With<Recycling>(r => r.destroyOnLoad = true);
             return b;

@@ -176,7 +176,7 @@ public static partial class Scenes
             b.With<KineticBehaviour>(k => k.acceleration = new Vector3(0, -20, 0));
             b.With<Explosives>(e =>
             {
-                e.targetLayer = 1 << Layer("Attackers");
+                e.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Obstacles");
                 e.damageCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(3, 0.5f));
             });
             return b;

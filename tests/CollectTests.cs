@@ -124,4 +124,17 @@ public class CollectTests : GameTest
         Run("zoom -1000", "wait 2");
         Assert.Equal(10f, Camera.main.transform.position.y, 3);
     }
+
+    [Fact]
+    public void TappingTheScarecrowPaysEachTapAndMoreOnTheLastOneThenItGoes()
+    {
+        StartIn("level01");
+        int money = Player.instance.money;
+        string tap = TapAt(GameObject.Find("Scarecrow").transform.position + new Vector3(0, 1, 0));
+        Run(tap, tap);
+        Assert.Equal(money + 2, Player.instance.money);
+        Run(tap);
+        Assert.Equal(money + 12, Player.instance.money);
+        Assert.Null(GameObject.Find("Scarecrow"));
+    }
 }

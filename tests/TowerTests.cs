@@ -76,4 +76,21 @@ public class TowerTests : GameTest
         Step(Frame);
         Assert.NotSame(other, targets.Last());
     }
+
+    [Fact]
+    public void TurretsForcedOntoAnObstacleDestroyItAndTheScoreCountsIt()
+    {
+        StartIn("level01");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Place("MachineGun", 3, 6);
+        GameObject crate = GameObject.FindWithTag("Obstackle");
+        Assert.False(Grid.instance.canPlace(2, 7, PlacementType.Attack));
+
+        Run(TapAt(crate.transform.position + new Vector3(0, 0.9f, 0)));
+        Assert.Same(crate.transform, ForceTarget.forcedTarget);
+        Step(10f);
+        Assert.False(crate);
+        Player.instance.CalculateScore();
+        Assert.Contains(log, l => l.StartsWith("Obstacles : ") && !l.StartsWith("Obstacles : 0\n"));
+    }
 }
