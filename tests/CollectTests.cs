@@ -15,12 +15,19 @@ public class CollectTests : GameTest
         return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", at.x - 5, at.y, at.x + 5, at.y);
     }
 
+    /// Killed zombies drop the named pickup of the level's collection manager, and nothing else.
+    static void OnlyDrop(string item)
+    {
+        foreach (Droppable d in CollectionManager.instance.collectables)
+            d.probability = ((GameObject)d.item).name == item ? 1 : 0;
+    }
+
     [Fact]
     public void AKilledZombieDropsACoinThatASwipeOverItPicksUp()
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
-        CollectionManager.instance.collectables[0].probability = 1;
+        OnlyDrop("Coin");
         Movement zombie = SpawnZombie();
         Step(2f);
         zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
@@ -40,7 +47,7 @@ public class CollectTests : GameTest
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
-        CollectionManager.instance.collectables[0].probability = 0;
+        OnlyDrop(null);
         Movement zombie = SpawnZombie();
         zombie.GetComponent<CollectableDropper>().probability = 1;
         Step(2f);
@@ -57,7 +64,7 @@ public class CollectTests : GameTest
     public void RushingAWaveDropsACoinForEachSecondLeftThatThePlayerPicksUp()
     {
         StartIn("level01");
-        CollectionManager.instance.collectables[0].probability = 0;
+        OnlyDrop(null);
         GameObject countdown = GameObject.FindWithTag("GuiCamera").transform.Find("TopEdge/Countdown").gameObject;
         for (int i = 0; i < 60 && !countdown.activeInHierarchy; i++)
         {
@@ -67,7 +74,7 @@ public class CollectTests : GameTest
         Assert.Equal(2, AttackerSpawner.instance.currentWave);
         Run("press Rush");
         Assert.Contains("Wave rushed", log);
-        Collectable[] coins = Object.FindObjectsOfType<Collectable>().Where(c => c.gameObject.active).ToArray();
+        Collectable[] coins = Object.FindObjectsOfType<Collectable>().Where(c => c.gameObject.active && c.name.StartsWith("Coin")).ToArray();
         Assert.InRange(coins.Length, 1, 3);
 
         Step(1f);
@@ -81,8 +88,7 @@ public class CollectTests : GameTest
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
-        foreach (Droppable d in CollectionManager.instance.collectables)
-            d.probability = ((GameObject)d.item).name == "FreezeDrop" ? 1 : 0;
+        OnlyDrop("FreezeDrop");
         Movement zombie = SpawnZombie();
         Step(2f);
         zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
@@ -100,7 +106,7 @@ public class CollectTests : GameTest
     {
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
-        CollectionManager.instance.collectables[0].probability = 1;
+        OnlyDrop("Coin");
         Movement zombie = SpawnZombie();
         Step(2f);
         zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
