@@ -6,7 +6,7 @@ public static partial class Scenes
 {
     /// Where the level's grid starts and how big a cell is.
     public const float Cell = 2f;
-    public static readonly Vector3[] PathPoints = { new Vector3(-2, 0, 11), new Vector3(11, 0, 11), new Vector3(11, 0, 5), new Vector3(26, 0, 5) };
+    public static readonly Vector3[] PathPoints = { new Vector3(-2, 0, 9), new Vector3(11, 0, 9), new Vector3(11, 0, 5), new Vector3(26, 0, 5) };
 
     static int Layer(string name) { return LayerMask.NameToLayer(name); }
 

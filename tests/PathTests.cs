@@ -13,10 +13,11 @@ public class PathTests : GameTest
     {
         StartIn("level02");
         PathHelperArrow[] arrows = UnityEngine.Object.FindObjectsOfType<PathHelperArrow>();
-        // An arrow on every other tile of the path; the bend into the last leg is a left turn.
-        Assert.Equal(8, arrows.Length);
-        Assert.Equal(Grid.instance.toWorldPos(5, 2), System.Linq.Enumerable.Single(arrows, a => a.TurnLeft).transform.position);
-        Assert.DoesNotContain(arrows, a => a.TurnRight);
+        // An arrow on every other tile of the path, down the middle leg too; both bends fall
+        // between arrows.
+        Assert.Equal(7, arrows.Length);
+        Assert.Contains(arrows, a => a.transform.position == Grid.instance.toWorldPos(5, 3));
+        Assert.DoesNotContain(arrows, a => a.TurnRight || a.TurnLeft);
         Assert.True(UIManager.instance.blockInput);
         Assert.False(AttackerSpawner.instance.enabled);
 
@@ -34,12 +35,12 @@ public class PathTests : GameTest
         StartIn("level01");
         AttackerSpawner.instance.StopAllCoroutines();
         WayPoint start = GameObject.FindGameObjectWithTag("StartGround").GetComponent<WayPoint>();
-        Assert.Equal(13 + 6 + 15, start.getDistanceToGoal(), 3);
+        Assert.Equal(13 + 4 + 15, start.getDistanceToGoal(), 3);
         int health = Player.instance.health;
 
         Movement zombie = SpawnZombie();
         Step(1f);
-        Assert.Equal(11, zombie.transform.position.z, 3);
+        Assert.Equal(9, zombie.transform.position.z, 3);
         Assert.True(zombie.transform.position.x > start.position.x);
         Step(20f);
 

@@ -37,8 +37,8 @@ public class WeaponTests : GameTest
     public void TheSnareTrapOnThePathHoldsAndHurtsTheFirstZombieThenGoes()
     {
         StartWithMoney();
-        Properties trap = Place("SnareTrap", 3, 5);
-        Movement zombie = SpawnZombie(new Vector3(5, 0, 11));
+        Properties trap = Place("SnareTrap", 3, 4);
+        Movement zombie = SpawnZombie(new Vector3(5, 0, 9));
         double health = zombie.DamageReceiver.health;
         Step(1.5f);
         Assert.True(zombie.DamageReceiver.health < health);
@@ -57,7 +57,7 @@ public class WeaponTests : GameTest
     [Fact]
     public void TheHammerStrikesAZombieBesideIt()
     {
-        Assert.True(HurtsAZombie("Hammer", 4, 4, 2f));
+        Assert.True(HurtsAZombie("Hammer", 4, 3, 2f));
     }
 
     [Fact]
@@ -87,7 +87,7 @@ public class WeaponTests : GameTest
     public void TheRocketStrikeLandsItsFirstRocketWhereItWasDroppedAndTheNextTapsAimTheRest()
     {
         StartWithMoney();
-        Movement zombie = SpawnZombie(new Vector3(5, 0, 11));
+        Movement zombie = SpawnZombie(new Vector3(5, 0, 9));
         zombie.enabled = false;
         zombie.DamageReceiver.health = 1000;
         string tap = TapAt(zombie.transform.position);
@@ -110,7 +110,7 @@ public class WeaponTests : GameTest
         StartWithMoney();
         Player.instance.addMoney(0);
         Step(Frame);
-        Movement[] zombies = { SpawnZombie(new Vector3(0, 0, 11)), SpawnZombie(new Vector3(20, 0, 5)) };
+        Movement[] zombies = { SpawnZombie(new Vector3(0, 0, 9)), SpawnZombie(new Vector3(20, 0, 5)) };
         Run("press NukeStrikeBtn", TapAt(new Vector3(11, 0, 8)));
         Assert.Equal(700, Player.instance.money);
         Step(3f);
