@@ -59,7 +59,7 @@ public static class Assets
             Achievement<CoinCountAchievement>("Collector", a => a.threshold = 300),
             Achievement<GunUseAchievement>("Gunner", a => { a.allowTag = "MachineGun"; a.disallowTag = "GrenadeGun"; }),
             Achievement<InstantiateCountAchievement>("Builder", a => { a.tag = "Turret"; a.threshold = 5; }),
-            Achievement<LevelWonAchievement>("FirstNight", a => a.levelName = Campaign[0]),
+            Achievement<LevelWonAchievement>("ThirdNight", a => a.levelName = Campaign[2]),
             Achievement<NoScratchAchievement>("NoScratch", a => { a.minLevels = 1; a.minStars = 3; }),
             Achievement<PlayTimeAchievement>("Veteran", a => a.time = 600),
             Achievement<PowerupCountAchievement>("Empowered", a => a.minUseCount = 3),
@@ -73,7 +73,7 @@ public static class Assets
             "Collector, Collector, Earn 300 coins\n" +
             "Gunner, Gunner, Win a night with machine guns alone and no power\n" +
             "Builder, Builder, Build 5 turrets\n" +
-            "FirstNight, First night, Survive the first night\n" +
+            "ThirdNight, Third night, Survive the third night\n" +
             "NoScratch, No scratch, Win a night with 3 stars\n" +
             "Veteran, Veteran, Play for 10 minutes\n" +
             "Empowered, Empowered, Use 3 powers\n" +

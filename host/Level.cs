@@ -57,7 +57,7 @@ public static partial class Scenes
         }
 
         // A crate the turrets can be forced onto, and a scarecrow that pays for being tapped.
-        Obstacle("Crate", new Vector3(5, 0, 15));
+        GameObject crate = Obstacle("Crate", new Vector3(5, 0, 15));
         GameObject scarecrow = Build.Go("Scarecrow").Place(19, 0, 15);
         scarecrow.With<BoxCollider>(b => { b.center = new Vector3(0, 1, 0); b.size = new Vector3(1, 2, 1); });
         scarecrow.With<SceneClickableObject>(c => { c.TapCount = 3; c.TapMoneyCount = 1; c.FinalMoneyCount = 10; c.DestroyImmediatly = true; });
@@ -117,8 +117,24 @@ public static partial class Scenes
             g.leaderboard = info.Leaderboard;
         });
         Minigames(gui);
-        Build.Go("TutorialManager").With<GuiTutorialManager>(t =>
+        // The guide: on the camera, which its scripted tutorial moves to the obstacle and back.
+        controller.With<TutorialColectableDropper>(d =>
         {
+            d.items = Enum.GetValues(typeof(EPowerupType)).Cast<EPowerupType>().Select(PowerupDrop).ToArray();
+            d.posToDrop = new Vector3(9, 0, 7);
+            d.spread = 2;
+        });
+        controller.With<GuiTutorialManager>(t =>
+        {
+            // The scripted tutorial: building, upgrading and the obstacle in level01, the power-ups'
+            // drop and the rush in level02.
+            if (info.LevelName == "level01") t.TutorialCoroutineToRun = "PlayTutorialSequence1";
+            t.WaveTutorials = info.LevelName == "level01" ? new[] { WaveTutorial(1, 2), WaveTutorial(2, 3) }
+                : info.LevelName == "level02" ? new[] { WaveTutorial(1, 4), WaveTutorial(2, 5) } : new GuiTutorialManager.WaveTutorialInfo[0];
+            t.TutorialArrows = TutorialArrows(gui);
+            t.PlacePointerPrefab = Engine.Prefab(() => new GameObject("PlacePointer").With<MeshRenderer>().gameObject).transform;
+            t.PointerPrefab = Engine.Prefab(() => new GameObject("Pointer").With<MeshRenderer>().gameObject).transform;
+            t.ObstackleToKill = crate.transform;
             t.TutorialIconDialog = TutorialDialog();
             t.electroPowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Electrocute: press where the zombies walk and drag the storm after them." };
             t.freezePowerHint = new GuiTutorialManager.CustomTutorialPhase { TextToDisplay = "Freeze: tap a zombie to lock it in ice." };
@@ -131,6 +147,35 @@ public static partial class Scenes
         });
     }
 
+    static GuiTutorialManager.WaveTutorialInfo WaveTutorial(int wave, int sequence)
+    {
+        return new GuiTutorialManager.WaveTutorialInfo { wave_number = wave, tutorial_coroutine = "PlayTutorialSequence" + sequence };
+    }
+
+    /// The scripted tutorial's arrows over the GUI, each flying in to what it shows and then
+    /// showing its text; the upgrade arrow follows the tower menu's button.
+    static TutorialArrow[] TutorialArrows(GameObject gui)
+    {
+        (string name, string text, float x, float y)[] arrows =
+        {
+            ("Mices", "Survivors", 400, 250), ("Money", "Coins", 360, 280), ("Powers", "Powers", 380, 150),
+            ("Towers", "Towers", -250, -250), ("Select", "Tap a tower", -250, -250), ("Upgrade", "Upgrade", 0, 0), ("Rush", "Rush!", 0, 250),
+        };
+        return arrows.Select(a =>
+        {
+            GameObject arrow = gui.At("TutorialArrows/TutorialArrow_" + a.name);
+            arrow.transform.localPosition = new Vector3(a.x, a.y, 5);
+            arrow.At("Arrow");
+            arrow.Label("Text", a.text).gameObject.Anim("TextShow");
+            return arrow.With<TutorialArrow>(t =>
+            {
+                t.StartingPosition = arrow.transform.position + new Vector3(150, 150, 0);
+                t.TextObject = arrow.transform.Find("Text").GetComponent<SpriteText>();
+                t.ArrowObject = arrow.transform.Find("Arrow");
+            });
+        }).ToArray();
+    }
+
     /// The guide's dialog: typed text, an icon per turret kind, and the button that closes it.
     static Transform TutorialDialog()
     {
@@ -141,8 +186,11 @@ public static partial class Scenes
             d.With<BoxCollider>(b => b.size = new Vector3(600, 200, 1)).gameObject.layer = Layer("GUI");
             d.Label("Label");
             d.Label("LabelLong");
-            d.At("Tesla_icon").With<PackedSprite>();
-            d.At("Tesla_icon").With<ActivableElement>();
+            foreach (string icon in Enum.GetNames(typeof(GuiTutorialManager.CustomTutorialPhase.EIcon)))
+            {
+                d.At(icon + "_icon").With<PackedSprite>();
+                d.At(icon + "_icon").With<ActivableElement>();
+            }
             UIButton3D button = d.Control<UIButton3D>("TutorialButton");
             button.gameObject.layer = Layer("GUI");
             Animation anim = d.Anim("Show", "Hide", "TutorialDialogIdle");

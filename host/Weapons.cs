@@ -50,6 +50,7 @@ public static partial class Scenes
                     p.price += 60;
                     p.damage = 20;
                     p.reloadTime = 1f;
+                    p.hint = "The laser burns every zombie along its beam.";
                     Gun(t, float.PositiveInfinity, LaserBeam());
                     break;
                 case "TeslaGun":
@@ -69,6 +70,7 @@ public static partial class Scenes
                     p.range = 3;
                     p.damage = 60;
                     p.reloadTime = 1.5f;
+                    p.hint = "The hammer crushes the zombies right beside it.";
                     t.At("move_helper/Model").Anim("hit");
                     t.With<Targeting>();
                     t.With<TargetClosestToGoal>();
@@ -81,6 +83,7 @@ public static partial class Scenes
                     p.CountTowardLimit = false;
                     p.CountTowardTrapsLimit = true;
                     p.placingType = PlacementType.OnPath;
+                    p.hint = "Set the snare trap on the path: it holds the first zombie that steps in.";
                     t.At("move_helper/Model").With<Animation>(a => { a.playAutomatically = false; a.clip = Build.Clip("snap", 0.3f); a.clips = new[] { a.clip }; });
                     t.With<Targeting>();
                     t.With<SnareTrap>(s =>
@@ -92,6 +95,7 @@ public static partial class Scenes
                     break;
                 case "Farm":
                     p.range = 0;
+                    p.hint = "The farm grows coins after every wave.";
                     t.At("Source").transform.localPosition = new Vector3(0, 1.5f, 0);
                     t.At("move_helper/Model").Anim("idle", "farm_coins");
                     t.With<FarmBehaviour>(f => { f.earn = 10; f.waveBonus = 2; f.coin = CoinPrefab; });

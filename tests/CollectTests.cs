@@ -25,7 +25,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AKilledZombieDropsACoinThatASwipeOverItPicksUp()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         OnlyDrop("Coin");
         Movement zombie = SpawnZombie();
@@ -45,7 +45,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AZombieMayDropAHeartThatGivesTheSurvivorsHealthWhenPickedUp()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         OnlyDrop(null);
         Movement zombie = SpawnZombie();
@@ -63,7 +63,7 @@ public class CollectTests : GameTest
     [Fact]
     public void RushingAWaveDropsACoinForEachSecondLeftThatThePlayerPicksUp()
     {
-        StartIn("level01");
+        StartIn("level03");
         OnlyDrop(null);
         GameObject countdown = GameObject.FindWithTag("GuiCamera").transform.Find("TopEdge/Countdown").gameObject;
         for (int i = 0; i < 60 && !countdown.activeInHierarchy; i++)
@@ -86,7 +86,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AZombieMayDropAPowerupWhoseIconFliesToItsSlotWhenPickedUp()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         OnlyDrop("FreezeDrop");
         Movement zombie = SpawnZombie();
@@ -104,7 +104,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AfterACoinIsSweptUpTheNextTapPlacesATurretWhereItFalls()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         OnlyDrop("Coin");
         Movement zombie = SpawnZombie();
@@ -123,7 +123,7 @@ public class CollectTests : GameTest
     [Fact]
     public void TheScrollWheelZoomsTheLevelsCameraWithinItsAltitudes()
     {
-        StartIn("level01");
+        StartIn("level03");
         float altitude = Camera.main.transform.position.y;
         Run("zoom 20", "wait 2");
         Assert.True(Camera.main.transform.position.y > altitude);
@@ -134,7 +134,7 @@ public class CollectTests : GameTest
     [Fact]
     public void TappingTheScarecrowPaysEachTapAndMoreOnTheLastOneThenItGoes()
     {
-        StartIn("level01");
+        StartIn("level03");
         int money = Player.instance.money;
         string tap = TapAt(GameObject.Find("Scarecrow").transform.position + new Vector3(0, 1, 0));
         Run(tap, tap);

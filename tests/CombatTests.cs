@@ -11,7 +11,7 @@ public class CombatTests : GameTest
     [Fact]
     public void AZombiesDeathReachesTheKillListenersAndPaysThePlayer()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         List<EventSource> killed = new List<EventSource>();
         CompilerGenerated.ke listener = killed.Add;
@@ -39,7 +39,7 @@ public class CombatTests : GameTest
     [Fact]
     public void DamageBelowTheHealthOnlyWoundsAndADeadZombieCannotDieTwice()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Movement zombie = SpawnZombie();
         Step(Frame * 2);
@@ -61,7 +61,7 @@ public class CombatTests : GameTest
     [Fact]
     public void EscapesTakeStarsButNeverTheLastOne()
     {
-        StartIn("level01");
+        StartIn("level03");
         Player player = Player.instance;
         Assert.Equal(3, player.getStarsScore());
         player.addHealth(-1);
@@ -74,7 +74,7 @@ public class CombatTests : GameTest
     [Fact]
     public void EachZombieIsANewOneWithItsOwnHealthBarThatCanBeKilledAfterAnotherDiedOrEscaped()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Movement first = SpawnZombie();
         Step(Frame * 2);

@@ -84,7 +84,7 @@ public class EngineJobsTests : GameTest
     [Fact]
     public void GridMarksTheLevelsPathAndPlacedTurretsAndFreesACellAgain()
     {
-        StartIn("level01");
+        StartIn("level03");
         Grid grid = Grid.instance;
         Vector3 onPath = Scenes.PathPoints[1];
         int px = grid.posXToGrid(onPath.x), pz = grid.posZToGrid(onPath.z);

@@ -20,7 +20,7 @@ public class GameServicesTests : GameTest
     [Fact]
     public void TheKillAchievementIsReportedOnceItsThresholdIsReachedByASignedInPlayer()
     {
-        StartIn("level01");
+        StartIn("level03");
         Run("signin Ann");
         KillZombies(2);
         Assert.DoesNotContain(log, l => l.Contains("report progress"));
@@ -31,7 +31,7 @@ public class GameServicesTests : GameTest
     [Fact]
     public void WithoutSigningInNothingIsReportedAndTheLeaderboardAsksToSignIn()
     {
-        StartIn("level01");
+        StartIn("level03");
         KillZombies(3);
         Assert.DoesNotContain(log, l => l.Contains("report progress"));
         SessionManagerInterface.StoreData("SkipIntro", 1);
@@ -51,14 +51,14 @@ public class GameServicesTests : GameTest
     [Fact]
     public void ASignedInPlayersRushesCoinsAndWinsAreReportedAsAchievements()
     {
-        StartIn("level01");
+        StartIn("level03");
         Run("signin Ann");
         KillZombies(3);
         AttackerSpawner.instance.SkipCountdown();
         AttackerSpawner.instance.SkipCountdown();
         GameControl.instance.GameFinished(true);
         Step(3f);
-        foreach (string won in new[] { "rusher", "firstnight", "noscratch" })
+        foreach (string won in new[] { "rusher", "thirdnight", "noscratch" })
             Assert.Contains("[social] report progress achievement." + won + " 100", log);
         Assert.Contains("[play games] increment achievement.collector by 30", log);
         Assert.Contains(log, l => l.StartsWith("[play games] increment achievement.veteran by "));
@@ -68,16 +68,16 @@ public class GameServicesTests : GameTest
     [Fact]
     public void AWonLevelStoresItsStarsAndScoreAndReportsTheScoreToTheLeaderboards()
     {
-        StartIn("level01");
+        StartIn("level03");
         Run("signin Ann");
         KillZombies(2);
         GameControl.instance.GameFinished(true);
         Step(3f);
-        Assert.Contains(log, l => l.StartsWith("[social] report score") && l.EndsWith("to leaderboard.level01"));
+        Assert.Contains(log, l => l.StartsWith("[social] report score") && l.EndsWith("to leaderboard.level03"));
         System.Collections.Hashtable read = null;
-        SessionManager.retrieveData(new[] { "Stars.level01", "Score.level01" }, d => read = d);
-        Assert.Equal(3, System.Convert.ToInt32(read["Stars.level01"]));
-        Assert.NotNull(read["Score.level01"]);
-        Assert.Equal("level01", SessionManager.instance.wonLevel);
+        SessionManager.retrieveData(new[] { "Stars.level03", "Score.level03" }, d => read = d);
+        Assert.Equal(3, System.Convert.ToInt32(read["Stars.level03"]));
+        Assert.NotNull(read["Score.level03"]);
+        Assert.Equal("level03", SessionManager.instance.wonLevel);
     }
 }

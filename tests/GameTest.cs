@@ -92,7 +92,10 @@ public abstract class GameTest : IDisposable
     /// A turret or trap of the shop bar, bought and placed on a cell of the grid as a player does.
     protected Properties Place(string kind, int col, int row)
     {
-        Run("press " + kind + "Btn", TapAt(Grid.instance.toWorldPos(col, row)));
+        Run("press " + kind + "Btn");
+        // A turret's first selection ever is explained by the guide, who waits for his button.
+        if (GameObject.Find("TutorialDialogIcon(Clone)") != null) Run("wait 3", "press TutorialButton", "wait 1");
+        Run(TapAt(Grid.instance.toWorldPos(col, row)));
         return UnityEngine.Object.FindObjectsOfType<Properties>().Single(p => p.name.StartsWith(kind + "_"));
     }
 

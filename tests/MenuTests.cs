@@ -75,7 +75,7 @@ public class MenuTests : GameTest
     [Fact]
     public void APressOnTheGroundGoesToTheShopFirstAndOnlyOtherwiseMovesTheCamera()
     {
-        StartIn("level01");
+        StartIn("level03");
         Transform camera = Camera.main.transform;
         Vector3 start = camera.position;
         Run("drag 500 380 460 380");

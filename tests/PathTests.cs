@@ -32,7 +32,7 @@ public class PathTests : GameTest
     [Fact]
     public void AZombieWalksThePathToTheGoalAndTheSurvivorsLoseHealth()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         WayPoint start = GameObject.FindGameObjectWithTag("StartGround").GetComponent<WayPoint>();
         Assert.Equal(13 + 4 + 15, start.getDistanceToGoal(), 3);
@@ -51,7 +51,7 @@ public class PathTests : GameTest
     [Fact]
     public void ATurretTargetsTheAttackerNearestTheGoal()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Properties turret = (Properties)UnityEngine.Object.Instantiate(FindTurretPrefab(), Grid.instance.toWorldPos(4, 3), Quaternion.identity);
         List<Transform> picked = new List<Transform>();
@@ -79,7 +79,7 @@ public class PathTests : GameTest
     [Fact]
     public void AFrozenZombieStopsWhenFrozenThroughItsMovementInterface()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         MovementInterface zombie = SpawnZombie();
         Step(1f);

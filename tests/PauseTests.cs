@@ -9,7 +9,7 @@ public class PauseTests : GameTest
     [Fact]
     public void TheBackKeyOpensThePauseMenuWhichStopsTimeUntilResume()
     {
-        StartIn("level01");
+        StartIn("level03");
         Run("key Escape");
         Assert.Equal(0f, Time.timeScale);
         Assert.NotNull(GameObject.Find("PauseMenu(Clone)"));
@@ -22,12 +22,12 @@ public class PauseTests : GameTest
     [Fact]
     public void RestartAsksAndThenLoadsTheLevelAgainWhileQuitGoesBackToTheMenu()
     {
-        StartIn("level01");
+        StartIn("level03");
         Run("press OptionsBtn", "press Restart", "press No");
         Assert.NotNull(GameObject.Find("PauseMenu(Clone)"));
         Run("press Restart", "press Yes", "wait 0.1");
         Assert.Contains(log, l => l.StartsWith("[analytics] restartLevel"));
-        Assert.Equal(2, log.FindAll(l => l == "[scene] level01").Count);
+        Assert.Equal(2, log.FindAll(l => l == "[scene] level03").Count);
 
         Run("press OptionsBtn", "press Quit", "press Yes", "wait 0.1");
         Assert.Equal("gameMenu", Application.loadedLevelName);

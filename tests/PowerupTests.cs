@@ -11,7 +11,7 @@ public class PowerupTests : GameTest
 
     void StartWithAZombie()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         foreach (string power in new[] { "Electrocute", "Freeze", "Heroism", "SlowAll", "Teleport" })
             PlayerPrefs.SetInt(power + "Explained", 1);
@@ -39,7 +39,7 @@ public class PowerupTests : GameTest
     [Fact]
     public void APowersFirstUseEverIsExplainedWhileTheLevelWaits()
     {
-        StartIn("level01");
+        StartIn("level03");
         GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Heroism, 2, false);
         GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Heroism);
         Run("wait 3");
@@ -144,7 +144,7 @@ public class PowerupTests : GameTest
     [Fact]
     public void TheMoneyShopSellsCoinsForCreditsWhileTheLevelWaits()
     {
-        StartIn("level01");
+        StartIn("level03");
         SessionManager.instance.addCredits(12);
         int money = Player.instance.money;
         Run("press Coins_PlusIcon");

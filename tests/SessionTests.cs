@@ -65,7 +65,7 @@ public class SessionTests : GameTest
     [Fact]
     public void TheShopBarSellsHeartsForCreditsAndSkipsTheLevel()
     {
-        StartIn("level01");
+        StartIn("level03");
         SessionManager.instance.addCredits(20);
         int health = Player.instance.health;
         Run("press BuyHeartsBtn");
@@ -84,7 +84,7 @@ public class SessionTests : GameTest
     [Fact]
     public void TheLevelsEndRefundsTheBoughtPowerupsThatWereNotUsed()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Hashtable spent = SessionManager.instance.SpentCreditsStore;
         string device = SessionManager.instance.DeviceId;

@@ -11,7 +11,7 @@ public class TowerTests : GameTest
     [Fact]
     public void ATappedTurretIsSelectedAndItsUpgradeReplacesItForThePriceDifference()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Player.instance.money = 500;
         Properties turret = Place("MachineGun", 4, 3);
@@ -40,7 +40,7 @@ public class TowerTests : GameTest
     [Fact]
     public void SellingATurretAsksFirstThenPaysBackPartOfItsPriceAndFreesTheCell()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Properties turret = Place("MachineGun", 4, 3);
         int money = Player.instance.money;
@@ -56,7 +56,7 @@ public class TowerTests : GameTest
     [Fact]
     public void ATappedZombieBecomesTheTargetOfEveryTurretInRangeUntilItDies()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Properties turret = Place("MachineGun", 4, 3);
         List<Transform> targets = new List<Transform>();
@@ -80,7 +80,7 @@ public class TowerTests : GameTest
     [Fact]
     public void TurretsForcedOntoAnObstacleDestroyItAndTheScoreCountsIt()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         Place("MachineGun", 3, 6);
         GameObject crate = GameObject.FindWithTag("Obstackle");

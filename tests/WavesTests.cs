@@ -14,7 +14,7 @@ public class WavesTests : GameTest
     {
         host = new GameHost(false);
         host.Start();
-        Application.LoadLevel("level01");
+        Application.LoadLevel("level03");
         Engine.Step(Frame);
         AttackerSpawner.instance.autoPause = true;
         List<EventSource> spawned = new List<EventSource>();
@@ -98,7 +98,7 @@ public class WavesTests : GameTest
     [Fact]
     public void TheWaveCounterNamesTheFinalWaveAndCountsOpenEnded()
     {
-        StartIn("level01");
+        StartIn("level03");
         AttackerSpawner spawner = AttackerSpawner.instance;
         Assert.Equal("Wave 1/3", spawner.GetWaveCounter());
         spawner.currentWave = 3;

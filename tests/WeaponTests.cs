@@ -52,6 +52,7 @@ public class WeaponTests : GameTest
     public void TheLaserGunBurnsAZombieInRange()
     {
         Assert.True(HurtsAZombie("LaserGun", 4, 3, 1.5f));
+        Assert.Contains(log, l => l.StartsWith("[text] TutorialDialogIcon(Clone)/Label: The laser burns"));
     }
 
     [Fact]

@@ -218,9 +218,11 @@ namespace UnityEngine
         {
             if (name.Contains("/"))
             {
+                // A path that starts with '/' starts at a root; any other starts at any object.
+                bool rooted = name.StartsWith("/");
                 string[] parts = name.Trim('/').Split(new[] { '/' }, 2);
                 foreach (GameObject root in Engine.AllObjects())
-                    if (root.transform.parent == null && root.name == parts[0] && root.activeInHierarchy)
+                    if ((!rooted || root.transform.parent == null) && root.name == parts[0] && root.activeInHierarchy)
                     {
                         if (parts.Length == 1) return root;
                         Transform found = root.transform.Find(parts[1]);
