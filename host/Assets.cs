@@ -8,8 +8,10 @@ using UnityEngine;
 /// </summary>
 public static class Assets
 {
-    /// Campaign levels of act 1, then its survival level; scene names are lower case.
-    public static readonly string[] Campaign = { "level01", "level02", "level03" };
+    /// Three acts of ten campaign levels, and each act's survival level; scene names are lower case.
+    public const int Acts = 3;
+    public static readonly string[] Campaign = Enumerable.Range(1, Acts * 10).Select(n => "level" + n.ToString("00")).ToArray();
+    public static readonly string[] Survivals = Enumerable.Range(0, Acts).Select(a => Campaign[a * 10] + "_sur").ToArray();
     public const string Survival = "level01_sur";
     /// Every turret and trap of the game's shop, and which of them each level offers.
     public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" };
@@ -33,7 +35,7 @@ public static class Assets
         Levels = ScriptableObject.CreateInstance<LevelInfo>();
         Levels.name = "LevelInfo";
         Levels.playableScenesStart = 8;
-        Levels.levels = Campaign.Concat(new[] { Survival }).Select((n, i) => new Level
+        Levels.levels = Campaign.Concat(Survivals).Select((n, i) => new Level
         {
             LevelName = n,
             DisplayedName = n.EndsWith("_sur") ? "Survival" : "Night " + (i + 1),

@@ -58,21 +58,30 @@ public static partial class Scenes
         Button<UIButton>(campaignMenu, "AchievementsBtn", services, "ShowAchievements", 150, -300);
         PanelButton(campaignMenu, "BackBtn", null, -400, -300, true);
         UIScrollList campaigns = campaignMenu.At("MapsScroll").With<UIScrollList>();
-        GameObject item = campaigns.gameObject.At("Act1");
-        GameObject page = item.At("Frame/Content");
-        CampaignContentControl content = page.With<CampaignContentControl>(c => { c.pageIndex = 0; c.levelManager = act; c.levelOffset = 0; c.levelCount = 10; });
-        Button<UIButton>(page, "CampaignBtn", content, "OnTap", 0, 0);
-        page.Label("StarsIcon/StarCount");
-        page.At("Locked");
-        campaigns.sceneItems = new[] { item };
+        // An entry per act, side by side: a tap on one that is not in front brings it there.
+        CampaignContentControl[] contents = Enumerable.Range(0, Assets.Acts).Select(p =>
+        {
+            GameObject item = campaigns.gameObject.At("Act" + (p + 1));
+            item.transform.localPosition = new Vector3(-300 + 300 * p, 0, 0);
+            GameObject page = item.At("Frame/Content");
+            CampaignContentControl content = page.With<CampaignContentControl>(c => { c.pageIndex = p; c.levelManager = act; c.levelOffset = 10 * p; c.levelCount = 10; });
+            Button<UIButton>(page, "CampaignBtn", content, "OnTap", 0, 0);
+            page.Label("StarsIcon/StarCount");
+            page.At("Locked");
+            return content;
+        }).ToArray();
+        campaigns.sceneItems = contents.Select(c => c.transform.parent.parent.gameObject).ToArray();
         campaignMenu.With<CampaignSelectionMenu>(c =>
         {
-            c.campaignButtons = new[] { content };
+            c.campaignButtons = contents;
             c.listbox = campaigns;
             c.levelsManager = act;
             c.campaignLabel = campaignMenu.Label("CampaignLabel");
             c.gameMenuReturnPanel = "CampaignMenu";
         });
+        // The way back, as the menu rebuilds it when it comes back from a level.
+        campaignMenu.GetComponent<UIPanel>().PreviousPanelsForBreadcrumbs = new UIPanelBase[] { main.GetComponent<UIPanel>() };
+        act.GetComponent<UIPanel>().PreviousPanelsForBreadcrumbs = new UIPanelBase[] { main.GetComponent<UIPanel>(), campaignMenu.GetComponent<UIPanel>() };
 
         LevelDialog(pm, manager);
         Upgrades(pm);
@@ -133,20 +142,22 @@ public static partial class Scenes
 
     }
 
-    /// Act 1's map: a button per campaign level with its stars, the survival button and the leaderboards.
+    /// The campaign's map: a page per act with a button per level and its stars, the act's
+    /// survival button and the leaderboards.
     static LevelsManager Act(Transform pm, UIPanelManager manager)
     {
         GameObject act = Panel(pm, "Act1");
         PanelButton(act, "BackBtn", null, -400, -300, true);
         Button<UIButton>(act, "LeaderboardsBtn", act.At("LeaderboardsBtn").With<CrystalButton>(), "ShowLeaderboards", 300, -300);
         UIScrollList map = act.At("Map").With<UIScrollList>();
-        GameObject page = map.gameObject.At("Page1");
-        map.sceneItems = new[] { page };
+        map.sceneItems = Enumerable.Range(1, Assets.Acts).Select(p => map.gameObject.At("Page" + p)).ToArray();
         for (int i = 0; i < Assets.Campaign.Length; i++)
         {
+            GameObject page = map.sceneItems[i / 10];
             GameObject b = page.At("Level" + (i + 1));
-            LevelSelectionButtonJs select = b.With<LevelSelectionButtonJs>(s => s.campaignLastLevel = false);
-            UIBtnLoadScene button = Button<UIBtnLoadScene>(page, "Level" + (i + 1), select, "OnTap", -300 + 200 * i, 0);
+            int index = i;
+            LevelSelectionButtonJs select = b.With<LevelSelectionButtonJs>(s => s.campaignLastLevel = index % 10 == 9);
+            UIBtnLoadScene button = Button<UIBtnLoadScene>(page, "Level" + (i + 1), select, "OnTap", -300 + 150 * (i % 5), 100 - 150 * (i % 10 / 5));
             button.scene_info = Assets.Campaign[i];
             button.spriteText = b.Label("control_text");
             button.level_index = i;
@@ -162,11 +173,11 @@ public static partial class Scenes
             l.header = act.Label("Header");
             l.chapterName = act.Label("ChapterName");
             l.starCounter = act.Label("StarCounter");
-            l.ChapterNames = new[] { "The Farm" };
-            l.SurvivalLevels = new[] { Assets.Survival };
-            l.FinishNotices = new[] { "The farm is safe. Survival is open!" };
-            l.Leaderboards = new[] { "board_act1" };
-            l.LeaderboardsIds = new[] { "leaderboard.act1" };
+            l.ChapterNames = new[] { "The Farm", "The Town", "The Lab" };
+            l.SurvivalLevels = Assets.Survivals;
+            l.FinishNotices = new[] { "The farm is safe. Survival is open!", "The town is safe. Survival is open!", "The lab is safe. Survival is open!" };
+            l.Leaderboards = Enumerable.Range(1, Assets.Acts).Select(a => "board_act" + a).ToArray();
+            l.LeaderboardsIds = Enumerable.Range(1, Assets.Acts).Select(a => "leaderboard.act" + a).ToArray();
             l.finishPrompt = act.At("FinishPrompt");
             l.finishPrompt.Label("Text");
             Button<UIButton>(l.finishPrompt, "OkBtn", l.finishPrompt.With<HidePanel>(), "OnBack", 0, -100);

@@ -89,4 +89,37 @@ public class MenuTests : GameTest
         Assert.Equal(money - 80, Player.instance.money);
         Assert.Single(GameObject.FindGameObjectsWithTag("Defender"));
     }
+
+    [Fact]
+    public void WinningTheLastActsLastLevelPlaysTheOutroWhichItsActsIntroButtonThenReplays()
+    {
+        StartIn("gameMenu");
+        SessionManagerInterface.StoreData("SkipIntro", 1);
+        foreach (string level in Assets.Campaign.Take(29)) SessionManagerInterface.StoreData("Stars." + level, 3);
+        Application.LoadLevel("gameMenu");
+        Run("wait 0.1", "press PlayBtn", "tap 812 384", "tap 812 384");
+        Assert.Contains("[text] PanelManager/Act1/ChapterName: The Lab", log);
+        Assert.False(GameObject.Find("PlayIntroBtn"));
+        Run("press Level30", "press BigPlay", "wait 2");
+        Assert.Equal("level30", Application.loadedLevelName);
+
+        GameControl.instance.GameFinished(true);
+        Run("wait 8", "press Next", "wait 1");
+        Assert.Equal("Outro", Application.loadedLevelName);
+        Run("wait 8", "press PlayBtn", "tap 812 384", "tap 812 384");
+        Assert.True(GameObject.Find("PlayIntroBtn"));
+    }
+
+    [Fact]
+    public void AfterALevelTheCampaignMenusBackLeadsToTheMainMenu()
+    {
+        StartIn("gameMenu");
+        SessionManagerInterface.StoreData("SkipIntro", 1);
+        Run("press PlayBtn", "press CampaignBtn", "press Level1", "press BigPlay", "wait 2");
+        GameControl.instance.GameFinished(true);
+        Run("wait 8", "press Next", "wait 1");
+        Assert.Equal("CampaignMenu", UIPanelManager.instance.CurrentPanel.name);
+        Run("press BackBtn", "wait 1");
+        Assert.Equal("MainMenu", UIPanelManager.instance.CurrentPanel.name);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections;
 using UnityEngine;
 using Xunit;
@@ -66,15 +67,15 @@ public class OptionsTests : GameTest
         UIButton survival = GameObject.Find("SurvivalBtn").GetComponent<UIButton>();
         Assert.False(survival.controlIsEnabled);
 
-        foreach (string level in Assets.Campaign) SessionManagerInterface.StoreData("Stars." + level, 2);
-        SessionManager.instance.wonLevel = "level03";
+        foreach (string level in Assets.Campaign.Take(10)) SessionManagerInterface.StoreData("Stars." + level, 2);
+        SessionManager.instance.wonLevel = "level10";
         Application.LoadLevel("gameMenu");
         Run("wait 0.1", "press PlayBtn", "press CampaignBtn");
         survival = GameObject.Find("SurvivalBtn").GetComponent<UIButton>();
         Assert.False(survival.controlIsEnabled);
         Assert.Contains("[text] PanelManager/Act1/FinishPrompt/Text: The farm is safe. Survival is open!", log);
 
-        Run("press OkBtn", "wait 3");
+        Run("press OkBtn", "wait 4");
         Assert.True(survival.controlIsEnabled);
         Assert.False(UIManager.instance.blockInput);
     }
