@@ -106,8 +106,14 @@ public static partial class Scenes
 
         GameObject control = Build.Go("GameControl");
         GameObject gui = Gui(control.transform);
-        control.At("MusicPlayer").With<AudioSource>(a => { a.clip = new AudioClip { name = "music", length = 120 }; a.loop = true; });
-        control.At("MusicPlayer").With<AudioStreaming>();
+        // The level's music, and another for its last wave.
+        AudioClip music = new AudioClip { name = "music", length = 120 };
+        control.At("MusicPlayer").With<AudioSource>(a => { a.clip = music; a.loop = true; });
+        control.At("MusicPlayer").With<AudioStreaming>(a =>
+        {
+            a.clip = music;
+            a.waveMusic = new[] { new WaveMusic { wave = Math.Max(1, info.WavesCount - 1), clip = new AudioClip { name = "final wave", length = 120 } } };
+        });
         control.With<GameControl>(g =>
         {
             g.summaryScreen = SummaryScreen();
@@ -115,6 +121,7 @@ public static partial class Scenes
             g.loseAudioClip = new AudioClip { name = "lose" };
             g.starSound = new AudioClip { name = "star" };
             g.leaderboard = info.Leaderboard;
+            g.rateThisApp = RatePrompt();
         });
         Minigames(gui);
         // The guide: on the camera, which its scripted tutorial moves to the obstacle and back.
@@ -174,6 +181,26 @@ public static partial class Scenes
                 t.ArrowObject = arrow.transform.Find("Arrow");
             });
         }).ToArray();
+    }
+
+    /// The prompt to rate the game after a won later level: review (in the store), later or never.
+    static RateThisApp RatePrompt()
+    {
+        return Engine.Prefab(() =>
+        {
+            GameObject p = new GameObject("RateThisApp");
+            p.transform.position = new Vector3(1000, 80, 990);
+            p.With<UIPanel>();
+            RateThisApp rate = p.With<RateThisApp>();
+            string[] answers = { "Review", "Later", "Never" };
+            for (int i = 0; i < answers.Length; i++)
+            {
+                UIButton answer = ShopButton(p, answers[i] + "Btn", -100 + 100 * i);
+                answer.scriptWithMethodToInvoke = rate;
+                answer.methodToInvoke = answers[i];
+            }
+            return p;
+        }).GetComponent<RateThisApp>();
     }
 
     /// The guide's dialog: typed text, an icon per turret kind, and the button that closes it.

@@ -95,11 +95,7 @@ public static partial class Scenes
         reset.Label("Text", "Start the game over? All progress is lost.");
         Button<UIButton>(reset, "ResetYesBtn", optionsPage, "Reset", -100, -100);
         Button<UIButton>(reset, "ResetNoBtn", reset.GetComponent<UIPanel>(), "Dismiss", 100, -100);
-        GameObject cloudPrompt = Panel(pm, "CloudPrompt");
-        cloudPrompt.Label("Text");
-        CloudPanel cloud = cloudPrompt.With<CloudPanel>();
-        Button<UIButton>(cloudPrompt, "CloudYesBtn", cloud, "EnableCloud", -100, -100);
-        Button<UIButton>(cloudPrompt, "CloudNoBtn", cloudPrompt.GetComponent<UIPanel>(), "Dismiss", 100, -100);
+        CloudPrompt(Panel(pm, "CloudPrompt"));
         GameObject cloudButton = options.At("CloudBtn");
         UIButton cloudToggle = Button<UIButton>(options, "CloudBtn", null, null, 0, 100);
         cloudToggle.spriteText = cloudButton.Label("control_text", "iCloud");
@@ -114,6 +110,9 @@ public static partial class Scenes
             e.introBtn = Button<UIButton>(extras, "IntroBtn", e, "StartIntro", 0, -100);
             e.statisticsBtn = Button<UIButton>(extras, "StatisticsBtn", null, null, 0, -200);
             Button<UIButton>(extras, "ResetGameBtn", e, "OnResetGameBtn", 0, -300);
+            // The game's web site, at the address the setting GAME_SITE_URL names.
+            extras.At("WebsiteBtn").With<URLButton>(u => u.URL = Environment.GetEnvironmentVariable("GAME_SITE_URL") ?? "http://127.0.0.1/");
+            Button<UIButton>(extras, "WebsiteBtn", null, null, 300, -300);
         });
         GameObject creditsPage = Panel(pm, "Credits");
         PanelButton(creditsPage, "BackBtn", null, -400, -300, true);
@@ -140,6 +139,14 @@ public static partial class Scenes
         GameObject presenter = Panel(pm, "IntroPresenter");
         presenter.With<IntroPresenter>(p => { p.RunOnStart = false; p.Duration = 5; });
 
+    }
+
+    /// The question whether to keep the progress in the cloud document, with its yes and no.
+    static void CloudPrompt(GameObject prompt)
+    {
+        prompt.Label("Text");
+        Button<UIButton>(prompt, "CloudYesBtn", prompt.With<CloudPanel>(), "EnableCloud", -100, -100);
+        Button<UIButton>(prompt, "CloudNoBtn", prompt.GetComponent<UIPanel>(), "Dismiss", 100, -100);
     }
 
     /// The campaign's map: a page per act with a button per level and its stars, the act's

@@ -54,8 +54,10 @@ public class GameHost
         Engine.Step(Delta);
     }
 
+    /// The end of the run: the game is closed as a player closes it, unless it quit itself.
     public void Stop()
     {
+        if (!Engine.QuitRequested) Application.Quit();
         if (server == null) return;
         Application.ExternalCalled -= AnswerPage;
         server.Stop();

@@ -55,6 +55,12 @@ public static partial class Scenes
         session.With<AndroidSessionManager>();
         session.With<Soomla.Store.AndroidInApp>();
         session.With<DontDestroyOnLoad>();
+        // A new device is asked about the cloud at start (SessionManager.Start), so the question
+        // is here, out of sight until then, and stays while the menu loads.
+        GameObject cloudPrompt = Build.Go("CloudPrompt").Place(0, 2000, 0);
+        cloudPrompt.With<UIPanel>();
+        cloudPrompt.With<DontDestroyOnLoad>();
+        CloudPrompt(cloudPrompt);
 
         Build.Go("AudioManager").With<AudioManager>();
 

@@ -122,4 +122,12 @@ public class MenuTests : GameTest
         Run("press BackBtn", "wait 1");
         Assert.Equal("MainMenu", UIPanelManager.instance.CurrentPanel.name);
     }
+
+    [Fact]
+    public void TheWebsiteButtonOpensTheSitesAddress()
+    {
+        StartIn("gameMenu");
+        Run("press ExtrasBtn", "press WebsiteBtn");
+        Assert.Contains("[application] open URL http://127.0.0.1/", log);
+    }
 }

@@ -111,4 +111,32 @@ public class SessionTests : GameTest
         Assert.Equal(new object[] { 1, "x", null }, new object[] { list[0], list[1], list[2] });
         Assert.Throws<System.Exception>(() => Json.dump(new Hashtable { { 1, 2 } }));
     }
+
+    [Fact]
+    public void ANewDeviceIsAskedAboutTheCloudAndQuittingSavesTheData()
+    {
+        StartIn("gameMenu");
+        Assert.Contains("[text] CloudPrompt/Text: Keep your progress in the cloud?", log);
+        Run("press CloudNoBtn");
+        Assert.Contains("[panel] CloudPrompt dismissed", log);
+
+        SessionManagerInterface.StoreData("SkipIntro", 1);
+        Assert.DoesNotContain("SkipIntro", CloudProxy.ReadFile());
+        Run("quit");
+        Assert.Contains("SkipIntro", CloudProxy.ReadFile());
+    }
+
+    [Fact]
+    public void AfterALaterLevelsWinThePlayerIsAskedToRateTheGameAndAReviewPaysCredits()
+    {
+        StartIn("level05");
+        GameControl.instance.GameFinished(true);
+        Run("wait 8");
+        int credits = SessionManager.instance.getCredits();
+        Assert.NotNull(GameObject.Find("RateThisApp(Clone)"));
+        Run("press ReviewBtn");
+        Assert.Contains(log, l => l.StartsWith("[application] open URL market://details"));
+        Assert.Equal(credits + 5, SessionManager.instance.getCredits());
+        Assert.Null(GameObject.Find("RateThisApp(Clone)"));
+    }
 }

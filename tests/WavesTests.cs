@@ -108,4 +108,17 @@ public class WavesTests : GameTest
         spawner.currentWave = 12;
         Assert.Equal("Wave 12", spawner.GetWaveCounter());
     }
+
+    [Fact]
+    public void TheLevelsMusicPlaysAtItsVolumeAndChangesForTheLastWave()
+    {
+        StartIn("level03");
+        AudioStreaming music = Object.FindObjectOfType<AudioStreaming>();
+        Assert.True(music.GetComponent<AudioSource>().isPlaying);
+        Assert.Equal(0.6f, music.GetComponent<AudioSource>().volume, 3);
+        AttackerSpawner.instance.waveFinished();
+        AttackerSpawner.instance.waveFinished();
+        Step(2f);
+        Assert.Contains(music.GetComponents<AudioSource>(), a => a.clip.name == "final wave" && a.isPlaying);
+    }
 }

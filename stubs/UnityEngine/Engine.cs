@@ -38,6 +38,14 @@ namespace UnityEngine
         /// True once the game called Application.Quit.
         public static bool QuitRequested { get { return quitRequested; } }
 
+        /// Ends the run as the engine does: every live script gets OnApplicationQuit, once.
+        internal static void Quit()
+        {
+            if (quitRequested) return;
+            quitRequested = true;
+            foreach (Behaviour b in liveBehaviours.ToList()) Call(b, "OnApplicationQuit");
+        }
+
         /// Registers the code that builds a scene; Application.LoadLevel runs it by name or by the index of registration.
         public static void RegisterScene(string name, Action builder)
         {
@@ -76,7 +84,7 @@ namespace UnityEngine
         /// Forgets every object, timer and scene state: a fresh engine for the next run.
         public static void Reset()
         {
-            foreach (Behaviour b in liveBehaviours.ToList()) Call(b, "OnApplicationQuit");
+            Quit();
             foreach (GameObject go in objects.ToList()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             liveBehaviours.Clear();

@@ -91,7 +91,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("[application] quit");
-            Engine.quitRequested = true;
+            Engine.Quit();
         }
 
         public static void OpenURL(string url) { Debug.Log("[application] open URL " + url); }
