@@ -262,7 +262,8 @@ public static partial class Scenes
         shop.With<Soomla.Store.AndroidInAppInit>();
     }
 
-    /// The upgrades page: a button per turret that opens the turret's details.
+    /// The upgrades page: a button per turret that opens the turret's details, and below the
+    /// turrets their upgrades, each opening its popup.
     static void Upgrades(Transform pm)
     {
         GameObject upgrades = Panel(pm, "Upgrades");
@@ -292,6 +293,36 @@ public static partial class Scenes
                 Button<UIBtnChangePanel>(upgrades, n, null, null, -360 + 120 * i, 0);
                 return b.transform;
             }).ToArray();
+        });
+        // Round buttons that show the upgrade's state and cost: pressed, each passes through its
+        // active look back to its state and then opens the popup.
+        GameObject rows = upgrades.At("UpgradeRows");
+        string[] upgradable = { "MachineGun", "GrenadeGun", "TeslaGun", "LaserGun", "Hammer", "Farm" };
+        for (int t = 0; t < upgradable.Length; t++)
+            for (int n = 1; n <= 3; n++)
+            {
+                GameObject round = rows.At(upgradable[t] + "/" + n);
+                UIStateToggleBtn toggle = Button<UIStateToggleBtn>(rows, upgradable[t] + "/" + n, round.With<UpgradeButton>(), "Upgrade", -360 + 120 * t, -60 - 40 * n);
+                toggle.states = new[] { "LockedActive", "Locked", "AvailableActive", "Available", "BoughtActive", "Bought" };
+                toggle.Set("stateIndex", n == 1 ? 3 : 1);
+                toggle.whenToInvoke = POINTER_INFO.INPUT_EVENT.PRESS;
+                round.With<UpgradeStateButton>();
+                round.Label("Cost", (5 * n).ToString());
+            }
+        upgrades.With<UpgradesPage>(p => { p.starCounter = upgrades.Label("StarCounter"); p.creditsCounter = upgrades.Label("CreditsCounter"); p.upgrades = rows.transform; });
+        GameObject popup = Build.Go("UpgradeInfo").Place(0, 0, 400);
+        popup.With<UIPanel>();
+        popup.With<UpgradeInfo>(u =>
+        {
+            u.HeaderText = popup.Label("Header");
+            u.DescriptionText = popup.Label("Description");
+            u.CostLabel = popup.Label("CostLabel");
+            u.PlayerBallance = popup.Label("Balance");
+            u.CostText = popup.Label("Cost");
+            u.Back = Button<UIButton>(popup, "InfoBackBtn", u, "OnBack", -200, -100);
+            u.Upgrade = Button<UIButton>(popup, "InfoUpgradeBtn", u, "OnUpgrade", 0, -100);
+            u.Buy = Button<UIButton>(popup, "InfoBuyBtn", u, "OnBuy", 200, -100);
+            u.GetMoreBtn = Button<UIButton>(popup, "InfoGetMoreBtn", null, null, 0, -200);
         });
     }
 }

@@ -130,4 +130,22 @@ public class MenuTests : GameTest
         Run("press ExtrasBtn", "press WebsiteBtn");
         Assert.Contains("[application] open URL http://127.0.0.1/", log);
     }
+
+    [Fact]
+    public void AnUpgradesButtonShowsItsPopupWhoseUpgradeIsEnabledOnlyWhenAvailable()
+    {
+        StartIn("gameMenu");
+        Run("press UpgradesBtn", "press 1");
+        Assert.Contains("[panel] UpgradeInfo brought in", log);
+        Assert.Contains("[text] UpgradeInfo/Header: Machine Gun", log);
+        Assert.Contains("[text] UpgradeInfo/Description: Damage +10%", log);
+        Assert.Contains("[text] UpgradeInfo/Cost: 5", log);
+        Assert.True(Find<UpgradeInfo>("UpgradeInfo").Upgrade.controlIsEnabled);
+
+        Run("press InfoBackBtn", "press 2");
+        Assert.Contains("[text] UpgradeInfo/Description: Locked", log);
+        Assert.False(Find<UpgradeInfo>("UpgradeInfo").Upgrade.controlIsEnabled);
+        Run("press InfoBackBtn");
+        Assert.Null(GameObject.Find("UpgradeInfo"));
+    }
 }

@@ -54,13 +54,13 @@ class ControlInput
     public void Add(EZInputDelegate del) { inputDelegates += del; }
     public void Remove(EZInputDelegate del) { inputDelegates -= del; }
 
-    /// True when the event is a tap that the control should act on.
-    public bool Deliver(IUIObject control, ref POINTER_INFO ptr)
+    /// True when the event is the one the control acts on (a tap, unless set otherwise).
+    public bool Deliver(IUIObject control, ref POINTER_INFO ptr, POINTER_INFO.INPUT_EVENT when = POINTER_INFO.INPUT_EVENT.TAP)
     {
         if (!control.controlIsEnabled || !control.gameObject.activeInHierarchy) return false;
         current = ptr;
         inputDelegates?.Invoke(ref ptr);
-        return ptr.evt == POINTER_INFO.INPUT_EVENT.TAP;
+        return ptr.evt == when;
     }
 
     /// Calls the method on that script alone, as the control's action.
@@ -97,6 +97,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
     [SerializeField] bool m_controlIsEnabled = true;
     public MonoBehaviour scriptWithMethodToInvoke;
     public string methodToInvoke = "";
+    public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
     public SpriteText spriteText;
     public SpriteRoot[] layers = new SpriteRoot[0];
 
@@ -127,7 +128,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 
     public virtual void OnInput(ref POINTER_INFO ptr)
     {
-        if (input.Deliver(this, ref ptr)) OnControlTapped();
+        if (input.Deliver(this, ref ptr, whenToInvoke)) OnControlTapped();
     }
 
     /// What the control does when it is tapped.
@@ -197,7 +198,7 @@ public class UIStateToggleBtn : AutoSpriteControlBase
         SetState(index);
     }
 
-    /// A tap moves on to the next state.
+    /// The control's action (a tap, unless set otherwise) moves it on to the next state.
     protected override void OnControlTapped()
     {
         SetState((stateIndex + 1) % Math.Max(1, states.Length));
