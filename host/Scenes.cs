@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         Assets.Make();
         Application.isWebPlayer = serverUrl != null;
-        Engine.RegisterScene("loader", serverUrl == null ? (Action) FirstScene : () => WebFirstScene(serverUrl));
+        Engine.RegisterScene("loader", () => FirstScene(serverUrl));
         Engine.RegisterScene("gameMenu", GameMenu);
         for (int i = 1; i <= 4; i++) Engine.RegisterScene("loading" + i, LoadingScreen);
         Engine.RegisterScene("Intro", () => Presenter(false));
@@ -26,22 +26,19 @@ public static partial class Scenes
         Application.absoluteURL = serverUrl == null ? new Uri(Resources.Folder + "/").AbsoluteUri : serverUrl + "game/index.html";
     }
 
-    /// The web player's first scene: the game's server and Facebook in place of the session.
-    static void WebFirstScene(string serverUrl)
+    /// The objects that live across scenes, and the loader that hands over to the menu; the web
+    /// player's build has the game's server and Facebook beside them.
+    static void FirstScene(string serverUrl)
     {
-        GameObject proxy = Build.Go("ServerProxy");
-        proxy.With<ServerProxy>(p => p.apiUrl = serverUrl);
-        proxy.With<DontDestroyOnLoad>();
-        GameObject facebook = Build.Go("Facebook");
-        facebook.With<Facebook>(f => f.apiUrl = serverUrl);
-        facebook.With<DontDestroyOnLoad>();
-        Build.Go("AudioManager").With<AudioManager>();
-        Loader();
-    }
-
-    /// The objects that live across scenes, and the loader that hands over to the menu.
-    static void FirstScene()
-    {
+        if (serverUrl != null)
+        {
+            GameObject proxy = Build.Go("ServerProxy");
+            proxy.With<ServerProxy>(p => p.apiUrl = serverUrl);
+            proxy.With<DontDestroyOnLoad>();
+            GameObject facebook = Build.Go("Facebook");
+            facebook.With<Facebook>(f => f.apiUrl = serverUrl);
+            facebook.With<DontDestroyOnLoad>();
+        }
         GameObject session = Build.Go("SessionManager");
         session.With<SessionManager>(s =>
         {

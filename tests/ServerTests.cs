@@ -73,4 +73,25 @@ public class ServerTests : GameTest
             host.Stop();
         }
     }
+
+    [Fact]
+    public void TheWebBuildPlaysFromItsMenuThroughALevelToTheSummary()
+    {
+        StartWeb();
+        try
+        {
+            Step(1f);
+            Assert.Contains(log, l => l.Contains("/facebook/access_token?sessionid=" + GameHost.WebSession));
+            Assert.Contains(log, l => l.Contains("/me/apprequests?access_token="));
+            Run("press PlayBtn", "wait 1", "tap 512 384", "wait 2", "press PlayBtn", "press CampaignBtn", "press Level1", "press BigPlay", "wait 3");
+            Assert.Equal("level01", Application.loadedLevelName);
+            GameControl.instance.GameFinished(true);
+            Run("wait 5");
+            Assert.Contains("[text] SummaryScreen(Clone)/ResultText: You Win!", log);
+        }
+        finally
+        {
+            host.Stop();
+        }
+    }
 }
