@@ -14,14 +14,20 @@ public static class Assets
     public static readonly string[] Survivals = Enumerable.Range(0, Acts).Select(a => Campaign[a * 10] + "_sur").ToArray();
     public const string Survival = "level01_sur";
     /// Every turret and trap of the game's shop, and which of them each level offers.
-    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" };
-    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun", "TeslaGun", "SnareTrap", "Farm", "LaserGun", "Hammer", "RocketStrike", "NukeStrike" };
-    static readonly string[][] Pools =
+    public static readonly string[] GunNames = { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike", "FreezerGun_00", "LandMine_00", "RicochetGun_00", "StarGun_00" };
+    public static readonly string[] Turrets = { "MachineGun", "GrenadeGun", "TeslaGun", "SnareTrap", "Farm", "LaserGun", "Hammer", "RocketStrike", "NukeStrike", "FreezerGun", "LandMine", "RicochetGun", "StarGun" };
+    /// What each level brings into the shop; a level offers what it and the levels before it bring.
+    static readonly string[][] Introduced =
     {
         new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01" },
-        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00" },
-        new[] { "MachineGun_00", "MachineGun_01", "GrenadeGun_00", "GrenadeGun_01", "TeslaGun_00", "SnareTrap_00", "Farm_00", "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" },
+        new[] { "TeslaGun_00", "SnareTrap_00", "Farm_00" },
+        new[] { "LaserGun_00", "Hammer_00", "RocketStrike", "NukeStrike" },
+        new[] { "FreezerGun_00" },
+        new[] { "LandMine_00" },
+        new[] { "RicochetGun_00" },
+        new[] { "StarGun_00" },
     };
+    static readonly string[][] Pools = Introduced.Select((_, i) => Introduced.Take(i + 1).SelectMany(n => n).ToArray()).ToArray();
 
     public static LevelInfo Levels;
     public static HintsList Hints;

@@ -57,7 +57,8 @@ public static partial class Scenes
         }
 
         // A crate the turrets can be forced onto, and a scarecrow that pays for being tapped.
-        GameObject crate = Obstacle("Crate", new Vector3(5, 0, 15));
+        // In level07, whose guide builds the star gun, the crate stands behind the gun's cell.
+        GameObject crate = Obstacle("Crate", info.LevelName == "level07" ? new Vector3(15, 0, 11) : new Vector3(5, 0, 15));
         GameObject scarecrow = Build.Go("Scarecrow").Place(19, 0, 15);
         scarecrow.With<BoxCollider>(b => { b.center = new Vector3(0, 1, 0); b.size = new Vector3(1, 2, 1); });
         scarecrow.With<SceneClickableObject>(c => { c.TapCount = 3; c.TapMoneyCount = 1; c.FinalMoneyCount = 10; c.DestroyImmediatly = true; });
@@ -134,10 +135,12 @@ public static partial class Scenes
         controller.With<GuiTutorialManager>(t =>
         {
             // The scripted tutorial: building, upgrading and the obstacle in level01, the power-ups'
-            // drop and the rush in level02.
+            // drop and the rush in level02, the star gun and the crate behind it in level07.
             if (info.LevelName == "level01") t.TutorialCoroutineToRun = "PlayTutorialSequence1";
+            if (info.LevelName == "level07") t.TutorialCoroutineToRun = "PlayTutorialSequence6";
             t.WaveTutorials = info.LevelName == "level01" ? new[] { WaveTutorial(1, 2), WaveTutorial(2, 3) }
-                : info.LevelName == "level02" ? new[] { WaveTutorial(1, 4), WaveTutorial(2, 5) } : new GuiTutorialManager.WaveTutorialInfo[0];
+                : info.LevelName == "level02" ? new[] { WaveTutorial(1, 4), WaveTutorial(2, 5) }
+                : info.LevelName == "level07" ? new[] { WaveTutorial(1, 7) } : new GuiTutorialManager.WaveTutorialInfo[0];
             t.TutorialArrows = TutorialArrows(gui);
             t.PlacePointerPrefab = Engine.Prefab(() => new GameObject("PlacePointer").With<MeshRenderer>().gameObject).transform;
             t.PointerPrefab = Engine.Prefab(() => new GameObject("Pointer").With<MeshRenderer>().gameObject).transform;

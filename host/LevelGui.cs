@@ -342,7 +342,9 @@ public static partial class Scenes
         });
     }
 
-    static KineticBehaviour Bullet(string name)
+    /// A shot that flies to its target and hurts it; kind adds what else it does there, and one
+    /// with no kind goes back to its pool on the hit.
+    static KineticBehaviour Bullet(string name, Action<GameObject> kind = null)
     {
         return Engine.Prefab(() =>
         {
@@ -350,7 +352,8 @@ public static partial class Scenes
             b.layer = Layer("Projectiles");
             b.With<KineticBehaviour>();
             b.With<ProjectileBehaviour>(p => p.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne") | 1 << Layer("Obstacles"));
-            b.With<ReturnToPoolOnCollision>();
+            if (kind == null) b.With<ReturnToPoolOnCollision>();
+            else kind(b);
             b.With<Recycling>(r => r.destroyOnLoad = true);
             return b;
         }).GetComponent<KineticBehaviour>();

@@ -93,6 +93,45 @@ public static partial class Scenes
                         s.stunStars = Engine.Prefab(() => { GameObject st = new GameObject("StunStars"); st.With<AudioSource>(); return st.With<Recycling>(r => r.destroyOnLoad = true).gameObject; }).GetComponent<Recycling>();
                     });
                     break;
+                case "RicochetGun":
+                    p.price += 50;
+                    p.hint = "The ricochet's shot bounces from one zombie to the next.";
+                    Gun(t, 30, Bullet("RicochetShot", b => b.With<RicochetBehaviour>(r => { r.maxTargets = 3; r.nextTargetRange = 5; r.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne"); })));
+                    break;
+                case "FreezerGun":
+                    p.price += 20;
+                    p.damage = 5;
+                    p.reloadTime = 0.8f;
+                    p.hint = "The freezer's glue slows a zombie down; its next shot picks another.";
+                    t.With<TargetClosestToGoalWithoutGlue>();
+                    Gun(t, 25, Bullet("Glue", b => b.With<GlueBehaviour>(g => { g.strength = 0.5; g.timeout = 3; })));
+                    break;
+                case "StarGun":
+                    p.price += 100;
+                    p.damage = 25;
+                    p.reloadTime = 1f;
+                    Gun(t, 30, Bullet("Star", b =>
+                    {
+                        b.With<Explosives>(e => { e.targetLayer = 1 << Layer("Attackers") | 1 << Layer("Airborne"); e.damageCurve = AnimationCurve.Linear(0, 1, 3, 1); });
+                        b.With<ReturnToPoolOnCollision>();
+                    }));
+                    break;
+                case "LandMine":
+                    p.price = 60;
+                    p.range = 1.5f;
+                    p.damage = 50;
+                    p.reloadTime = 1f;
+                    p.CountTowardLimit = false;
+                    p.CountTowardTrapsLimit = true;
+                    p.placingType = PlacementType.OnPath;
+                    t.With<Targeting>();
+                    t.With<FlameThrower>(f =>
+                    {
+                        f.explosionRange = 2.5f;
+                        f.targetLayer = 1 << Layer("Attackers");
+                        f.charges = Enumerable.Range(0, 3).Select(c => t.At("Charge" + c).transform).ToArray();
+                    });
+                    break;
                 case "Farm":
                     p.range = 0;
                     p.hint = "The farm grows coins after every wave.";

@@ -53,4 +53,20 @@ public class TutorialTests : GameTest
         Run("wait 8");
         Assert.Contains("[gui] GuiCamera/TutorialArrows/TutorialArrow_Rush/Text shown", log);
     }
+
+    [Fact]
+    public void TheSeventhNightsGuideHasTheStarGunBuiltThenForcedOntoTheCrateBehindIt()
+    {
+        StartIn("level07");
+        Run("wait 8", "press TutorialButton", "wait 10", "press StarGunBtn", "wait 3");
+        Run(TapAt(Grid.instance.toWorldPos(7, 3)), "wait 8");
+        Assert.Equal("StarGun_00(Clone)", Grid.instance.getObjectFromGrid(7, 3).name);
+        KillZombiesUntil(() => AttackerSpawner.instance.currentWave == 2);
+        Run("wait 6");
+        Run(TapAt(Grid.instance.toWorldPos(7, 3) + new Vector3(0, 0.5f, 0)), "wait 6");
+        GameObject crate = GameObject.Find("Crate");
+        Run(TapAt(crate.transform.position + new Vector3(0, 0.9f, 0)), "wait 15");
+        Assert.False(crate);
+        Assert.True(GuiTutorialManager.Instance.CustomSequenceFinished);
+    }
 }

@@ -10,7 +10,7 @@ public class WeaponTests : GameTest
 {
     void StartWithMoney()
     {
-        StartIn("level03");
+        StartIn("level08");
         AttackerSpawner.instance.StopAllCoroutines();
         Player.instance.money = 1000;
     }
@@ -117,5 +117,65 @@ public class WeaponTests : GameTest
         Step(3f);
         Assert.All(zombies, z => Assert.False(z.DamageReceiver.enabled));
         Assert.Equal(2, Player.instance.kills);
+    }
+
+    static Movement[] ZombiesAtTheBend(int count, bool standing)
+    {
+        Movement[] zombies = Enumerable.Range(0, count).Select(i => SpawnZombie(new Vector3(11, 0, 9 - 0.7f * i))).ToArray();
+        foreach (Movement z in zombies)
+        {
+            z.DamageReceiver.health = 1000;
+            z.enabled = !standing;
+        }
+        return zombies;
+    }
+
+    [Fact]
+    public void TheRicochetsShotBouncesOnToHurtSeveralZombies()
+    {
+        StartWithMoney();
+        Place("RicochetGun", 4, 3);
+        Movement[] zombies = ZombiesAtTheBend(3, true);
+        Step(1f);
+        Assert.True(zombies.Count(z => z.DamageReceiver.health < 1000) >= 2);
+    }
+
+    [Fact]
+    public void TheFreezersGlueSlowsAZombieAndItsNextShotPicksAnUngluedOne()
+    {
+        StartWithMoney();
+        Place("FreezerGun", 4, 3);
+        Movement[] zombies = ZombiesAtTheBend(2, true);
+        Step(0.5f);
+        Assert.Equal(1, zombies.Count(z => z.getSlowdownStrength() > 0));
+        Step(1f);
+        Assert.All(zombies, z => Assert.True(z.getSlowdownStrength() > 0));
+    }
+
+    [Fact]
+    public void TheStarGunsStarHurtsEveryZombieNearWhereItBursts()
+    {
+        StartWithMoney();
+        Place("StarGun", 4, 3);
+        Movement[] zombies = ZombiesAtTheBend(2, true);
+        Step(1f);
+        Assert.All(zombies, z => Assert.True(z.DamageReceiver.health < 1000));
+    }
+
+    [Fact]
+    public void TheMineGoesOffUnderAZombieThreeTimesAndIsGone()
+    {
+        StartWithMoney();
+        Properties mine = Place("LandMine", 3, 4);
+        Movement zombie = SpawnZombie(mine.transform.position);
+        zombie.DamageReceiver.health = 1000;
+        zombie.enabled = false;
+        Step(1.5f);
+        double blow = 1000 - zombie.DamageReceiver.health;
+        Assert.True(blow > 0);
+        Assert.True(mine);
+        Step(3f);
+        Assert.Equal(1000 - 3 * blow, zombie.DamageReceiver.health, 3);
+        Assert.False(mine);
     }
 }
