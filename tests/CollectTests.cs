@@ -22,15 +22,21 @@ public class CollectTests : GameTest
             d.probability = ((GameObject)d.item).name == item ? 1 : 0;
     }
 
-    [Fact]
-    public void AKilledZombieDropsACoinThatASwipeOverItPicksUp()
+    /// In a level without waves, a zombie is killed and drops the named pickup.
+    void KillAZombieThatDrops(string item)
     {
         StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
-        OnlyDrop("Coin");
+        OnlyDrop(item);
         Movement zombie = SpawnZombie();
         Step(2f);
         zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+    }
+
+    [Fact]
+    public void AKilledZombieDropsACoinThatASwipeOverItPicksUp()
+    {
+        KillAZombieThatDrops("Coin");
         Collectable coin = Object.FindObjectOfType<Collectable>();
         Assert.NotNull(coin);
         Step(1f);
@@ -86,12 +92,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AZombieMayDropAPowerupWhoseIconFliesToItsSlotWhenPickedUp()
     {
-        StartIn("level03");
-        AttackerSpawner.instance.StopAllCoroutines();
-        OnlyDrop("FreezeDrop");
-        Movement zombie = SpawnZombie();
-        Step(2f);
-        zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        KillAZombieThatDrops("FreezeDrop");
         Step(1f);
 
         Run(SwipeOver(GameObject.Find("FreezeDrop(Clone)").transform.position));
@@ -104,12 +105,7 @@ public class CollectTests : GameTest
     [Fact]
     public void AfterACoinIsSweptUpTheNextTapPlacesATurretWhereItFalls()
     {
-        StartIn("level03");
-        AttackerSpawner.instance.StopAllCoroutines();
-        OnlyDrop("Coin");
-        Movement zombie = SpawnZombie();
-        Step(2f);
-        zombie.DamageReceiver.applyPierce(new DamageInfo(1000f));
+        KillAZombieThatDrops("Coin");
         Step(1f);
         Run(SwipeOver(Object.FindObjectOfType<Collectable>().transform.position));
         Assert.False(Object.FindObjectOfType<GuiGameCameraControl>().IsDragging());
