@@ -66,6 +66,7 @@ public static partial class Scenes
         Movement zombie = Zombie("Zombie", "Attackers", 40, 2.5);
         Movement bat = Zombie("Bat", "Airborne", 20, 3);
         CoinPrefab = Coin();
+        Collectable[] powerupDrops = Enum.GetValues(typeof(EPowerupType)).Cast<EPowerupType>().Select(PowerupDrop).ToArray();
         Build.Go("Player").With<Player>(p =>
         {
             p.money = 200;
@@ -100,7 +101,7 @@ public static partial class Scenes
         Build.Go("RealTimeKeeper").With<RealTimeKeeper>();
         Build.Go("CollectionManager").With<CollectionManager>(c =>
             c.collectables = new[] { new Droppable { item = CoinPrefab.gameObject, probability = 0.3f, period = 0 } }
-                .Concat(Enum.GetValues(typeof(EPowerupType)).Cast<EPowerupType>().Select(t => new Droppable { item = PowerupDrop(t).gameObject, probability = 0.04f, period = 0 })).ToArray());
+                .Concat(powerupDrops.Select(p => new Droppable { item = p.gameObject, probability = 0.04f, period = 0 })).ToArray());
         Build.Go("ClickableSceneObjectsManager").With<ClickableSceneObjectsManager>();
         Achievements();
         Build.Go("ObstackleIndicator").With<ObstackleIndicator>(o => o.indicator = Engine.Prefab(() => new GameObject("TargetArrow").With<MeshRenderer>().gameObject));
@@ -128,7 +129,7 @@ public static partial class Scenes
         // The guide: on the camera, which its scripted tutorial moves to the obstacle and back.
         controller.With<TutorialColectableDropper>(d =>
         {
-            d.items = Enum.GetValues(typeof(EPowerupType)).Cast<EPowerupType>().Select(PowerupDrop).ToArray();
+            d.items = powerupDrops;
             d.posToDrop = new Vector3(9, 0, 7);
             d.spread = 2;
         });
