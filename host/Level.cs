@@ -266,6 +266,7 @@ public static partial class Scenes
             z.With<Rigidbody>(r => r.isKinematic = true);
             z.At("Model").Anim("walk", "death");
             Damageable(z, health, 10, 0.6f);
+            z.GetComponent<DamageReceiver>().frozenMaterial = new Material { name = "Frozen" };
             z.With<EventSource>(e => e.tags = new[] { "Zombie" });
             z.With<CollectableDropper>(c => { c.probability = 0.02f; c.items = new[] { Heart() }; });
             kind?.Invoke(z);

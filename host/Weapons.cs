@@ -125,6 +125,7 @@ public static partial class Scenes
                     p.CountTowardTrapsLimit = true;
                     p.placingType = PlacementType.OnPath;
                     t.With<Targeting>();
+                    t.With<RandomSfx>(r => r.clips = new[] { t.audio.clip });
                     t.With<FlameThrower>(f =>
                     {
                         f.explosionRange = 2.5f;

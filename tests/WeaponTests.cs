@@ -150,6 +150,7 @@ public class WeaponTests : GameTest
         Assert.Equal(1, zombies.Count(z => z.getSlowdownStrength() > 0));
         Step(1f);
         Assert.All(zombies, z => Assert.True(z.getSlowdownStrength() > 0));
+        Assert.DoesNotContain(log, l => l.Contains("needs frozenMaterial"));
     }
 
     [Fact]
@@ -176,6 +177,7 @@ public class WeaponTests : GameTest
         Assert.True(mine);
         Step(3f);
         Assert.Equal(1000 - 3 * blow, zombie.DamageReceiver.health, 3);
+        Assert.DoesNotContain(log, l => l.StartsWith("Error"));
         Assert.False(mine);
     }
 }
