@@ -88,6 +88,7 @@ public static partial class Scenes
                 }).ToArray();
             // A rushed wave drops a coin for each second left on its countdown.
             s.rushReward = CoinPrefab.gameObject;
+            s.rushButtonSound = new AudioClip { name = "rush" };
         });
         Build.Go("BuyTurret").With<BuyTurret>(b =>
         {

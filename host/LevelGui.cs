@@ -336,7 +336,7 @@ public static partial class Scenes
         {
             e.HudPrefab = Hud("ElectrocuteHud", "Group/TimeCounter");
             e.crossHair = Engine.Prefab(() => new GameObject("CrossHair")).transform;
-            e.ElectrifiedFX = Engine.Prefab(() => new GameObject("Electrified")).transform;
+            e.ElectrifiedFX = Engine.Prefab(() => new GameObject("Electrified").With<ParticleEmitter>().gameObject).transform;
             e.HitLayer = 1 << Layer("Attackers");
             e.LightningPrefab = Lightning().transform;
         });

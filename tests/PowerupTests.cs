@@ -119,6 +119,7 @@ public class PowerupTests : GameTest
         Assert.Contains(log, l => l.StartsWith("[analytics] usePowerup") && l.Contains("powerupName=Electrocute"));
         Step(10f);
         Assert.False(GuiElectrocuteGameplay.Instance.MinigameRunning);
+        Assert.Null(GameObject.Find("Electrified(Clone)"));
     }
 
     [Fact]

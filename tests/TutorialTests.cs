@@ -52,6 +52,8 @@ public class TutorialTests : GameTest
         KillZombiesUntil(() => AttackerSpawner.instance.currentWave == 3);
         Run("wait 8");
         Assert.Contains("[gui] GuiCamera/TutorialArrows/TutorialArrow_Rush/Text shown", log);
+        Run("press TutorialButton", "wait 1", "press Rush");
+        Assert.Contains("Wave rushed", log);
     }
 
     [Fact]
