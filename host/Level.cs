@@ -82,9 +82,10 @@ public static partial class Scenes
             if (survival)
                 s.waveGenerator = EndlessWaves(zombie, bat);
             else
+                // Three waves of 4, 6 and 8 zombies: more than the survivors' 10 lives, if nothing stops them.
                 s.fixedWaves = Enumerable.Range(1, info.WavesCount).Select(n => new Wave
                 {
-                    items = Enumerable.Range(0, n + 1).Select(k => new WaveItem { delay = 1f, attacker = zombie }).ToArray(),
+                    items = Enumerable.Range(0, 2 * n + 2).Select(k => new WaveItem { delay = 1f, attacker = zombie }).ToArray(),
                 }).ToArray();
             // A rushed wave drops a coin for each second left on its countdown.
             s.rushReward = CoinPrefab.gameObject;
@@ -263,7 +264,8 @@ public static partial class Scenes
         {
             GameObject z = new GameObject(name).Tagged("Attacker");
             z.layer = Layer(layer);
-            z.With<SphereCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.radius = 0.6f; c.isTrigger = true; });
+            // Attackers are found by tag (Geometry), so their collider, kept for its bounds, takes no part in physics queries.
+            z.With<SphereCollider>(c => { c.center = new Vector3(0, 0.9f, 0); c.radius = 0.6f; c.isTrigger = true; c.enabled = false; });
             z.With<Rigidbody>(r => r.isKinematic = true);
             z.At("Model").Anim("walk", "death");
             Damageable(z, health, 10, 0.6f);
@@ -312,22 +314,34 @@ public static partial class Scenes
         return Pickup("Coin", 5, c => c.With<Recycling>(r => r.destroyOnLoad = true));
     }
 
-    /// A heart that a killed zombie may drop: picked up, it gives the survivors one health back.
+    /// A heart that a killed zombie may drop: picked up, it gives the survivors one health back,
+    /// and its sprite flies to the health counter.
     static Collectable Heart()
     {
-        return Pickup("Heart", 0, h => h.With<CollectableHealth>(c => c.amount = 1));
+        return Pickup("Heart", 0, h =>
+        {
+            h.With<CollectableHealth>(c => c.amount = 1);
+            h.With<Collectable>(k => k.sprite = Sprite("HeartPickup", s => s.With<SpriteFlyTowardsOther>(f => f.animTarget = "MoneyIndicator/Group/HealthIcon")));
+        });
     }
 
     /// A power-up that a killed zombie may drop: picked up, its icon flies to the power's slot and
     /// adds one to it (CollectablePowerup).
     static Collectable PowerupDrop(EPowerupType type)
     {
-        return Pickup(type + "Drop", 0, d => d.With<Collectable>(k => k.sprite = Engine.Prefab(() =>
+        return Pickup(type + "Drop", 0, d => d.With<Collectable>(k => k.sprite = Sprite(type + "Pickup", icon =>
+            icon.Tagged("CollectablePowerup").With<CollectablePowerup>(p => p.PowerupType = type))));
+    }
+
+    /// The sprite that a picked-up drop shows on the GUI camera; kind adds where it goes.
+    static PackedSprite Sprite(string name, Action<GameObject> kind)
+    {
+        return Engine.Prefab(() =>
         {
-            GameObject icon = new GameObject(type + "Pickup").Tagged("CollectablePowerup");
-            icon.With<CollectablePowerup>(p => p.PowerupType = type);
-            return icon.With<PackedSprite>().gameObject;
-        }).GetComponent<PackedSprite>()));
+            GameObject sprite = new GameObject(name);
+            kind(sprite);
+            return sprite.With<PackedSprite>().gameObject;
+        }).GetComponent<PackedSprite>();
     }
 
     /// A pickup that falls where a zombie died and is collected by a swipe over it; kind adds what

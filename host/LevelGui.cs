@@ -15,11 +15,12 @@ public static partial class Scenes
         GameObject list = gui.At("BottomEdge/BuyTurretScrollBox");
         list.transform.localPosition = new Vector3(0, -330, 10);
         list.At("Mover");
-        UIScrollList scroll = list.With<UIScrollList>(l => l.viewableArea = new Vector2(600, 80));
+        // The whole shop, thirteen buttons 55 apart, is seen right of the time controls.
+        UIScrollList scroll = list.With<UIScrollList>(l => l.viewableArea = new Vector2(720, 80));
         scroll.sceneItems = Assets.GunNames.Where(n => n.EndsWith("_00") || !n.Contains('_')).Select((n, i) =>
         {
             GameObject item = list.At(n);
-            item.transform.localPosition = new Vector3(-250 + 80 * i, 0, 0);
+            item.transform.localPosition = new Vector3(-200 + 55 * i, 0, 0);
             UIRadioBtnNoToggle b = item.Control<UIRadioBtnNoToggle>(n.Replace("_00", "") + "Btn");
             b.gameObject.layer = Layer("GUI");
             b.scriptWithMethodToInvoke = Turret(n);

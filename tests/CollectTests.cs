@@ -64,6 +64,9 @@ public class CollectTests : GameTest
         Run(SwipeOver(GameObject.Find("Heart").transform.position), "wait 0.1");
         Assert.Equal(6, Player.instance.health);
         Assert.Null(GameObject.Find("Heart"));
+        // It floats no money: its sprite flies to the health counter.
+        Assert.DoesNotContain("[text] FloatingText(Clone)/Text: +0", log);
+        Assert.NotNull(GameObject.Find("HeartPickup(Clone)"));
     }
 
     [Fact]
@@ -132,11 +135,15 @@ public class CollectTests : GameTest
     {
         StartIn("level03");
         int money = Player.instance.money;
-        string tap = TapAt(GameObject.Find("Scarecrow").transform.position + new Vector3(0, 1, 0));
+        string tap = TapAt(GameObject.Find("Scarecrow").transform.position + new Vector3(0, 1, 0)), cell = TapAt(Grid.instance.toWorldPos(4, 3));
         Run(tap, tap);
         Assert.Equal(money + 2, Player.instance.money);
         Run(tap);
         Assert.Equal(money + 12, Player.instance.money);
         Assert.Null(GameObject.Find("Scarecrow"));
+        // The taps leave the camera still: the next turret goes on the cell tapped.
+        Run("press MachineGunBtn", cell);
+        Vector3 at = UnityEngine.Object.FindObjectOfType<Properties>().transform.position, expected = Grid.instance.toWorldPos(4, 3);
+        Assert.Equal((expected.x, expected.z), (at.x, at.z));
     }
 }

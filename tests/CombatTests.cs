@@ -72,6 +72,28 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void ANightLeftUndefendedIsLostAndSavesNoStarsTillItIsWon()
+    {
+        StartIn("level03");
+        Run("wait 75");
+        Assert.Contains(log, l => l.StartsWith("[analytics] failLevel"));
+        Assert.Contains("[text] SummaryScreen(Clone)/ResultText: Defeat!", log);
+        System.Collections.Hashtable read = null;
+        SessionManager.retrieveData(new[] { "Stars.level03" }, d => read = d);
+        Assert.Null(read["Stars.level03"]);
+
+        Run("press Next", "wait 2");
+        Application.LoadLevel("level03");
+        for (int i = 0; i < 200 && !log.Contains("[text] SummaryScreen(Clone)/ResultText: You Win!"); i++)
+        {
+            Step(0.5f);
+            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
+        }
+        SessionManager.retrieveData(new[] { "Stars.level03" }, d => read = d);
+        Assert.Equal(3, System.Convert.ToInt32(read["Stars.level03"]));
+    }
+
+    [Fact]
     public void EachZombieIsANewOneWithItsOwnHealthBarThatCanBeKilledAfterAnotherDiedOrEscaped()
     {
         StartIn("level03");

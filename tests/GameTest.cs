@@ -82,17 +82,21 @@ public abstract class GameTest : IDisposable
         foreach (string c in commands) host.Execute(c);
     }
 
-    /// The input script's tap on a point of the level, where the main camera shows it.
-    protected static string TapAt(Vector3 world)
+    /// The input script's tap on a point of the level, where the main camera (or the one given) shows it.
+    protected static string TapAt(Vector3 world, Camera camera = null)
     {
-        Vector3 at = Camera.main.WorldToScreenPoint(world);
+        Vector3 at = (camera ?? Camera.main).WorldToScreenPoint(world);
         return string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y);
     }
 
-    /// A turret or trap of the shop bar, bought and placed on a cell of the grid as a player does.
+    /// A turret or trap of the shop bar, bought and placed on a cell of the grid as a player does:
+    /// a tap on its button where the screen shows it, then a tap on the cell.
     protected Properties Place(string kind, int col, int row)
     {
-        Run("press " + kind + "Btn");
+        Camera gui = GameObject.FindWithTag("GuiCamera").GetComponent<Camera>();
+        Vector3 button = GameObject.Find(kind + "Btn").transform.position;
+        Assert.InRange(gui.WorldToScreenPoint(button).x, 0, Screen.width);
+        Run(TapAt(button, gui));
         // A turret's first selection ever is explained by the guide, who waits for his button.
         if (GameObject.Find("TutorialDialogIcon(Clone)") != null) Run("wait 3", "press TutorialButton", "wait 1");
         Run(TapAt(Grid.instance.toWorldPos(col, row)));

@@ -173,7 +173,8 @@ public class WeaponTests : GameTest
         zombie.enabled = false;
         Step(1.5f);
         double blow = 1000 - zombie.DamageReceiver.health;
-        Assert.True(blow > 0);
+        // A zombie alone under the mine takes the whole of one blow, once.
+        Assert.Equal(mine.getDamage(), blow, 3);
         Assert.True(mine);
         Step(3f);
         Assert.Equal(1000 - 3 * blow, zombie.DamageReceiver.health, 3);

@@ -72,10 +72,15 @@ public class PointerManager : MonoBehaviour
         foreach (KeyValuePair<float, UIManager.PointerInfoDelegate> listener in listeners.ToArray())
         {
             listener.Value(ptr);
-            // A release reaches every listener, as each may have seen the press.
-            if (used && ptr.evt != POINTER_INFO.INPUT_EVENT.RELEASE)
+            if (used)
             {
-                break;
+                // Whatever ends a press reaches every listener, as each may have seen the press;
+                // for those after the one that used it, it ends the press without being a tap.
+                if (ptr.active)
+                {
+                    break;
+                }
+                ptr.evt = POINTER_INFO.INPUT_EVENT.RELEASE_OFF;
             }
         }
     }
