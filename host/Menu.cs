@@ -93,7 +93,10 @@ public static partial class Scenes
         PanelButton(options, "BackBtn", null, -400, -300, true);
         GameObject reset = Panel(pm, "ResetGame");
         reset.Label("Text", "Start the game over? All progress is lost.");
-        Button<UIButton>(reset, "ResetYesBtn", optionsPage, "Reset", -100, -100);
+        // Yes starts over and closes the prompt, as No does.
+        UIBtnChangePanel yes = Button<UIBtnChangePanel>(reset, "ResetYesBtn", optionsPage, "Reset", -100, -100);
+        yes.panel = "ResetGame";
+        yes.changeType = UIBtnChangePanel.CHANGE_TYPE.Dismiss;
         Button<UIButton>(reset, "ResetNoBtn", reset.GetComponent<UIPanel>(), "Dismiss", 100, -100);
         CloudPrompt(Panel(pm, "CloudPrompt"));
         GameObject cloudButton = options.At("CloudBtn");
@@ -138,7 +141,9 @@ public static partial class Scenes
         });
         GameObject presenter = Panel(pm, "IntroPresenter");
         presenter.With<IntroPresenter>(p => { p.RunOnStart = false; p.Duration = 5; });
-
+        // The message that the campaign is finished (its art blank): off screen, where the game
+        // finds it by name after the Outro and brings it forward.
+        Build.Go("CampaignFinished").Place(5000, 0, 0).With<UIPanel>().gameObject.With<PackedSprite>();
     }
 
     /// The question whether to keep the progress in the cloud document, with its yes and no.

@@ -20,8 +20,7 @@ public class GameServicesTests : GameTest
     [Fact]
     public void TheKillAchievementIsReportedOnceItsThresholdIsReachedByASignedInPlayer()
     {
-        StartIn("level03");
-        Run("signin Ann");
+        StartIn("level03", "Ann");
         KillZombies(2);
         Assert.DoesNotContain(log, l => l.Contains("report progress"));
         KillZombies(2);
@@ -41,7 +40,8 @@ public class GameServicesTests : GameTest
         Assert.Contains("Logging in google services failed", log);
         Assert.DoesNotContain("[social] leaderboard", log);
 
-        Run("signin Ann", "press LeaderboardsBtn", "press AchievementsBtn");
+        // A player who signs in is taken back to the menu.
+        Run("signin Ann", "wait 0.5", "press PlayBtn", "press LeaderboardsBtn", "press AchievementsBtn");
         Assert.Contains("[social] leaderboard", log);
         Assert.Contains("[social] achievements", log);
         Run("press CampaignBtn", "press Level1", "press LeaderboardsBtn");
@@ -51,8 +51,7 @@ public class GameServicesTests : GameTest
     [Fact]
     public void ASignedInPlayersRushesCoinsAndWinsAreReportedAsAchievements()
     {
-        StartIn("level03");
-        Run("signin Ann");
+        StartIn("level03", "Ann");
         KillZombies(3);
         AttackerSpawner.instance.SkipCountdown();
         AttackerSpawner.instance.SkipCountdown();
@@ -68,8 +67,7 @@ public class GameServicesTests : GameTest
     [Fact]
     public void AWonLevelStoresItsStarsAndScoreAndReportsTheScoreToTheLeaderboards()
     {
-        StartIn("level03");
-        Run("signin Ann");
+        StartIn("level03", "Ann");
         KillZombies(2);
         GameControl.instance.GameFinished(true);
         Step(3f);
@@ -79,5 +77,23 @@ public class GameServicesTests : GameTest
         Assert.Equal(3, System.Convert.ToInt32(read["Stars.level03"]));
         Assert.NotNull(read["Score.level03"]);
         Assert.Equal("level03", SessionManager.instance.wonLevel);
+    }
+
+    [Fact]
+    public void APlayerWhoSignsInKeepsTheProgressMadeBeforeAndThreeStartsMakeARegular()
+    {
+        StartIn("gameMenu");
+        SessionManagerInterface.StoreData("Stars.level01", 3);
+        for (int start = 1; start <= 3; start++)
+        {
+            // A new run of the program, the player signed in as it starts.
+            Run("quit");
+            Engine.Reset();
+            FreshRun();
+            StartIn("gameMenu", "Ann");
+            Step(1f);
+        }
+        Assert.Single(log.FindAll(l => l == "[social] report progress achievement.regular 100"));
+        Assert.Equal(3, System.Convert.ToInt32(SessionManagerInterface.GetData("Stars.level01", 0)));
     }
 }

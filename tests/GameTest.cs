@@ -40,7 +40,7 @@ public abstract class GameTest : IDisposable
 
     /// Each test is a new run of the program: the game's static fields go back to the values they
     /// had when it started, and collections they held are emptied.
-    static void FreshRun()
+    protected static void FreshRun()
     {
         initialStatics ??= typeof(SessionManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -67,11 +67,17 @@ public abstract class GameTest : IDisposable
         return new GameObject(name).AddComponent<T>();
     }
 
-    /// The program's start: the first scene with the session, then the scene asked for.
-    protected void StartIn(string scene)
+    /// The program's start: the first scene with the session, the player signed in if one is
+    /// named, then the scene asked for.
+    protected void StartIn(string scene, string player = null)
     {
         host = new GameHost(false);
         host.Start();
+        if (player != null)
+        {
+            Run("signin " + player);
+            Engine.Step(Frame);
+        }
         Application.LoadLevel(scene);
         Engine.Step(Frame);
         Engine.Step(Frame);

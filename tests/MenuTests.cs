@@ -106,7 +106,9 @@ public class MenuTests : GameTest
         GameControl.instance.GameFinished(true);
         Run("wait 8", "press Next", "wait 1");
         Assert.Equal("Outro", Application.loadedLevelName);
-        Run("wait 8", "press PlayBtn", "tap 812 384", "tap 812 384");
+        Run("wait 8");
+        Assert.Contains("[gui] CampaignFinished shown", log);
+        Run("press PlayBtn", "tap 812 384", "tap 812 384");
         Assert.True(GameObject.Find("PlayIntroBtn"));
     }
 

@@ -23,7 +23,10 @@ public class OptionsTests : GameTest
         SessionManager.instance.addCredits(5);
         Assert.Equal(8, SessionManager.instance.Credits);
 
-        Run("press ExtrasBtn", "press ResetGameBtn", "press ResetYesBtn");
+        Run("press ExtrasBtn", "press ResetGameBtn");
+        Assert.Contains("[gui] PanelManager/ResetGame shown", log);
+        Run("press ResetYesBtn");
+        Assert.Contains("[panel] PanelManager/ResetGame dismissed", log);
         Assert.Equal(0, SessionManager.instance.Credits);
         Assert.Equal(0, Stored("Stars.level01"));
         Assert.DoesNotContain("Stars.level01", CloudProxy.ReadFile());
@@ -48,6 +51,7 @@ public class OptionsTests : GameTest
         StartIn("gameMenu");
         SessionManagerInterface.StoreData("SkipIntro", 1);
         Run("press PlayBtn", "press CampaignBtn", "press Level1", "press BuySkipLevelBtn");
+        Assert.Equal("[gui] PanelManager/SkipLevel shown", log.Last(l => l.Contains("SkipLevel")));
         Assert.False(GameObject.Find("SkipBtn").GetComponent<UIButton>().controlIsEnabled);
         Run("press CancelBtn");
 
@@ -55,6 +59,7 @@ public class OptionsTests : GameTest
         Run("press BuySkipLevelBtn", "press SkipBtn", "wait 0.1");
         Assert.Equal(2, SessionManager.instance.getCredits());
         Assert.Equal(0, Stored("Stars.level01"));
+        Assert.Equal("[gui] PanelManager/SkipLevel hidden", log.Last(l => l.Contains("SkipLevel")));
         Assert.True(GameObject.Find("Level2").GetComponent<UIBtnLoadScene>().controlIsEnabled);
     }
 

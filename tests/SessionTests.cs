@@ -133,7 +133,7 @@ public class SessionTests : GameTest
         GameControl.instance.GameFinished(true);
         Run("wait 8");
         int credits = SessionManager.instance.getCredits();
-        Assert.NotNull(GameObject.Find("RateThisApp(Clone)"));
+        Assert.Contains("[gui] RateThisApp(Clone) shown", log);
         Run("press ReviewBtn");
         Assert.Contains(log, l => l.StartsWith("[application] open URL market://details"));
         Assert.Equal(credits + 5, SessionManager.instance.getCredits());

@@ -139,7 +139,10 @@ public class UIButton : AutoSpriteControlBase { }
 
 public class UIBtnChangePanel : UIButton
 {
+    public enum CHANGE_TYPE { BringIn, Dismiss }
+
     public string panel = "";
+    public CHANGE_TYPE changeType = CHANGE_TYPE.BringIn;
     public UIPanelManager.MENU_DIRECTION changeDirection = UIPanelManager.MENU_DIRECTION.Forwards;
 
     protected override void OnControlTapped()
@@ -147,7 +150,8 @@ public class UIBtnChangePanel : UIButton
         base.OnControlTapped();
         UIPanelManager manager = UIPanelManager.instance;
         if (manager == null) return;
-        if (changeDirection == UIPanelManager.MENU_DIRECTION.Backwards) manager.MoveBack();
+        if (changeType == CHANGE_TYPE.Dismiss) manager.Find(panel).Dismiss();
+        else if (changeDirection == UIPanelManager.MENU_DIRECTION.Backwards) manager.MoveBack();
         else if (!string.IsNullOrEmpty(panel)) manager.BringIn(panel, changeDirection);
     }
 }

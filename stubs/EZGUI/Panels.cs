@@ -30,7 +30,7 @@ public class UIPanelBase : MonoBehaviour, IUIContainer
     {
         bool show = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack || mode == UIPanelManager.SHOW_MODE.BRINGIN;
         EZGUIOutput.Show("[panel] " + EZGUIOutput.PathOf(gameObject) + (show ? " brought in" : " dismissed"));
-        if (show) gameObject.SetActiveRecursively(true);
+        if (show) EZGUIOutput.Unsaid(gameObject, true);
         gameObject.SendMessage("OnPanelAction", mode, SendMessageOptions.DontRequireReceiver);
         TransitionCompleteDelegate done = tempTransitionDelegates;
         tempTransitionDelegates = null;
@@ -38,7 +38,7 @@ public class UIPanelBase : MonoBehaviour, IUIContainer
         if (!show)
         {
             if (destroyOnDismiss) Destroy(gameObject);
-            else if (deactivateAllOnDismiss) gameObject.SetActiveRecursively(false);
+            else if (deactivateAllOnDismiss) EZGUIOutput.Unsaid(gameObject, false);
         }
     }
 
@@ -76,11 +76,11 @@ public class UIPanelManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         UIPanelBase shown = m_Current ?? initialPanel;
         foreach (UIPanelBase p in GetComponentsInChildren<UIPanelBase>(true))
-            if (p != shown) p.gameObject.SetActiveRecursively(false);
+            if (p != shown) EZGUIOutput.Unsaid(p.gameObject, false);
         if (m_Current == null && initialPanel != null) BringIn(initialPanel, MENU_DIRECTION.Forwards);
     }
 
-    UIPanelBase Find(string panelName)
+    internal UIPanelBase Find(string panelName)
     {
         return GetComponentsInChildren<UIPanelBase>(true).FirstOrDefault(p => p.name == panelName)
             ?? UnityEngine.Object.FindObjectsOfType<UIPanelBase>().FirstOrDefault(p => p.name == panelName);

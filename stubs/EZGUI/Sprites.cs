@@ -70,11 +70,23 @@ public class SpriteText : MonoBehaviour
 /// What a player would see: one line each on standard output.
 public static class EZGUIOutput
 {
-    /// A GUI group or control that was shown or hidden; panels say so themselves.
+    static GameObject unsaid;
+
+    /// Shows or hides a panel without a line: its transition says so, and the panels that the
+    /// manager hides at the start were never seen.
+    internal static void Unsaid(GameObject panel, bool active)
+    {
+        GameObject outer = unsaid;
+        unsaid = panel;
+        panel.SetActiveRecursively(active);
+        unsaid = outer;
+    }
+
+    /// A GUI group, control or panel that was shown or hidden, or a panel that was copied onto the screen.
     internal static void Visibility(GameObject go, bool visible)
     {
-        if (go.GetComponent<UIPanelBase>() != null) return;
-        if (go.GetComponentsInChildren<IUIObject>(true).Length == 0 && go.GetComponentsInChildren<SpriteText>(true).Length == 0) return;
+        if (go == unsaid) return;
+        if (go.GetComponent<UIPanelBase>() == null && go.GetComponentsInChildren<IUIObject>(true).Length == 0 && go.GetComponentsInChildren<SpriteText>(true).Length == 0) return;
         Show("[gui] " + PathOf(go) + (visible ? " shown" : " hidden"));
     }
 

@@ -66,6 +66,7 @@ namespace UnityEngine
             }
             GameObject source = go ?? comp.gameObject;
             GameObject clone = Cloning.CloneGameObject(source, place);
+            if (clone.activeInHierarchy && clone.GetComponent<UIPanelBase>() != null) Engine.OnVisibility(clone, true);
             if (go != null) return clone;
             int index = source.components.IndexOf(comp);
             return clone.components[index];

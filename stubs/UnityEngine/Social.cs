@@ -86,6 +86,9 @@ namespace UnityEngine
             user.userName = userName;
             user.id = id;
             Debug.Log("[social] signed in as " + userName);
+            // The platform tells the game's session object that its player changed, by name and on
+            // the next frame, as a native plugin's message arrives.
+            Engine.AddTimer(Time.time, () => GameObject.Find("SessionManager")?.SendMessage("PlayerChanged", SendMessageOptions.DontRequireReceiver));
         }
 
         internal static void Reset()
