@@ -79,10 +79,10 @@ public static partial class Scenes
             s.hardcodedWaveDelay = 3;
             s.waveDelay = 3;
             s.gap = 0.8f;
+            // A campaign night's waves hold 4, 6 and 8 zombies: more than the survivors' 10 lives, if nothing stops them.
             if (survival)
                 s.waveGenerator = EndlessWaves(zombie, bat);
             else
-                // Three waves of 4, 6 and 8 zombies: more than the survivors' 10 lives, if nothing stops them.
                 s.fixedWaves = Enumerable.Range(1, info.WavesCount).Select(n => new Wave
                 {
                     items = Enumerable.Range(0, 2 * n + 2).Select(k => new WaveItem { delay = 1f, attacker = zombie }).ToArray(),
