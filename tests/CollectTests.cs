@@ -75,11 +75,7 @@ public class CollectTests : GameTest
         StartIn("level03");
         OnlyDrop(null);
         GameObject countdown = GameObject.FindWithTag("GuiCamera").transform.Find("TopEdge/Countdown").gameObject;
-        for (int i = 0; i < 60 && !countdown.activeInHierarchy; i++)
-        {
-            Step(0.5f);
-            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
-        }
+        KillZombiesUntil(() => countdown.activeInHierarchy);
         Assert.Equal(2, AttackerSpawner.instance.currentWave);
         Run("press Rush");
         Assert.Contains("Wave rushed", log);

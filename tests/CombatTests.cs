@@ -84,11 +84,7 @@ public class CombatTests : GameTest
 
         Run("press Next", "wait 2");
         Application.LoadLevel("level03");
-        for (int i = 0; i < 200 && !log.Contains("[text] SummaryScreen(Clone)/ResultText: You Win!"); i++)
-        {
-            Step(0.5f);
-            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
-        }
+        KillZombiesUntil(() => log.Contains("[text] SummaryScreen(Clone)/ResultText: You Win!"));
         SessionManager.retrieveData(new[] { "Stars.level03" }, d => read = d);
         Assert.Equal(3, System.Convert.ToInt32(read["Stars.level03"]));
     }

@@ -114,6 +114,16 @@ public abstract class GameTest : IDisposable
         return GameObject.Find(name).GetComponent<T>();
     }
 
+    /// Steps the game, killing each zombie that comes, until the condition holds (two minutes at most).
+    protected static void KillZombiesUntil(Func<bool> done)
+    {
+        for (float t = 0; t < 120 && !done(); t += 0.5f)
+        {
+            Step(0.5f);
+            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
+        }
+    }
+
     /// A zombie of the level, spawned at the path's start as its wave would.
     protected static Movement SpawnZombie(Vector3? at = null)
     {

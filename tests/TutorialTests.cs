@@ -31,16 +31,6 @@ public class TutorialTests : GameTest
         Assert.True(GuiTutorialManager.Instance.CanSpawnZombies);
     }
 
-    /// Steps the game, killing each zombie that comes, until the condition holds (a minute at most).
-    static void KillZombiesUntil(System.Func<bool> done)
-    {
-        for (float t = 0; t < 60 && !done(); t += 0.5f)
-        {
-            Step(0.5f);
-            foreach (GameObject a in GameObject.FindGameObjectsWithTag("Attacker")) a.SendMessage("applyPierce", new DamageInfo(1000f));
-        }
-    }
-
     [Fact]
     public void TheSecondNightsGuideDropsPowerupsAfterTheFirstWaveAndShowsTheRushAfterTheSecond()
     {
