@@ -141,6 +141,21 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
+    public void AReusedRicochetShotFiredAtTheZombieItsLastFlightEndedOnStillBouncesOn()
+    {
+        StartWithMoney();
+        Place("RicochetGun", 4, 3);
+        // The shots at a lone zombie end on it and go back to the pool.
+        ZombiesAtTheBend(1, true);
+        Step(1f);
+        Movement behind = SpawnZombie(new Vector3(9, 0, 9));
+        behind.DamageReceiver.health = 1000;
+        behind.enabled = false;
+        Step(1f);
+        Assert.True(behind.DamageReceiver.health < 1000);
+    }
+
+    [Fact]
     public void TheFreezersGlueSlowsAZombieAndItsNextShotPicksAnUngluedOne()
     {
         StartWithMoney();

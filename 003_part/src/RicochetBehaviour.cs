@@ -94,7 +94,8 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 	}
 	public virtual void OnEnable()
 	{
-		// The hit budget is restored on every enable, so recycled projectiles start fresh.
+		// The hit budget and the last target are restored on every enable, so recycled projectiles start fresh.
 		hits = maxTargets;
+		lastHit = null;
 	}
 }
