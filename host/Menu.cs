@@ -141,9 +141,12 @@ public static partial class Scenes
         });
         GameObject presenter = Panel(pm, "IntroPresenter");
         presenter.With<IntroPresenter>(p => { p.RunOnStart = false; p.Duration = 5; });
-        // The message that the campaign is finished (its art blank): off screen, where the game
-        // finds it by name after the Outro and brings it forward.
+        // The message that the campaign is finished (its art blank) and the session's notice after
+        // signing in: off screen, where the game finds them by name and brings them forward.
         Build.Go("CampaignFinished").Place(5000, 0, 0).With<UIPanel>().gameObject.With<PackedSprite>();
+        GameObject signedIn = Build.Go("GameCenterWarning").Place(5000, 0, 0);
+        signedIn.Label("Text");
+        Button<UIButton>(signedIn, "WarningOkBtn", signedIn.With<UIPanel>(), "Dismiss", 0, -100);
     }
 
     /// The question whether to keep the progress in the cloud document, with its yes and no.

@@ -46,6 +46,8 @@ public static partial class Scenes
             s.products = new[] { 10, 30, 200 }.Select(n => new SessionManager.Product { identifier = n + "_stars", Stars = n }).ToArray();
             s.loadingPanel = Engine.Prefab(() => new GameObject("LoadingPanel")).transform;
             s.cloudPrompt = "Keep your progress in the cloud?";
+            s.gameCenterMigrationPrompt = "Your progress so far is now kept under the player who signed in.";
+            s.gameCenterProfileChangedPrompt = "Another player signed in, so the game is back at the menu.";
             s.totalLeaderboard = "total";
             s.totalLeaderboardId = "leaderboard.total";
         });

@@ -80,6 +80,24 @@ public class GameServicesTests : GameTest
     }
 
     [Fact]
+    public void SigningInSaysThatTheProgressMovedToThePlayerAndWhyALevelWasLeft()
+    {
+        StartIn("gameMenu");
+        SessionManagerInterface.StoreData("Stars.level01", 3);
+        // The session's notice waits while the new device's cloud question is up.
+        Run("press CloudNoBtn", "signin Ann", "wait 0.5");
+        Assert.Contains("[text] GameCenterWarning/Text: " + SessionManager.instance.gameCenterMigrationPrompt, log);
+        Run("press WarningOkBtn");
+        Assert.False(GameObject.Find("GameCenterWarning"));
+
+        Application.LoadLevel("level03");
+        Step(Frame * 3);
+        Run("signin Bob", "wait 1");
+        Assert.Equal("gameMenu", Application.loadedLevelName);
+        Assert.Contains("[text] GameCenterWarning/Text: " + SessionManager.instance.gameCenterProfileChangedPrompt, log);
+    }
+
+    [Fact]
     public void APlayerWhoSignsInKeepsTheProgressMadeBeforeAndThreeStartsMakeARegular()
     {
         StartIn("gameMenu");
