@@ -144,9 +144,14 @@ public static partial class Scenes
         // The message that the campaign is finished (its art blank) and the session's notice after
         // signing in: off screen, where the game finds them by name and brings them forward.
         Build.Go("CampaignFinished").Place(5000, 0, 0).With<UIPanel>().gameObject.With<PackedSprite>();
-        GameObject signedIn = Build.Go("GameCenterWarning").Place(5000, 0, 0);
-        signedIn.Label("Text");
-        Button<UIButton>(signedIn, "WarningOkBtn", signedIn.With<UIPanel>(), "Dismiss", 0, -100);
+        Notice(Build.Go("GameCenterWarning").Place(5000, 0, 0), "", "WarningOkBtn");
+    }
+
+    /// A notice that stands active where the game finds it by name: a text and a button that dismisses it.
+    static void Notice(GameObject notice, string text, string button)
+    {
+        notice.Label("Text", text);
+        Button<UIButton>(notice, button, notice.With<UIPanel>(), "Dismiss", 0, -100);
     }
 
     /// The question whether to keep the progress in the cloud document, with its yes and no.
@@ -277,10 +282,7 @@ public static partial class Scenes
         GameObject upgrades = Panel(pm, "Upgrades");
         PanelButton(upgrades, "BackBtn", null, -400, -300, true);
         GameObject details = Panel(pm, "TowerInfo");
-        GameObject locked = Build.Go("UpgradeLocked").Place(0, 0, 500);
-        locked.With<UIPanel>();
-        locked.Label("Text", "Play on to unlock this turret.");
-        Button<UIButton>(locked, "OkBtn", locked.GetComponent<UIPanel>(), "Dismiss", 0, -100);
+        Notice(Build.Go("UpgradeLocked").Place(0, 0, 500), "Play on to unlock this turret.", "OkBtn");
         details.With<TurretDetailsDialog>(d =>
         {
             d.nameText = details.Label("Name");
