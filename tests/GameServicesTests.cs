@@ -65,6 +65,29 @@ public class GameServicesTests : GameTest
     }
 
     [Fact]
+    public void CoinsOfALevelLeftBeforeItsEndAreReportedAsTheirCount()
+    {
+        StartIn("level03", "Ann");
+        KillZombies(3);
+        Application.LoadLevel("gameMenu");
+        Step(Frame * 3);
+        Assert.Contains("[play games] increment achievement.collector by 30", log);
+    }
+
+    [Fact]
+    public void ALevelPausedAndThenWonAddsItsPlayTimeOnce()
+    {
+        StartIn("level03", "Ann");
+        Step(10f);
+        Run("key Escape");
+        GameControl.instance.GameFinished(true);
+        Step(3f);
+        System.Collections.Hashtable read = null;
+        SessionManager.retrieveData(new[] { "Veteran" }, d => read = d);
+        Assert.InRange(System.Convert.ToSingle(read["Veteran"]), 9f, Time.timeSinceLevelLoad + 0.1f);
+    }
+
+    [Fact]
     public void AWonLevelStoresItsStarsAndScoreAndReportsTheScoreToTheLeaderboards()
     {
         StartIn("level03", "Ann");

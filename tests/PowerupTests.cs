@@ -123,16 +123,35 @@ public class PowerupTests : GameTest
     }
 
     [Fact]
+    public void APickedPowerupCostsNoScoreAndOneCancelledBeforeUseComesBackAsPicked()
+    {
+        StartWithAZombie();
+        Player.instance.CalculateScore();
+        string score = Player.instance.PointsLog;
+        GuiPowerupsManager.Instance.CollectPowerup(EPowerupType.Electrocute, 1, false);
+        GuiPowerupsManager.Instance.UsePowerup(EPowerupType.Electrocute);
+        GuiElectrocuteGameplay.Instance.Cancel();
+
+        Assert.False(GuiElectrocuteGameplay.Instance.MinigameRunning);
+        Player.instance.CalculateScore();
+        Assert.Equal(score, Player.instance.PointsLog);
+        Assert.Equal(0, GuiPowerupsManager.Instance.RefundPowerups());
+    }
+
+    [Fact]
     public void TappingAnEmptySlotOnScreenOpensTheShopOfItsPowerWhichSellsSomeForCredits()
     {
         StartWithAZombie();
         Camera gui = GameObject.FindWithTag("GuiCamera").GetComponent<Camera>();
         Vector3[] slots = System.Linq.Enumerable.Select((EPowerupType[])System.Enum.GetValues(typeof(EPowerupType)), t => gui.WorldToScreenPoint(GuiPowerupsManager.Instance.GetTargetPosition(t))).ToArray();
         Assert.All(slots, s => { Assert.InRange(s.x, 0, Screen.width); Assert.InRange(s.y, 0, Screen.height); });
+        Vector3 freeze = slots[(int)EPowerupType.Freeze];
+        string tapFreeze = string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", freeze.x, freeze.y);
+        // Opened first without credits, then again once the player has earned some.
+        Run(tapFreeze, "press BackBtn");
         SessionManager.instance.addCredits(20);
         int credits = SessionManager.instance.getCredits();
-        Vector3 freeze = slots[(int)EPowerupType.Freeze];
-        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", freeze.x, freeze.y));
+        Run(tapFreeze);
         Assert.False(GuiFreezeZombieGameplay.Instance.MinigameRunning);
         Assert.Contains("[text] PowerupInfoPanel(Clone)/Header: FREEZE", log);
 

@@ -110,6 +110,18 @@ public class SessionTests : GameTest
         UnityScript.Lang.Array list = (UnityScript.Lang.Array)((Hashtable)back["inner"])["list"];
         Assert.Equal(new object[] { 1, "x", null }, new object[] { list[0], list[1], list[2] });
         Assert.Throws<System.Exception>(() => Json.dump(new Hashtable { { 1, 2 } }));
+
+        // A device whose numbers take a decimal comma still writes JSON numbers.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(12.5, System.Convert.ToDouble(((Hashtable)Json.parse(Json.dump(new Hash { { "time", 12.5f } })))["time"]));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

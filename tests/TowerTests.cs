@@ -38,6 +38,18 @@ public class TowerTests : GameTest
     }
 
     [Fact]
+    public void AtTheTowerLimitTheTowerButtonsShowTheLockAndTheTrapButtonsDoNot()
+    {
+        StartIn("level03");
+        AttackerSpawner.instance.StopAllCoroutines();
+        Find<BuyTurret>("BuyTurret").maxTurretsOnLevel = 1;
+        Place("MachineGun", 4, 3);
+        Assert.True(GameObject.Find("MachineGunBtn").transform.Find("LockIcon(Clone)").renderer.enabled);
+        Transform trapLock = GameObject.Find("SnareTrapBtn").transform.Find("LockIcon(Clone)");
+        Assert.True(trapLock == null || !trapLock.renderer.enabled);
+    }
+
+    [Fact]
     public void SellingATurretAsksFirstThenPaysBackPartOfItsPriceAndFreesTheCell()
     {
         StartIn("level03");

@@ -15,7 +15,7 @@ public class ActivableElement : MonoBehaviour {
 		InactiveOffset.y = 1000;
 		m_Inited = true;
 
-		// Applies the state set before Awake; setter calls made before Awake do nothing.
+		// Applies the state set before Awake; setter calls made before Awake only store it.
 		IsActive = m_IsActive;
 	}
 
@@ -30,8 +30,8 @@ public class ActivableElement : MonoBehaviour {
 	public bool IsActive { 
 		get { return m_IsActive; }
 		set {
-			if(m_Inited) {
 			m_IsActive = value;
+			if(m_Inited) {
 			if(value) {
 				transform.localPosition = ActivePosition;
 			} else {

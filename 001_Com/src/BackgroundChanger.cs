@@ -92,7 +92,8 @@ public class BackgroundChanger : MonoBehaviour
 		
 		Color c = Color.white;
 		c.a = m_CoverAlpha;
-		m_Cover.SetColor(c);
+		if(m_Cover != null)
+			m_Cover.SetColor(c);
 		
 		ApplyValue();
 		
@@ -104,9 +105,10 @@ public class BackgroundChanger : MonoBehaviour
 	}
 	
 	public void Update() {
-		if(m_CurrentPanel != PanelManager.CurrentPanel) {
+		UIPanelBase panel = PanelManager != null ? PanelManager.CurrentPanel : null;
+		if(m_CurrentPanel != panel) {
 			m_CurrentBackground = GetDestinationBackground();
-			m_CurrentPanel = PanelManager.CurrentPanel;
+			m_CurrentPanel = panel;
 
 			// When UsePrevious is set, the background stays where it was after the panel changes.
 			if(!m_CurrentBackground.UsePrevious) {

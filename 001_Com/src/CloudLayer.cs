@@ -28,6 +28,7 @@ public class CloudLayer : MonoBehaviour {
 				idx++;
 			}
 		}
+		System.Array.Resize(ref m_Clouds, idx);
 	}
 	
 	public void OnCloudFinished(MovingCould cloud) {

@@ -101,7 +101,8 @@ public class GuiAirStrikeGameplay_guided : MonoBehaviour {
 		
 		m_TimeToLaunch = 0.0f;
 		
-		OnMinigameStart();
+		if(OnMinigameStart != null)
+			OnMinigameStart();
 		
 		m_ArmedRockets.Clear ();
 
@@ -118,7 +119,8 @@ public class GuiAirStrikeGameplay_guided : MonoBehaviour {
         
         MinigameRunning = false;
 
-		OnMinigameEnd();
+		if(OnMinigameEnd != null)
+			OnMinigameEnd();
 		
 		// Damage is assigned only now, at launch, so it takes the damage from the latest
 		// StartMinigame.

@@ -592,8 +592,8 @@ public class GuiBuyTurret : GuiButTurretInterface
 		foreach (UIRadioBtnNoToggle o in m_ActiveButtons)
 		{
 			StoreItem item = o.scriptWithMethodToInvoke.GetComponent<StoreItem>();
-			// Items that are neither in the chosen group nor trap-limited are skipped.
-			if (turrets != item.CountTowardLimit || !item.CountTowardTrapsLimit)
+			// Items outside the chosen group (tower-limited or trap-limited) are skipped.
+			if (turrets ? !item.CountTowardLimit : !item.CountTowardTrapsLimit)
 			{
 				continue;
 			}

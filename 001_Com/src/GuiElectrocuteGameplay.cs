@@ -150,7 +150,7 @@ public class GuiElectrocuteGameplay : MonoBehaviour {
 				}
 			}
 		}
-		else if(m_TouchId != -1)
+		else if(m_TouchId == ptr.id)
 		{
 			// input lost or released
 			m_TouchId = -1;

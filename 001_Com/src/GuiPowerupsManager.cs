@@ -415,6 +415,9 @@ public class GuiPowerupsManager : GuiPowerupManagerInterface
 
         if (count < 0)
         {
+            // Only a bought power-up counts as spending; picked ones are free.
+            if (powerup.PickedCount <= 0)
+                PlayerInterface.Instance.SpendMoney(100);
             powerup.Consume();
         }
         else if (bought)
@@ -488,7 +491,8 @@ public class GuiPowerupsManager : GuiPowerupManagerInterface
         if (GuiElectrocuteGameplay.Instance.MinigameRunning)
             return;
 
-
+        // Read before consuming: picked ones are consumed first.
+        bool isBought = (m_CollectedPowerups[EPowerupType.Electrocute].PickedCount <= 0);
         if (!ChangePowerupCount(EPowerupType.Electrocute, -1, false))
         {
             return;
@@ -502,8 +506,7 @@ public class GuiPowerupsManager : GuiPowerupManagerInterface
             OnUsePowerup(EPowerupType.Electrocute.ToString());
         }
 
-        PowerupButton btn = m_CollectedPowerups[EPowerupType.Electrocute];
-        GuiElectrocuteGameplay.Instance.electro_bought = (btn.PickedCount <= 0);
+        GuiElectrocuteGameplay.Instance.electro_bought = isBought;
         GuiElectrocuteGameplay.Instance.BeginMinigame();
         m_Panel.Hide();
     }
@@ -849,7 +852,6 @@ public class GuiPowerupsManager : GuiPowerupManagerInterface
     {
         if (CheckPowerupCount(type)) 
         {
-            PlayerInterface.Instance.SpendMoney(100);
             switch (type)
             {
                 case EPowerupType.Teleport: UseTeleport(); break;
@@ -897,14 +899,12 @@ public class GuiPowerupsManager : GuiPowerupManagerInterface
             }
 
             // Orders the zombies nearest to the finish first, so the most advanced ones are
-            // teleported. Null movements compare as equal.
+            // teleported. Null movements go last.
             Array.Sort(movements, (m1, m2) => 
             {
                 if (m1 == null || m2 == null)
-                    return 0;
-                if (m1.getDistanceToFinish() < m2.getDistanceToFinish())
-                    return -1;
-                return 1;
+                    return (m1 == null).CompareTo(m2 == null);
+                return m1.getDistanceToFinish().CompareTo(m2.getDistanceToFinish());
             }
             );
 

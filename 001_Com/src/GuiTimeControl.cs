@@ -352,7 +352,8 @@ public class GuiTimeControl : GuiTimeControlInterface
 	void ShowOptionsScreen(bool immediate = false)
 	{
 			
-		SessionManagerInterface.singleton.OptionsShown();
+		if(SessionManagerInterface.singleton)
+			SessionManagerInterface.singleton.OptionsShown();
 		
 		if(OptionsMenuShown != null)
 		{
@@ -487,7 +488,7 @@ public class GuiTimeControl : GuiTimeControlInterface
 					{						
 						string eventname = "restartLevel";
 						Hashtable parameters = new Hashtable();
-						parameters.Add("level",SessionManagerInterface.singleton.GetCurrentLevel());
+						parameters.Add("level",SessionManagerInterface.singleton ? SessionManagerInterface.singleton.GetCurrentLevel() : null);
 						parameters.Add("wavesSurvived", PlayerInterface.Instance.GetCurrentWave());
 						parameters.Add("timePlayed", Time.timeSinceLevelLoad);
 						FlurryProxy.LogEvent (eventname, parameters);
@@ -601,14 +602,14 @@ public class GuiTimeControl : GuiTimeControlInterface
 			UpdateButtonState();
 		}
 		
-		// A timed slow motion has expired. Ease back to 1, and disarm by resetting startTime to
-		// infinity.
-		if(Time.realtimeSinceStartup > startTime) //slomo check, sets to 1 after some time has passed
+		// A timed slow motion has expired. Ease back to the selected speed, and disarm by resetting
+		// startTime to infinity.
+		if(Time.realtimeSinceStartup > startTime) //slomo check, resets the slomo after some time has passed
 		{
-			m_DestSpeed = 1;
+			m_SlomoFactors[(int)(ESlomoReason.SCRIPTED)] = 1.0f;//reset slomo
+			m_DestSpeed = GetSpeed();
 			m_Easing = true;
 			startTime = float.PositiveInfinity;
-			m_SlomoFactors[(int)(ESlomoReason.SCRIPTED)] = 1.0f;//reset slomo
 		}
 		
 		if(m_Easing && m_PauseCounter <= 0)

@@ -81,8 +81,7 @@ public class GuiTowerSelection : MonoBehaviour
 	public float turretSelectTimeout = 10f;
 
 	/// <summary>
-	/// Only the Up submenu is refreshed here. The other submenus keep their state until the next
-	/// full refresh.
+	/// Every submenu of the open menu is refreshed, so none shows a sell button that is disabled.
 	/// </summary>
 	public bool SetCanSell
 	{
@@ -90,10 +89,7 @@ public class GuiTowerSelection : MonoBehaviour
 		{
 			CanSellTurrets = value;
 
-			if(m_CurrentMenu != null)
-			{
-				UpdateContextMenuButtons(m_CurrentMenu.m_MenuUp);
-			}
+			OnChange();
 		}
 	}
 

@@ -128,7 +128,8 @@ public class GuiTutorialDialog : MonoBehaviour
 		m_CurrentMumbling = AudioManager.PlayClipAtPoint(MumblingSounds[m_CurrentMumblingIndex], transform.position);
 		m_CurrentMumblingIndex = (m_CurrentMumblingIndex + 1) % MumblingSounds.Length;
 
-		// Called on every Display, so the handler is added again each time the dialog opens.
+		// Called on every Display; the handler is taken off first so it is added only once.
+		m_Button.RemoveInputDelegate(OnInputButton);
 		m_Button.AddInputDelegate(OnInputButton);
 
 		TapText.gameObject.SetActiveRecursively(button_text != string.Empty);

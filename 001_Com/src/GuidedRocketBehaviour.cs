@@ -48,7 +48,7 @@ public class GuidedRocketBehaviour : MonoBehaviour {
         Flying = false;
 		
 		m_Target = target;
-		m_MovingTarget = target.GetComponent<MovementInterface>();
+		m_MovingTarget = target != null ? target.GetComponent<MovementInterface>() : null;
         if (m_Target != null)
         {
             m_MyCrosshair.position = GuiTowerSelection.WorldToHudPos(m_Target.collider.bounds.center);

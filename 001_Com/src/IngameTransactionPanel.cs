@@ -230,8 +230,7 @@ public class IngameTransactionPanel : MonoBehaviour
 
                 string ev = m_CurrentType == ETransaction.BuyCoins ? "purchaseCoins" : "purchaseLives";
                 Hashtable ht = new Hashtable();
-                // Here singleton is used without a null check, unlike the lines above.
-                ht.Add("level", SessionManagerInterface.singleton.GetCurrentLevel());
+                ht.Add("level", SessionManagerInterface.singleton != null ? SessionManagerInterface.singleton.GetCurrentLevel() : null);
                 ht.Add("starsSpent", off.cost);
                 FlurryProxy.LogEvent(ev, ht);
                 Hide();

@@ -31,7 +31,8 @@ public class MovingCould : MonoBehaviour {
 	}
 
 	public bool IsInsideVisibleRange() {
-		return transform.localPosition.x < m_EndPos && transform.localPosition.x > m_StartPos;
+		float side = Speed > 0 ? 1 : -1;
+		return transform.localPosition.x * side < m_EndPos * side && transform.localPosition.x * side > m_StartPos * side;
 	}
 	
 	private void Update() {
@@ -40,9 +41,10 @@ public class MovingCould : MonoBehaviour {
 		pos.x += Speed * Time.deltaTime;
 		
 		transform.localPosition = pos;
+		float side = Speed > 0 ? 1 : -1;
 		
 		// Past the end, the layer deactivates the cloud.
-		if (pos.x > m_EndPos) {
+		if (pos.x * side > m_EndPos * side) {
 			pos.x = m_StartPos;
 			
 			if (Layer != null) {
@@ -52,7 +54,7 @@ public class MovingCould : MonoBehaviour {
 		
 		// Each pass spawns at most one follower, after crossing m_NextPos. SetStartup re-arms
 		// this.
-		if (!m_NextSpawned && pos.x > m_NextPos) {
+		if (!m_NextSpawned && pos.x * side > m_NextPos * side) {
 			m_NextSpawned = true;
 			if (Layer != null) {
 				Layer.OnNextCloud();

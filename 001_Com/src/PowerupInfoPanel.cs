@@ -64,15 +64,7 @@ public class PowerupInfoPanel : MonoBehaviour {
 		}
 	}
 	
-	/// <summary>
-	/// Affordability is set here from the credits held at wake time. With PowerupCost 3 the buttons
-	/// cost 3, 9 and 15.
-	/// </summary>
 	private void Awake() {
-		SetCost(BuyButton1, PowerupCost * 1);
-		SetCost(BuyButton3, PowerupCost * 3);
-		SetCost(BuyButton5, PowerupCost * 5);
-		
 		if (BuyButton1 != null) {
 			BuyButton1.AddInputDelegate(OnBuy1);
 		}
@@ -101,9 +93,14 @@ public class PowerupInfoPanel : MonoBehaviour {
 	
 	/// <summary>
 	/// In game the panel is simply activated. From the menu it slides in through UIPanel and
-	/// reports BringInForward. Either way time stops until Hide.
+	/// reports BringInForward. Either way time stops until Hide. Affordability is set from the
+	/// credits held when it shows. With PowerupCost 3 the buttons cost 3, 9 and 15.
 	/// </summary>
 	public void Show(EPowerupType powerup_type, bool ingame) {
+		SetCost(BuyButton1, PowerupCost * 1);
+		SetCost(BuyButton3, PowerupCost * 3);
+		SetCost(BuyButton5, PowerupCost * 5);
+		
 		if (ingame) {
 			gameObject.SetActiveRecursively(true);
 		} else {

@@ -104,7 +104,7 @@ public class ZoomLevel
 				Vector3 pos = r.GetPoint(d);
 				// Altitude is clamped, and delta is then recomputed to the step actually taken.
 				float a = Mathf.Clamp(transform.localPosition.y + delta, minAltitude, maxAltitude);
-				if (Mathf.Approximately(a, transform.position.y))
+				if (Mathf.Approximately(a, transform.localPosition.y))
 				{
 					return;
 				}

@@ -20,7 +20,7 @@ public class Geometry : MonoBehaviour {
 	}
 	public virtual Bounds bounds {
 		get {
-			return new Bounds(center, Vector3.one*(radius));
+			return new Bounds(center, Vector3.one*(radius*2));
 		}
 	}
 	public virtual void OnDrawGizmosSelected() {
@@ -110,14 +110,15 @@ public class Geometry : MonoBehaviour {
 			go = hit.transform.gameObject;
 		}
 		// The predicate shrinks distance on every match, so each object that passes is strictly
-		// nearer than the one before. The last object passed is therefore the nearest.
+		// nearer than the one before. The last object passed is therefore the nearest. Objects
+		// behind the cast origin are not hit.
 		var predicate = new System.Predicate<GameObject>(go2 => {
 			var g = go2.GetComponent<Geometry>();
 			Vector3 point = g.center;
 			bool more;
 			if (CheckInTube(origin, direction, g.ExtendRadiusSqr(radius, rs), point)) {
 				var t = Vector3.Dot(direction, point - origin);
-				if (t < distance) {
+				if (t >= 0 && t < distance) {
 					distance = t;
 					more = true;
 				} else more = false;

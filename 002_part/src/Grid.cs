@@ -188,11 +188,12 @@ public class Grid : MonoBehaviour
 
     public virtual void OnDestroy()
     {
-        // Only the references are cleared; the marker objects themselves are not destroyed here.
+        // The marker objects are destroyed with the grid and their references cleared.
         for (int x = 0; x < this.cols; x++)
         {
             for (int z = 0; z < this.rows; z++)
             {
+                if (this.gridPlaceIndicators[x, z]) UnityEngine.Object.Destroy(this.gridPlaceIndicators[x, z].gameObject);
                 this.gridPlaceIndicators[x, z] = null;
             }
         }

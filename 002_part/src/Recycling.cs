@@ -155,7 +155,8 @@ public class Recycling : MonoBehaviour
         {
             if (RuntimeServices.ToBool(this.disableRecursively))
             {
-                this.gameObject.SetActiveRecursively(false);
+                // Destroy below disables it recursively, and only an active object goes back to
+                // the stock.
             }
             else
             {
@@ -170,14 +171,11 @@ public class Recycling : MonoBehaviour
 
     /// <summary>
     /// Creates clones until the stock holds count; if it already holds more, nothing happens.
+    /// Instantiate takes stocked clones first, so count clones are taken and all given back.
     /// </summary>
     public virtual void PreCache(int count)
     {
         Stack<Recycling> stack = new Stack<Recycling>();
-        if (this.stock != null)
-        {
-            count -= this.stock.Count;
-        }
         for (int i = 0; i < count; i++)
         {
             stack.Push(this.Instantiate(Vector3.zero, Quaternion.identity));

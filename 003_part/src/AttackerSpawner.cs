@@ -119,7 +119,8 @@ public class AttackerSpawner : MonoBehaviour
 	
 	public virtual IEnumerator execute (IEnumerable generator, bool first)
 	{
-		int i = 1;
+		// The generator's waves are numbered on from the fixed waves.
+		int i = first ? 1 : fixedWaves.Length + 1;
 		
 		foreach (IEnumerable wave in generator) {
 
@@ -221,7 +222,7 @@ public class AttackerSpawner : MonoBehaviour
 			waveDisplay = GameObject.FindWithTag ("GuiCamera").transform.Find ("TopEdge/WaveLabel/WaveCounter").GetComponent<SpriteText> ();
 		
 		TimeSpan t = TimeSpan.FromSeconds (Time.timeSinceLevelLoad);
-		waveDisplay.Text = t.TotalMinutes.ToString ("0") + ":" + t.Seconds.ToString ("00");
+		waveDisplay.Text = ((int) t.TotalMinutes).ToString () + ":" + t.Seconds.ToString ("00");
 	}
 	
 	Transform countdownDisplay;

@@ -173,7 +173,7 @@ public class AudioStreaming : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
             if (fadeVolume.removeSource)
-                Destroy(owner.audio);
+                Destroy(fadeVolume.source);
         }
     }
 }

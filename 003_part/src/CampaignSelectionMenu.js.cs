@@ -124,7 +124,7 @@ public class CampaignSelectionMenu : MonoBehaviour
             }
             flag2 = locked;
         }
-        int num4 = PlayerPrefs.GetInt(RuntimeServices.op_Addition("LastPlayed", name));
+        int num4 = PlayerPrefs.GetInt(RuntimeServices.op_Addition("LastPlayed", name), num);
         if (num4 >= 0)
         {
             page_to_select = num4;

@@ -38,7 +38,7 @@ public class CoinCountAchievement : ZalrizoAchievement
 		SessionManager.instance.RemoveLevelFinishedListener(OnLevelFinished);
 		EventSource.RemoveMoneyListener(OnAddMoney);
 		if(dirty)
-			progress(counter * 100.0f / threshold);
+			progress(counter);
 		SessionManager.storeData(new Hashtable { { originalName, counter.ToString() } }, null);
 	}
 

@@ -109,9 +109,10 @@ public class Collectable : MonoBehaviour
 		Rect gridBounds = Grid.instance.getBoundingRect();
 		// Keeps targets 3 units inside each grid edge.
 		gridBounds = new RectOffset(3, 3, 3, 3).Remove(gridBounds);
+		float spread = range;
 		for (int i = 0; i < 15; i++)
 		{
-			Vector2 offset = UnityEngine.Random.insideUnitCircle * range;
+			Vector2 offset = UnityEngine.Random.insideUnitCircle * spread;
 			candidate = transform.position + new Vector3(offset.x, -InnerRenderer.bounds.min.y, offset.y);
 			candidate.x = Mathf.Clamp(candidate.x, gridBounds.x, gridBounds.xMax);
 			candidate.z = Mathf.Clamp(candidate.z, gridBounds.y, gridBounds.yMax);
@@ -127,7 +128,7 @@ public class Collectable : MonoBehaviour
 			}
 			if (i == 5)
 			{
-				range += 0.4f;
+				spread += 0.4f;
 			}
 		}
 		// Horizontal velocity reaches the candidate in dropTime.

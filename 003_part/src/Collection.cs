@@ -117,6 +117,7 @@ public class Collection : ScriptableObject
 		var self = this;
 		Rect prompt = new Rect(0,0,0,0);
 		var oldSkin = GUI.skin;
+		bool selling = false;
 		
 		Widget.Create( delegate(object widget) {
 			// The window stays invisible on the first frame until GUILayout has measured its size.
@@ -135,9 +136,10 @@ public class Collection : ScriptableObject
 						GUILayout.FlexibleSpace();
 					GUILayout.EndHorizontal();
 					GUILayout.BeginHorizontal();
-						if(GUILayout.Button("Yes")) {
+						if(GUILayout.Button("Yes") && !selling) {
 							// Selling removes one of each item, and the credits are paid only
-							// after the stock has been stored.
+							// after the stock has been stored. Yes sells once.
+							selling = true;
 							foreach(CollectionItem item in items) {
 								var value = RuntimeServices.UnboxInt32(self.stock[self.getItemName(item.name)]);
 								value -= 1;

@@ -76,8 +76,8 @@ public class CollectionManager : MonoBehaviour
 
 		Ray ray = Camera.main.ScreenPointToRay ( ptr.devicePos );
 
-		// The radius is the literal 2.5, not SphereCastSize.
-		RaycastHit[] hit = Physics.SphereCastAll(ray, 2.5f, float.PositiveInfinity);
+		// The radius is the one chosen for the screen's width.
+		RaycastHit[] hit = Physics.SphereCastAll(ray, SphereCastSize, float.PositiveInfinity);
 
 		for(int i = 0; i < hit.Length; i ++) {
 			var coll = hit[i].transform.GetComponent(typeof(Collectable)) as Collectable;
@@ -99,6 +99,8 @@ public class CollectionManager : MonoBehaviour
 		
 		foreach(Droppable droppable in collectables) {
 			var itemGO = droppable.item as GameObject;
+			// Each item's chance takes only its own boost.
+			boost = 1.0f;
 
 			if(itemGO)
 				boost *= itemGO.GetComponent<Collectable>().getProbabilityBoost();

@@ -41,6 +41,8 @@ public class CompositeControls : MonoBehaviour
 		{
 			colWidths = new int[contents.GetLength(1)];
 		}
+		// A copy, so the caller's star columns stay star columns on later calls.
+		colWidths = (int[])colWidths.Clone();
 
 		int fixedSpace = 0;
 		int parts = 0;
@@ -71,8 +73,6 @@ public class CompositeControls : MonoBehaviour
 		{
 			if (colWidths[i] <= 0)
 			{
-				// This writes into the caller's array, so later calls see these sizes as fixed
-				// widths.
 				colWidths[i] = partSize;
 			}
 		}
@@ -87,9 +87,10 @@ public class CompositeControls : MonoBehaviour
 		}
 
 		GUILayout.EndHorizontal();
-		// The header width is stored only after the header row has been laid out; the next pass
-		// reads it to size the star columns.
-		state.value = ((int)GUILayoutUtility.GetLastRect().width);
+		// The header width is stored only after the header row has been laid out, and only on
+		// Repaint, when the rect is real; the next pass reads it to size the star columns.
+		if (Event.current.type == EventType.Repaint)
+			state.value = ((int)GUILayoutUtility.GetLastRect().width);
 		
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition, false, true);
 		int colCount = 0;
@@ -188,8 +189,9 @@ public class CompositeControls : MonoBehaviour
 	public static void AlwaysOnTop(int windowId)
 	{
 		// A window that is not last on the stack is dropped from this frame's active set, so the
-		// next Layout pass removes it and the other windows stay above it.
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(windowStack[windowStack.length - 1], windowId))
+		// next Layout pass removes it and the other windows stay above it. Before any window is
+		// pushed there is nothing to stay above.
+		if (windowStack.length > 0 && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(windowStack[windowStack.length - 1], windowId))
 			activeWindows.Remove(windowId);
 		
 	}
@@ -307,6 +309,9 @@ public class CompositeControls : MonoBehaviour
 			// source texture is a horizontal strip of frameCount equal frames.
 			if (Time.realtimeSinceStartup - animData.timestamp >= 1.0f / fps || !animData.texture)
 			{
+				// The previous frame's texture is released before the next is cut.
+				if (animData.texture)
+					UnityEngine.Object.Destroy(animData.texture);
 				animData.texture = new Texture2D(tex.width / frameCount, tex.height);
 				// With a strip 256 wide and 4 frames, frame 5 reads x = (5 % 4) * 64 = 64.
 				animData.texture.SetPixels(tex.GetPixels(animData.frame % frameCount * animData.texture.width, 0, animData.texture.width, animData.texture.height));
@@ -422,7 +427,7 @@ public class CompositeControls : MonoBehaviour
 				
 				// The tooltip is kept inside the bounds horizontally; vertically it is not
 				// clamped.
-				rect.x = Mathf.Clamp(pos.x, bounds.x, bounds.width - minSize.x);
+				rect.x = Mathf.Clamp(pos.x, bounds.x, bounds.xMax - minSize.x);
 				rect.y = pos.y;
 				GUI.Box(rect, tooltip, style);
 

@@ -75,7 +75,7 @@ public class DamageReceiver : DamageReceiverInterface
 	{
 		if ((bool)healthBarInstance)
 		{
-			Destroy(healthBarInstance);
+			Recycling.Destroy(healthBarInstance.gameObject);
 		}
 	}
 

@@ -22,8 +22,8 @@ public class ExtraAnimationEvents : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fires each event whose time lies in the range just after lastT up to now. Time wraps on
-	/// looping, so events right after a wrap can be skipped.
+	/// Fires each event whose time lies in the range just after lastT up to now. When time wraps on
+	/// looping, that range runs on to the clip's end and from its start.
 	/// </summary>
 	public virtual void FixedUpdate()
 	{
@@ -34,7 +34,7 @@ public class ExtraAnimationEvents : MonoBehaviour
 		for (int len = array.Length; i < len; i++)
 		{
 			ui = array[i];
-			if (!(ui.time <= lastT) && !(ui.time > time))
+			if (time >= lastT ? (ui.time > lastT && ui.time <= time) : (ui.time > lastT || ui.time <= time))
 			{
 				SendMessage(ui.functionName);
 			}

@@ -32,7 +32,7 @@ public class Facebook:WebServiceProxy{
 	public override void ui(Hashtable @params, Boo.Lang.ICallable callback){
 		// Keys start at 1. The page echoes the key back so the reply reaches this callback.
 		callbacks[++nextKey] = callback;
-		var statement = "FB.ui("+Json.dump(@params)+",function(response:WWW){";
+		var statement = "FB.ui("+Json.dump(@params)+",function(response){";
 		statement += "getUnity().SendMessage(\""+name+"\",\"uiCallback\",\""+nextKey+".\"+$.toJSON(response));";
 		statement += "});";		
 		Application.ExternalEval(statement);

@@ -152,16 +152,14 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 		while (i < Extensions.get_length(((global::System.Array)(starts))))
 		{
 			Movement prefab = selectPrefab(((UnityScript.Lang.Array)(attackerChoice.bossUnits)), wave, i);
-			// These three steps build on the value left by the previous start, so with several
-			// starts each boss's health compounds from the one before instead of sharing one
-			// total.
-			zombie_life += 350;
-			zombie_life *= bossHPFactor;
-			zombie_life /= Extensions.get_length(((global::System.Array)(starts)));
+			// Each start's boss gets an equal share of one total, worked out from zombie_life.
+			float boss_life = zombie_life + 350;
+			boss_life *= bossHPFactor;
+			boss_life /= Extensions.get_length(((global::System.Array)(starts)));
 			GameObject boss = spawn(prefab, (WayPoint)starts[i].GetComponent(typeof(WayPoint)));
 			if (boss.active)
 			{
-				boss.GetComponent<DamageReceiver>().health = zombie_life;
+				boss.GetComponent<DamageReceiver>().health = boss_life;
 			}
 			i++;
 		}

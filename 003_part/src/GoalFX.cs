@@ -23,10 +23,9 @@ public class GoalFX : global::UnityEngine.MonoBehaviour {
 				// The prefab's own position is used as an offset from the unit's bounds centre.
 				global::UnityEngine.Object.Instantiate(fx, this.collider.bounds.center + fx.transform.position, global::UnityEngine.Quaternion.identity);
 			}
-			// Assumes the main camera carries a PositionShake, and this runs even when vibrate is
-			// false.
+			// Assumes the main camera carries a PositionShake; it shakes only when vibrate is set.
 			PositionShake ps = global::UnityEngine.Camera.main.gameObject.GetComponent<PositionShake>();
-			ps.Shake();
+			if (vibrate) ps.Shake();
 		}
 	}
 }

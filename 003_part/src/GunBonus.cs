@@ -28,8 +28,12 @@ public class GunBonus : Bonus {
 			Object.Instantiate(prefab, position, prefab.transform.rotation);
 			placed = true;
 		};
-		// The placement cursor is reset before the result is yielded, whether or not a gun was
+		// The behaviour runs on each GUI event until a gun is placed or Escape is pressed. The
+		// placement cursor is reset before the result is yielded, whether or not a gun was
 		// placed.
+		Widget widget = Widget.Create(self => behaviour());
+		while (!placed && !Input.GetKeyDown(KeyCode.Escape)) yield return null;
+		Object.Destroy(widget);
 		placing.stop();
 		if (!placed) yield return "cancel";
 		yield return null;

@@ -19,9 +19,7 @@ public class GunUseAchievement : ZalrizoAchievement
     public virtual void OnEnable() {
 		if(!Application.isPlaying)
 			return;
-		// Without a power-up interface, no listeners are registered at all.
-		if(GuiPowerupManagerInterface.InterfaceInstance == null)
-			return;
+		// Without a power-up interface, power-up use is not listened to.
 		if(SessionManager.instance)
 			SessionManager.instance.AddLevelFinishedListener(OnLevelFinished);
 		if(GuiPowerupManagerInterface.InterfaceInstance != null && !allowPowerups)

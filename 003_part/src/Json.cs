@@ -61,7 +61,8 @@ public class Json {
       }
       json += "\"";
     } else if (obj is ValueType) {
-      json += obj.ToString();
+      // Numbers take a decimal point whatever the device's locale.
+      json += Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture);
     } else if (obj is IEnumerable) {
       if(nl) json += "\n";
       json += "[";

@@ -24,7 +24,10 @@ public class KillCountAchievement : ZalrizoAchievement
 			return;
 		}
 		if (!SessionManager.instance)
+		{
 			Debug.Log("SESSION MANAGER IS NULL");
+			return;
+		}
 		else
 			Debug.Log("SESSION MANAGER NOT NULL");
 
@@ -50,6 +53,8 @@ public class KillCountAchievement : ZalrizoAchievement
 		{
 			return;
 		}
+		if (!SessionManager.instance)
+			return;
 		SessionManager.instance.RemoveLevelPauseListener(ApplicationPaused);
 		SessionManager.instance.RemoveLevelFinishedListener(OnLevelFinished);
 

@@ -69,7 +69,7 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 		levelIndex = level_index;
 		campaignIndex = campaign_index;
 		Level level = SessionManager.instance.levelInfo.getLevel(scene_name);
-		LoadingScene.hintPattern = level.hintPattern;
+		LoadingScene.hintPattern = level != null ? level.hintPattern : null;
 		panelManager.BringIn(name);
 		BigPlay.scene = scene_name;
 		BigPlay.level_index = level_index;
@@ -86,7 +86,8 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 		loadingScene = "loading" + campaign_index.ToString();
 		BigPlay.loadingScene = loadingScene;
 		LoadingScene.LastLoadingLevel = BigPlay.loadingScene;
-		// A null level still reaches OnLevelDataRetrieved, which reads level.MissionType.
+		// A null level still reaches OnLevelDataRetrieved, which shows no skip button and no
+		// survived waves for it.
 		if (level == null) {
 			LevelNameLabel.Text = scene_name + " info missing!";
 			if (SideMissionGroup != null)
@@ -132,12 +133,12 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 			StarsGroup.gameObject.SetActiveRecursively(false);
 			BigPlay.gameObject.SetActiveRecursively(true);
 			// A survival level without stars can't be skipped.
-			buySkipLevelBtn.gameObject.SetActiveRecursively(level.MissionType != EMissionType.Survival);
+			buySkipLevelBtn.gameObject.SetActiveRecursively(level != null && level.MissionType != EMissionType.Survival);
 		}
 		UnityEngine.Transform survivedWaves = transform.Find("ResultsGroup/SurvivedWaves");
 		System.Object waves = response["Waves." + scene_name];
 		// Survived waves show only for survival levels that have a stored wave count.
-		survivedWaves.gameObject.SetActiveRecursively(level.MissionType == EMissionType.Survival && waves != null);
+		survivedWaves.gameObject.SetActiveRecursively(level != null && level.MissionType == EMissionType.Survival && waves != null);
 		if (waves != null)
 			survivedWaves.Find("Score").GetComponent<SpriteText>().Text = System.String.Format(survivedPattern, waves.ToString());
 		InitWithInfo(level, alreadyPlayed);
@@ -151,7 +152,7 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 		if (info == null)
 			return;
 		leaderboard = info.Leaderboard;
-		System.Collections.Generic.HashSet<System.String> newGuns = SessionManager.instance.levelInfo.getNewGuns(sceneName);
+		System.Collections.Generic.HashSet<System.String> newGuns = SessionManager.instance.levelInfo.getNewGuns(info.LevelName);
 		// An empty DisplayedName falls back to LevelName.
 		LevelNameLabel.Text = info.DisplayedName != System.String.Empty ? info.DisplayedName : info.LevelName;
 		if (UnityEngine.Debug.isDebugBuild)
@@ -200,7 +201,7 @@ public class LevelInfoDialogJs : UnityEngine.MonoBehaviour {
 	}
 
 	public virtual void ShowLeaderboard() {
-		if (leaderboard == System.String.Empty)
+		if (System.String.IsNullOrEmpty(leaderboard))
 			UnityEngine.Social.ShowLeaderboardUI();
 		else
 			GameKit.ShowLeaderboard(leaderboard);

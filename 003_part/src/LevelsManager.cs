@@ -251,6 +251,7 @@ public class LevelsManager : UnityEngine.MonoBehaviour {
 		for (System.Int32 i = 0; i < 3; i++) {
 			UnityEngine.Transform star = survivalBtn.Find("Stars/Star" + i);
 			if (enabled) {
+				star.renderer.enabled = true;
 				UIStateToggleBtn toggle = star.GetComponent<UIStateToggleBtn>();
 				System.Int32 state;
 				if (i < stars)

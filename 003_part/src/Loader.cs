@@ -47,7 +47,6 @@ public class Loader : MonoBehaviour {
 	public static void LoadLevel(string scene) {
 		loadedLevelName = scene;
 		Application.LoadLevel(scene.ToLower());
-		Application.LoadLevel(scene.ToLower());
 	}
 	
 	public static AsyncOperation LoadLevelAsync(string scene) {

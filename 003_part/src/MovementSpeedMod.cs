@@ -16,6 +16,8 @@ public class MovementSpeedMod : MonoBehaviour
     [NonSerialized]
     public float progress;
     
+    private bool applied;
+    
     public MovementSpeedMod()
     {
         change = -0.5f;
@@ -34,13 +36,15 @@ public class MovementSpeedMod : MonoBehaviour
 		Destroy(this.gameObject, timeOut);
 		// A change of -0.5 halves the speed, and OnDisable divides by the same factor to undo it.
 		MovementInterface.speedScale *= 1 + change;
+		applied = true;
 	}
 
 	public virtual void OnDisable() {
-		// The reversal happens only while enabled, so a Reset that disables first never undoes a
-		// scale that was not applied.
-		if(enabled)
+		// The reversal happens only once the scale was applied, so a Reset before OnEnable never
+		// undoes a scale that was not applied, and one after it does.
+		if(applied)
 			MovementInterface.speedScale /= 1 + change;
+		applied = false;
 	}
 
 	public virtual void Update() {

@@ -35,8 +35,12 @@ public class PeriodicalSfx : MonoBehaviour
 			lastIndex = index;
 			AudioClip clip = clips[index];
 			// A clip skipped by probability still counts as lastIndex, so it will not be picked
-			// next.
-			if (UnityEngine.Random.value > probability) continue;
+			// next. The skipped turn still waits a period, plus or minus fluctuation.
+			if (UnityEngine.Random.value > probability)
+			{
+				yield return (object) new UnityEngine.WaitForSeconds(period + UnityEngine.Random.Range(-fluctuation, fluctuation));
+				continue;
+			}
 			audio.clip = clip;
 			AudioManager.instance.Play(channel, audio);
 			// The gap counts from clip start, so it is the clip length plus period plus or minus

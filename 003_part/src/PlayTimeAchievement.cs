@@ -9,6 +9,7 @@ using System.Collections;
 public class PlayTimeAchievement : ZalrizoAchievement
 {
 	public float time;
+	private float counted;
 	public PlayTimeAchievement()
 	{
 	}
@@ -36,9 +37,9 @@ public class PlayTimeAchievement : ZalrizoAchievement
 		SessionManager.retrieveData(new string[]{originalName}, (System.Collections.Hashtable response) =>
 		{
 			float total = System.Convert.ToSingle(response[originalName]);
-			// Adds the whole time since the level loaded, so several saves in one level each add
-			// that full span.
-			total+= Time.timeSinceLevelLoad;
+			// Adds the time since the level loaded that no earlier save in this level added.
+			total+= Time.timeSinceLevelLoad - counted;
+			counted = Time.timeSinceLevelLoad;
 			Hashtable toSave = new Hashtable();
 			toSave.Add(originalName, total);
 			SessionManager.storeData(toSave, (bool success) => {
@@ -60,14 +61,15 @@ public class PlayTimeAchievement : ZalrizoAchievement
 		SessionManager.retrieveData(new string[]{originalName}, (System.Collections.Hashtable response) =>
 		{
 			float total = System.Convert.ToSingle(response[originalName]);
-			total+= Time.timeSinceLevelLoad;
+			total+= Time.timeSinceLevelLoad - counted;
+			counted = Time.timeSinceLevelLoad;
 			Hashtable toSave = new Hashtable();
 			toSave.Add(originalName, total);
 			SessionManager.storeData(toSave, (bool success) => {
 				if (total >= time)
 					unlock();
 				else
-					progress (total);
+					progress (total*100/time);
 				total = 0;
 			});
 		});
@@ -81,14 +83,15 @@ public class PlayTimeAchievement : ZalrizoAchievement
 		SessionManager.retrieveData(new string[]{originalName}, (System.Collections.Hashtable response) =>
 		{
 			float total = System.Convert.ToSingle(response[originalName]);
-			total+= Time.timeSinceLevelLoad;
+			total+= Time.timeSinceLevelLoad - counted;
+			counted = Time.timeSinceLevelLoad;
 			Hashtable toSave = new Hashtable();
 			toSave.Add(originalName, total);
 			SessionManager.storeData(toSave, (bool success) => {
 				if (total >= time)
 					unlock();
 				else
-					progress (total);
+					progress (total*100/time);
 				total = 0;
 			});
 		});

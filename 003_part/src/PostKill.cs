@@ -19,8 +19,6 @@ public class PostKill : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		// The collider centre is captured once in Awake, so useCenter drops at the spawn position,
-		// not the death position.
 		pos_saved = collider.bounds.center;
 		if ((UnityEngine.Object)GetComponent<DamageReceiver>() == (UnityEngine.Object)null) Debug.LogError("Postkill for \'" + name + "\' dont have damage receiver!");
 		else GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.kc(this.OnKilled));
@@ -31,12 +29,13 @@ public class PostKill : MonoBehaviour
 		if ((UnityEngine.Object)artifact != (UnityEngine.Object)null)
 		{
 			Vector3 pos = default(Vector3);
-			if (useCenter) pos = pos_saved;
+			// useCenter drops at the collider centre where the enemy died.
+			if (useCenter) pos = collider.bounds.center;
 			else pos = transform.position;
 			// Puts the artifact just above the grid plane, ignoring the enemy's height.
 			if (snapToGridY) pos.y = ((Component)Grid.instance).transform.position.y + 0.02f;
-			Instantiate(artifact, pos, artifact.transform.rotation);
-			artifact.transform.position = pos;
+			GameObject copy = (GameObject)Instantiate(artifact, pos, artifact.transform.rotation);
+			copy.transform.position = pos;
 		}
 	}
 

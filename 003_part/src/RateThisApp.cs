@@ -52,7 +52,7 @@ public class RateThisApp : MonoBehaviour
 			// example, the second "later" waits 5 days.
 			if(reviewLaterCount == 1 && timeDiff < 1)
 				return;
-			if(timeDiff < 3 + reviewLaterCount)
+			if(reviewLaterCount > 1 && timeDiff < 3 + reviewLaterCount)
 				return;
 		}
 		if(SessionManager.instance == null)

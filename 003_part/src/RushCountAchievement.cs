@@ -51,9 +51,8 @@ public class RushCountAchievement : ZalrizoAchievement
 		{
 			return;
 		}
-		// On disable the value is a percentage, e.g. 5 of 20 gives 25, while level end and pause
-		// report the raw count.
-		progress((counter*100f)/threshold);
+		// Like level end and pause, the raw count is reported.
+		progress(counter);
 		Hashtable data = new Hashtable();
 		(data as Hashtable).Add(originalName,counter);
 		SessionManager.storeData(data, null);

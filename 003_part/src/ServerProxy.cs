@@ -97,7 +97,7 @@ public class ServerProxy : WebServiceProxy
 		// The request data is split on '.'. The second segment names the unlocked level and the
 		// third is the level loaded on "Yes". For example, "x.lvl.scene" stores "lvl" and loads
 		// "scene".
-		var levelName = request["data"].ToString().Split(new char[] { '.' }, 2)[1];
+		var levelName = request["data"].ToString().Split('.')[1];
 		api("storeData", new Hash { { levelName, "unlocked" } }, new ResponseCallback(response =>
 		{
 			if (response.text != "true") return;

@@ -14,11 +14,12 @@ public class SmoothLookAtAndZoom : MonoBehaviour {
 	private CameraKeepTerrainInView bounds;
 
 	public void setTarget(Transform t) {
-		// Only a change of target re-enables the component; the pose is stored again whenever the
-		// target is not null.
-		if (target != t) enabled = true;
+		// Only a change of target re-enables the component, after the target is set, so OnEnable
+		// sees it. The pose to return to is stored when a target follows none.
+		Transform previous = target;
 		target = t;
-		if (target != null) {
+		if (previous != t) enabled = true;
+		if (target != null && previous == null) {
 			if (bounds) bounds.ApplyBounds(false);
 			defaultRotation = transform.rotation;
 			defaultPosition = transform.position;
@@ -37,8 +38,8 @@ public class SmoothLookAtAndZoom : MonoBehaviour {
 			fov = fieldOfView;
 		}
 		// Paused time counts as arrived, so the camera snaps, since a scaled deltaTime of zero
-		// would not move it.
-		if (smooth && !almostThere(position)) {
+		// would not move it. Otherwise the rotation and field of view must have arrived too.
+		if (smooth && !(almostThere(position) && (Time.timeScale == 0 || (Quaternion.Angle(transform.rotation, rotation) < 0.5f && Mathf.Abs(camera.fieldOfView - fov) < 0.1f)))) {
 			float step = Time.deltaTime * damping;
 			// Moves toward a target at half speed and the field of view at 0.4; returning uses the
 			// full rate and a field of view at twice it.

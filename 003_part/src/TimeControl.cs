@@ -17,12 +17,13 @@ public class TimeControl : MonoBehaviour {
 		GUIContent play = new GUIContent(playButton);
 		GUILayout.BeginArea(new Rect(138, 0, 120, 56));
 		GUILayout.BeginHorizontal();
-		// Only one of pause or play is drawn, depending on whether time is stopped.
+		// Only one of pause or play is drawn, depending on whether time is stopped, even when a
+		// press changes it.
 		if (Time.timeScale > 0 && GUILayout.Button(pauseButton, GUILayout.ExpandHeight(true))) {
 			AudioManager.PlayClipAtPoint(pauseSfx, transform.position);
 			Time.timeScale = 0;
 		}
-		if (Time.timeScale == 0 && GUILayout.Button(play, GUILayout.ExpandHeight(true))) {
+		else if (Time.timeScale == 0 && GUILayout.Button(play, GUILayout.ExpandHeight(true))) {
 			AudioManager.PlayClipAtPoint(playSfx, transform.position);
 			Time.timeScale = 1f;
 		}

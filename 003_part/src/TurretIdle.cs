@@ -18,8 +18,8 @@ public class TurretIdle : MonoBehaviour
         if (anim != null)
             GetComponent<Targeting>().AddRangeListener(OnTargetsInRange);
 
-        // The idle state is read from anim even when no Animation was found.
-        idleState = anim["idle"];
+        // Without an Animation there is no idle state.
+        idleState = anim != null ? anim["idle"] : null;
 
         ToIdle();
     }
@@ -62,7 +62,7 @@ public class TurretIdle : MonoBehaviour
 
     public virtual float BlendIfNotStarted(string clipName)
     {
-        var state = anim[clipName];
+        var state = anim != null ? anim[clipName] : null;
         // A clip only blends in from its start, so repeated calls do not restart it.
         if (state != null && state.time == 0)
         {

@@ -7,10 +7,10 @@ public class AutoDestruct : MonoBehaviour
 	public bool audioClipEnd;
 	public new void Start()
 	{
-		// Each flag looks up the matching component's clip, so the object must carry an Animation
-		// or an AudioSource with a clip.
-		if (animationEnd) Destroy(gameObject, animation.clip.length);
-		if (audioClipEnd) Destroy(gameObject, audio.clip.length);
+		// Each flag looks up the matching component's clip; a flag whose component is missing
+		// is passed over.
+		if (animationEnd && animation) Destroy(gameObject, animation.clip.length);
+		if (audioClipEnd && audio) Destroy(gameObject, audio.clip.length);
 	}
 	/// <summary>
 	/// Both flags default to true; when both apply, the shorter clip length ends the object first.

@@ -42,6 +42,13 @@ namespace Soomla.Store
 			SoomlaStore.Initialize(new AndroidInAppAssets());
 		}
 
+		void OnDestroy ()
+		{
+			StoreEvents.OnSoomlaStoreInitialized -= onSoomlaStoreInitialized;
+			StoreEvents.OnMarketItemsRefreshFinished -= onMarketItemsRefreshFinished;
+			StoreEvents.OnMarketItemsRefreshStarted -= onMarketItemsRefreshStarted;
+		}
+
 
 		private void BuyStarsAndroid(int idx)
 		{		
