@@ -65,9 +65,13 @@ public class TeslaGunControl : MonoBehaviour {
             return;
         inRangeChanged = false;
 
-        // Changing maxTargets at runtime starts over with an array of empty beams.
-        if(beams.Length != maxTargets)
+        // Changing maxTargets at runtime starts over with an array of empty beams; the old beams'
+        // lightning is destroyed.
+        if(beams.Length != maxTargets) {
+            foreach(LightningBeam old in beams)
+                if(old != null) Destroy(old.lightning.gameObject);
             beams = new LightningBeam[maxTargets];
+        }
         Properties props = (Properties)this.GetComponent(typeof(Properties));
 
         // Copy the targets and sort so the ones furthest from the goal come first
@@ -143,6 +147,8 @@ public class TeslaGunControl : MonoBehaviour {
         // The fire_start sequence runs only from idle, so range changes while already firing don't
         // restart it.
         if (inRange.Count == 0) {
+            // A fire_start sequence still running is stopped, so it does not go on to the loop.
+            StopAllCoroutines();
             StartCoroutine(PlayAnimSequence(new AnimationState[]{anim["fire_stop"], anim["idle"]}));
         }
         else {
