@@ -11,15 +11,12 @@ public class PostKill : MonoBehaviour
 
 	public bool useCenter = false;
 
-	private Vector3 pos_saved = default(Vector3);
-
 	public PostKill()
 	{
 	}
 
 	public virtual void Awake()
 	{
-		pos_saved = collider.bounds.center;
 		if ((UnityEngine.Object)GetComponent<DamageReceiver>() == (UnityEngine.Object)null) Debug.LogError("Postkill for \'" + name + "\' dont have damage receiver!");
 		else GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.kc(this.OnKilled));
 	}
@@ -34,8 +31,7 @@ public class PostKill : MonoBehaviour
 			else pos = transform.position;
 			// Puts the artifact just above the grid plane, ignoring the enemy's height.
 			if (snapToGridY) pos.y = ((Component)Grid.instance).transform.position.y + 0.02f;
-			GameObject copy = (GameObject)Instantiate(artifact, pos, artifact.transform.rotation);
-			copy.transform.position = pos;
+			Instantiate(artifact, pos, artifact.transform.rotation);
 		}
 	}
 
