@@ -53,7 +53,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		{
 			return;
 		}
-		this.retrieved = SessionManager.retrieveData(new string[] { this.name }, new CompilerGenerated.kj((System.Collections.Hashtable data) => {
+		this.retrieved = SessionManager.retrieveData(new string[] { this.name }, new CompilerGenerated.RetrieveDataCallback((System.Collections.Hashtable data) => {
 			object a = data[this.name];
 			if (!(a is string))
 			{
@@ -104,7 +104,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		this.amount = this.amount - 1;
 		Boo.Lang.Hash data = new Boo.Lang.Hash();
 		((System.Collections.Hashtable)data).Add((object)this.name, (object)this.amount);
-		SessionManager.storeData(data, new CompilerGenerated.ki(this.OnDataStored));
+		SessionManager.storeData(data, new CompilerGenerated.StoreDataCallback(this.OnDataStored));
 	}
 	[Boo.Lang.DuckTypedAttribute()]
 	public virtual object Clone() {

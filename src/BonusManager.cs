@@ -20,7 +20,7 @@ public class BonusManager : UnityEngine.MonoBehaviour {
 		// Stores the count plus one. The local count only rises in the store callback, whatever
 		// the response.
 		data.Add((object)bonus.name, (object)(bonus.amount + 1));
-		SessionManager.storeData(data, new CompilerGenerated.ki((bool response) => {
+		SessionManager.storeData(data, new CompilerGenerated.StoreDataCallback((bool response) => {
 			bonus.amount = bonus.amount + 1;
 			if (callback != null)
 			{
@@ -43,6 +43,6 @@ public class BonusManager : UnityEngine.MonoBehaviour {
 	public virtual void acceptBonus(System.Collections.Hashtable bonusData, Boo.Lang.ICallable callback) {
 		Bonus bonus = this.findBonus(bonusData["data"].ToString().Split(new char[] { "."[0], '\u0002' })[1]);
 		// The caller's callback receives the original bonusData.
-		this.addBonus(bonus, (Boo.Lang.ICallable)new CompilerGenerated.ky(() => callback.Call(new object[] { bonusData })));
+		this.addBonus(bonus, (Boo.Lang.ICallable)new CompilerGenerated.Closure(() => callback.Call(new object[] { bonusData })));
 	}
 }

@@ -76,7 +76,7 @@ public class CampaignSelectionMenu : MonoBehaviour
     public virtual void ResetContent()
     {
         SessionManager.instance.gameMenuReturnPanel = gameMenuReturnPanel;
-        SessionManager.retrieveData((string[]) (new string[] { "Stars.*" }), new CompilerGenerated.kj(this.OnStarsRetrieved));
+        SessionManager.retrieveData((string[]) (new string[] { "Stars.*" }), new CompilerGenerated.RetrieveDataCallback(this.OnStarsRetrieved));
     }
 
     public virtual void LateUpdate()

@@ -8,26 +8,26 @@ using UnityEngine;
 /// </summary>
 namespace CompilerGenerated
 {
-    public delegate void kc(DamageReceiver receiver, DamageInfo damage);
+    public delegate void KillListener(DamageReceiver receiver, DamageInfo damage);
 
-    public delegate void kd(Vector3 velocity);
+    public delegate void RotateListener(Vector3 velocity);
 
-    public delegate void ke(EventSource source);
+    public delegate void EventSourceListener(EventSource source);
 
-    public delegate void kf();
+    public delegate void Callback();
 
     public delegate void WaveFinishedListener(int wave);
 
-    public delegate void kj(Hashtable data);
+    public delegate void RetrieveDataCallback(Hashtable data);
 
-    public delegate void ki(bool success);
+    public delegate void StoreDataCallback(bool success);
 
     /// <summary>
     /// Turns a parameterless window body into the window function that GUI wants.
     /// </summary>
-    public static class kz
+    public static class WindowFunctionAdapter
     {
-        public static GUI.WindowFunction Adapt(kf function)
+        public static GUI.WindowFunction Adapt(Callback function)
         {
             return id => function();
         }
@@ -36,11 +36,11 @@ namespace CompilerGenerated
     /// <summary>
     /// A widget body: called with the widget it draws.
     /// </summary>
-    public sealed class kw : Boo.Lang.ICallable
+    public sealed class WidgetBody : Boo.Lang.ICallable
     {
         private readonly Action<Widget> body;
 
-        public kw(Action<Widget> body)
+        public WidgetBody(Action<Widget> body)
         {
             this.body = body;
         }
@@ -55,11 +55,11 @@ namespace CompilerGenerated
     /// <summary>
     /// A closure with no arguments whose result is handed back.
     /// </summary>
-    public sealed class ky : Boo.Lang.ICallable
+    public sealed class Closure : Boo.Lang.ICallable
     {
         private readonly Func<object> body;
 
-        public ky(Func<object> body)
+        public Closure(Func<object> body)
         {
             this.body = body;
         }
@@ -73,11 +73,11 @@ namespace CompilerGenerated
     /// <summary>
     /// A table header label: called with the label's content and its column width.
     /// </summary>
-    public sealed class le : Boo.Lang.ICallable
+    public sealed class TableHeaderLabel : Boo.Lang.ICallable
     {
         private readonly Action<GUIContent, int> body;
 
-        public le(Action<GUIContent, int> body)
+        public TableHeaderLabel(Action<GUIContent, int> body)
         {
             this.body = body;
         }
@@ -92,11 +92,11 @@ namespace CompilerGenerated
     /// <summary>
     /// An animated widget body: called with the widget it draws.
     /// </summary>
-    public sealed class lf : Boo.Lang.ICallable
+    public sealed class AnimatedWidgetBody : Boo.Lang.ICallable
     {
         private readonly Action<Widget> body;
 
-        public lf(Action<Widget> body)
+        public AnimatedWidgetBody(Action<Widget> body)
         {
             this.body = body;
         }

@@ -16,7 +16,7 @@ public class CompositeControls : MonoBehaviour
 	static int currentWindow;
 	public static Vector2 Table(Vector2 scrollPosition, GUIContent[,] contents, GUIStyle headerStyle, GUIStyle backStyle, GUIStyle oddRowStyle, GUIStyle labelStyle, int[] colWidths, Boo.Lang.ICallable customizeStyle)
 	{
-		return Table(scrollPosition, contents, headerStyle, backStyle, oddRowStyle, ((Boo.Lang.ICallable)(new CompilerGenerated.le(new HeaderLabelCallable(labelStyle).Invoke))), colWidths, customizeStyle);
+		return Table(scrollPosition, contents, headerStyle, backStyle, oddRowStyle, ((Boo.Lang.ICallable)(new CompilerGenerated.TableHeaderLabel(new HeaderLabelCallable(labelStyle).Invoke))), colWidths, customizeStyle);
 	}
 	private class HeaderLabelCallable
 	{
@@ -405,7 +405,7 @@ public class CompositeControls : MonoBehaviour
 			tip();
 	}
 	
-	public static CompilerGenerated.kf prepareTooltip(String tooltip, GUIStyle style, TipPosition position, Rect bounds)
+	public static CompilerGenerated.Callback prepareTooltip(String tooltip, GUIStyle style, TipPosition position, Rect bounds)
 	{
 		if (String.IsNullOrEmpty(tooltip) || GUIUtility.hotControl == -1)
 			return null;
@@ -414,7 +414,7 @@ public class CompositeControls : MonoBehaviour
 		// The tooltip shows only while the mouse is over the last layout rect. The returned
 		// callback draws it later, so it can be painted above other controls.
 		return last.Contains(Event.current.mousePosition) ? 	
-			new CompilerGenerated.kf( () => {
+			new CompilerGenerated.Callback( () => {
 		
 				Vector2 minSize = style.CalcSize(new GUIContent(tooltip));
 				Rect rect = new Rect(0, 0, minSize.x, minSize.y);

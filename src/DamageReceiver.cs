@@ -52,7 +52,7 @@ public class DamageReceiver : DamageReceiverInterface
 
 	private float startTime;
 
-	private CompilerGenerated.kc OnKilled;
+	private CompilerGenerated.KillListener OnKilled;
 
 	private int startWave;
 	public DamageReceiver()
@@ -193,14 +193,14 @@ public class DamageReceiver : DamageReceiverInterface
 		}
 	}
 
-	public override void AddKillListener(CompilerGenerated.kc @delegate)
+	public override void AddKillListener(CompilerGenerated.KillListener @delegate)
 	{
-		OnKilled = System.Delegate.Combine(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.kc;
+		OnKilled = System.Delegate.Combine(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.KillListener;
 	}
 
-	public override void RemoveKillListener(CompilerGenerated.kc @delegate)
+	public override void RemoveKillListener(CompilerGenerated.KillListener @delegate)
 	{
-		OnKilled = System.Delegate.Remove(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.kc;
+		OnKilled = System.Delegate.Remove(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.KillListener;
 	}
 
 	/// <summary>

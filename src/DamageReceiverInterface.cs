@@ -36,11 +36,11 @@ public class DamageReceiverInterface : MonoBehaviour
     {
     }
 
-    public virtual void AddKillListener(CompilerGenerated.kc @delegate)
+    public virtual void AddKillListener(CompilerGenerated.KillListener @delegate)
     {
     }
 
-    public virtual void RemoveKillListener(CompilerGenerated.kc @delegate)
+    public virtual void RemoveKillListener(CompilerGenerated.KillListener @delegate)
     {
     }
 

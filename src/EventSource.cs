@@ -6,29 +6,29 @@ public class EventSource : UnityEngine.MonoBehaviour {
 	/// remove themselves.
 	/// </summary>
 	[System.NonSerialized()]
-	public static CompilerGenerated.ke OnInstantiate;
+	public static CompilerGenerated.EventSourceListener OnInstantiate;
 	[System.NonSerialized()]
-	public static CompilerGenerated.ke OnKill;
+	public static CompilerGenerated.EventSourceListener OnKill;
 	[System.NonSerialized()]
 	public static CompilerGenerated.WaveFinishedListener OnAddMoney;
 	[System.NonSerialized()]
-	public static CompilerGenerated.kf OnRush;
+	public static CompilerGenerated.Callback OnRush;
 
 	public EventSource() {
 	}
-	public static void AddInstantiateListener(CompilerGenerated.ke @delegate) {
+	public static void AddInstantiateListener(CompilerGenerated.EventSourceListener @delegate) {
 		// Combine with a null field yields the new delegate. Remove of the last listener yields
 		// null, hence the null checks before firing.
-		EventSource.OnInstantiate = System.Delegate.Combine(EventSource.OnInstantiate, @delegate) as CompilerGenerated.ke;
+		EventSource.OnInstantiate = System.Delegate.Combine(EventSource.OnInstantiate, @delegate) as CompilerGenerated.EventSourceListener;
 	}
-	public static void RemoveInstantiateListener(CompilerGenerated.ke @delegate) {
-		EventSource.OnInstantiate = System.Delegate.Remove(EventSource.OnInstantiate, @delegate) as CompilerGenerated.ke;
+	public static void RemoveInstantiateListener(CompilerGenerated.EventSourceListener @delegate) {
+		EventSource.OnInstantiate = System.Delegate.Remove(EventSource.OnInstantiate, @delegate) as CompilerGenerated.EventSourceListener;
 	}
-	public static void AddKillListener(CompilerGenerated.ke @delegate) {
-		EventSource.OnKill = System.Delegate.Combine(EventSource.OnKill, @delegate) as CompilerGenerated.ke;
+	public static void AddKillListener(CompilerGenerated.EventSourceListener @delegate) {
+		EventSource.OnKill = System.Delegate.Combine(EventSource.OnKill, @delegate) as CompilerGenerated.EventSourceListener;
 	}
-	public static void RemoveKillListener(CompilerGenerated.ke @delegate) {
-		EventSource.OnKill = System.Delegate.Remove(EventSource.OnKill, @delegate) as CompilerGenerated.ke;
+	public static void RemoveKillListener(CompilerGenerated.EventSourceListener @delegate) {
+		EventSource.OnKill = System.Delegate.Remove(EventSource.OnKill, @delegate) as CompilerGenerated.EventSourceListener;
 	}
 	public static void AddMoneyListener(CompilerGenerated.WaveFinishedListener @delegate) {
 		EventSource.OnAddMoney = System.Delegate.Combine(EventSource.OnAddMoney, @delegate) as CompilerGenerated.WaveFinishedListener;
@@ -42,11 +42,11 @@ public class EventSource : UnityEngine.MonoBehaviour {
 			EventSource.OnAddMoney(val);
 		}
 	}
-	public static void AddRushListener(CompilerGenerated.kf @delegate) {
-		EventSource.OnRush = System.Delegate.Combine(EventSource.OnRush, @delegate) as CompilerGenerated.kf;
+	public static void AddRushListener(CompilerGenerated.Callback @delegate) {
+		EventSource.OnRush = System.Delegate.Combine(EventSource.OnRush, @delegate) as CompilerGenerated.Callback;
 	}
-	public static void RemoveRushListener(CompilerGenerated.kf @delegate) {
-		EventSource.OnRush = System.Delegate.Remove(EventSource.OnRush, @delegate) as CompilerGenerated.kf;
+	public static void RemoveRushListener(CompilerGenerated.Callback @delegate) {
+		EventSource.OnRush = System.Delegate.Remove(EventSource.OnRush, @delegate) as CompilerGenerated.Callback;
 	}
 	public static void FireOnRush() {
 		if (EventSource.OnRush != null)
@@ -70,7 +70,7 @@ public class EventSource : UnityEngine.MonoBehaviour {
 		// Kills are reported only for objects that also carry a DamageReceiver.
 		if ((bool)(UnityEngine.Object)damageReceiver)
 		{
-			damageReceiver.AddKillListener(new CompilerGenerated.kc(this.OnKilled));
+			damageReceiver.AddKillListener(new CompilerGenerated.KillListener(this.OnKilled));
 		}
 	}
 	public virtual void OnKilled(DamageReceiver dr, DamageInfo dmg) {

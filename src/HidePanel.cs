@@ -9,15 +9,15 @@ public class HidePanel : MonoBehaviour
 {
     public bool destroy;
 
-    private CompilerGenerated.kf OnBackCall;
+    private CompilerGenerated.Callback OnBackCall;
 
     public HidePanel()
     {
     }
 
-    public virtual void AddBackListener(CompilerGenerated.kf @delegate)
+    public virtual void AddBackListener(CompilerGenerated.Callback @delegate)
     {
-        OnBackCall = (CompilerGenerated.kf) System.Delegate.Combine(OnBackCall, @delegate);
+        OnBackCall = (CompilerGenerated.Callback) System.Delegate.Combine(OnBackCall, @delegate);
     }
 
     public virtual void OnBack()

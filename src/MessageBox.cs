@@ -27,7 +27,7 @@ public class MessageBox : MonoBehaviour
 		// The window is brought to front and focused only on the first OnGUI, while its rect is
 		// still empty.
 		bool initPos = (windowRect == default(Rect));
-		windowRect = GUILayout.Window(99, windowRect, CompilerGenerated.kz.Adapt(new CompilerGenerated.kf(windowFunction)), caption,
+		windowRect = GUILayout.Window(99, windowRect, CompilerGenerated.WindowFunctionAdapter.Adapt(new CompilerGenerated.Callback(windowFunction)), caption,
 			new GUILayoutOption[]{GUILayout.MinWidth(220)});
 
 		// The window is re-centred every frame from its laid-out size, so any dragging is undone.

@@ -31,7 +31,7 @@ public class Movement : MovementInterface, IRecycled
 
 	private float arcTime = (float)0;
 
-	private CompilerGenerated.kd OnRotate = null;
+	private CompilerGenerated.RotateListener OnRotate = null;
 
 	private CheckpointList.Enumerator checkpointEnumerator = (CheckpointList.Enumerator)null;
 
@@ -76,7 +76,7 @@ public class Movement : MovementInterface, IRecycled
 		myTransform = transform;
 		m_OriginalSpeed = (float)maxSpeed;
 		damageReceiver = (DamageReceiver)GetComponent(typeof(DamageReceiver));
-		damageReceiver.AddKillListener(new CompilerGenerated.kc(this.OnKilled));
+		damageReceiver.AddKillListener(new CompilerGenerated.KillListener(this.OnKilled));
 		originalHealth = (float)damageReceiver.health;
 	}
 
@@ -226,14 +226,14 @@ public class Movement : MovementInterface, IRecycled
 		updateSpeed();
 	}
 
-	public virtual void AddRotateListener(CompilerGenerated.kd @delegate)
+	public virtual void AddRotateListener(CompilerGenerated.RotateListener @delegate)
 	{
-		OnRotate = (CompilerGenerated.kd)System.Delegate.Combine((System.Delegate)OnRotate, (System.Delegate)@delegate);
+		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Combine((System.Delegate)OnRotate, (System.Delegate)@delegate);
 	}
 
-	public virtual void RemoveRotateListener(CompilerGenerated.kd @delegate)
+	public virtual void RemoveRotateListener(CompilerGenerated.RotateListener @delegate)
 	{
-		OnRotate = (CompilerGenerated.kd)System.Delegate.Remove((System.Delegate)OnRotate, (System.Delegate)@delegate);
+		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Remove((System.Delegate)OnRotate, (System.Delegate)@delegate);
 	}
 
 	public override void CallOnRotate()

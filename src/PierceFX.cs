@@ -13,7 +13,7 @@ public class PierceFX : MonoBehaviour
 	public virtual void Awake()
 	{
 		// Needs a DamageReceiver on the same object.
-		GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.kc(this.OnKilled));
+		GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.KillListener(this.OnKilled));
 	}
 
 	public virtual void OnKilled(DamageReceiver dr, DamageInfo dmg)

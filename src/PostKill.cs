@@ -18,7 +18,7 @@ public class PostKill : MonoBehaviour
 	public virtual void Awake()
 	{
 		if ((UnityEngine.Object)GetComponent<DamageReceiver>() == (UnityEngine.Object)null) Debug.LogError("Postkill for \'" + name + "\' dont have damage receiver!");
-		else GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.kc(this.OnKilled));
+		else GetComponent<DamageReceiver>().AddKillListener(new CompilerGenerated.KillListener(this.OnKilled));
 	}
 
 	public virtual void OnKilled(DamageReceiver dr, DamageInfo dmg)

@@ -618,7 +618,7 @@ public class SessionManager : SessionManagerInterface
 		return playerData;
 	}
 
-	public static Coroutine retrieveData(string[] values, CompilerGenerated.kj callback)
+	public static Coroutine retrieveData(string[] values, CompilerGenerated.RetrieveDataCallback callback)
 	{
 		System.Action action = delegate
 		{
@@ -653,7 +653,7 @@ public class SessionManager : SessionManagerInterface
 		}
 	}
 
-	public static Coroutine storeData(Hashtable values, CompilerGenerated.ki callback)
+	public static Coroutine storeData(Hashtable values, CompilerGenerated.StoreDataCallback callback)
 	{
 		System.Action action = delegate
 		{

@@ -14,7 +14,7 @@ public class Widget : MonoBehaviour
 
 	public static Widget Create(Action<object> contents)
 	{
-		return Create(new CompilerGenerated.kw(self => contents(self)));
+		return Create(new CompilerGenerated.WidgetBody(self => contents(self)));
 	}
 
 	public new void OnGUI()
@@ -33,12 +33,12 @@ public class Widget : MonoBehaviour
 		Rect rect = default(Rect);
 		rect.width = style.CalcSize(new GUIContent(title)).x;
 		
-		widget.contents = new CompilerGenerated.kw((self) => {
+		widget.contents = new CompilerGenerated.WidgetBody((self) => {
 			// While the window's height has not been measured, it is drawn fully transparent so it
 			// does not flash at the wrong size. GUI.color is left unchanged afterwards.
 			if (rect.height <= 1)
 				GUI.color = new Color(0,0,0,0);
-			rect = CompositeControls.ModalWindow(rect, title, (Boo.Lang.ICallable)new CompilerGenerated.ky(() => windowFunction.Call(new object[] { self })), style, stayTop);
+			rect = CompositeControls.ModalWindow(rect, title, (Boo.Lang.ICallable)new CompilerGenerated.Closure(() => windowFunction.Call(new object[] { self })), style, stayTop);
 			// The rect is re-centred from the size that was just laid out.
 			rect.x = (Screen.width - rect.width) / 2;
 			rect.y = (Screen.height - rect.height) / 2;
@@ -52,7 +52,7 @@ public class Widget : MonoBehaviour
 		var start = default(Rect);
 		float progress = 0;
 		
-		return Create(new CompilerGenerated.lf((self) => {
+		return Create(new CompilerGenerated.AnimatedWidgetBody((self) => {
 			// The start rect is set once from the mouse position on the first event, offset by
 			// half of startSize.
 			if (start == default(Rect))

@@ -14,7 +14,7 @@ public class CombatTests : GameTest
         StartIn("level03");
         AttackerSpawner.instance.StopAllCoroutines();
         List<EventSource> killed = new List<EventSource>();
-        CompilerGenerated.ke listener = killed.Add;
+        CompilerGenerated.EventSourceListener listener = killed.Add;
         EventSource.AddKillListener(listener);
         try
         {

@@ -57,12 +57,12 @@ public class ServerTests : GameTest
             Assert.False(proxy.isLevelPlayed("level02"));
 
             bool paid = false;
-            proxy.pay(30, new CompilerGenerated.ky(() => paid = true));
+            proxy.pay(30, new CompilerGenerated.Closure(() => paid = true));
             Step(0.2f);
             Assert.True(paid);
             Assert.Equal(70, proxy.credits);
             paid = false;
-            Assert.Null(proxy.pay(500, new CompilerGenerated.ky(() => paid = true)));
+            Assert.Null(proxy.pay(500, new CompilerGenerated.Closure(() => paid = true)));
             Step(0.2f);
             Assert.False(paid);
             Assert.Equal("null", Ask("pay", new Hash { { "amount", 500 } }));

@@ -18,7 +18,7 @@ public class WavesTests : GameTest
         Engine.Step(Frame);
         AttackerSpawner.instance.autoPause = true;
         List<EventSource> spawned = new List<EventSource>();
-        CompilerGenerated.ke listener = spawned.Add;
+        CompilerGenerated.EventSourceListener listener = spawned.Add;
         EventSource.AddInstantiateListener(listener);
         try
         {
