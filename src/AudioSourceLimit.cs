@@ -38,7 +38,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 		if (this.gameObject.tag == activeTag)
 		{
 			UnityEngine.GameObject a = UnityEngine.GameObject.FindGameObjectWithTag(mutedTag);
-			if ((!!((bool)(((UnityEngine.Object)(a)))) ) )
+			if (a)
 			{
 				((UnityEngine.AudioSource)(((AudioSourceLimit)(a.GetComponent(typeof(AudioSourceLimit)))).audio)).mute = false;
 				a.tag = activeTag;

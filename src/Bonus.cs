@@ -15,7 +15,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		retrieveData();
 		// Returns 0 while a live SessionManager exists and loading has not finished. With no
 		// SessionManager it returns whatever amount holds.
-		return !(!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.retrieved, true) && (bool)(UnityEngine.Object)SessionManager.instance) ? amount : (int)0;
+		return !(!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.retrieved, true) && SessionManager.instance) ? amount : (int)0;
 	}
 	public virtual string getName() {
 		return this.name;
@@ -49,7 +49,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		}
 		// Without an active SessionManager nothing is requested and retrieved stays unset, so a
 		// later call tries again.
-		if (!(bool)(UnityEngine.Object)SessionManager.instance || !((UnityEngine.Component)SessionManager.instance).gameObject.active)
+		if (!SessionManager.instance || !((UnityEngine.Component)SessionManager.instance).gameObject.active)
 		{
 			return;
 		}

@@ -33,25 +33,25 @@ public class BuyTurret : BuyTurretInterface {
 		{
 			// A pool already on the level wins. Otherwise the serialized pool is stored on the
 			// level, so later loads reuse it.
-			if ((UnityEngine.Object)musu.LevelGunPool != (UnityEngine.Object)null)
+			if (musu.LevelGunPool != null)
 			{
 				this.guns = musu.LevelGunPool;
 			}
-			else if ((UnityEngine.Object)this.guns != (UnityEngine.Object)null)
+			else if (this.guns != null)
 			{
 				musu.LevelGunPool = this.guns;
 			}
 			UnityEngine.GameObject AttackerSpawnerWaves = UnityEngine.GameObject.Find("AttackerSpawnerWaves");
-			if ((UnityEngine.Object)AttackerSpawnerWaves == (UnityEngine.Object)null)
+			if (AttackerSpawnerWaves == null)
 			{
 				// Falls back to the spawner's other object name.
 				AttackerSpawnerWaves = UnityEngine.GameObject.Find("AttackerSpawner");
 			}
-			if ((UnityEngine.Object)AttackerSpawnerWaves != (UnityEngine.Object)null)
+			if (AttackerSpawnerWaves != null)
 			{
 				AttackerSpawner atsp = AttackerSpawnerWaves.GetComponent(typeof(AttackerSpawner)) as AttackerSpawner;
 				// Keeps the level's wave count in line with the spawner actually present.
-				if ((UnityEngine.Object)atsp != (UnityEngine.Object)null && musu.WavesCount != atsp.getWaveCount())
+				if (atsp != null && musu.WavesCount != atsp.getWaveCount())
 				{
 					musu.WavesCount = atsp.getWaveCount();
 				}
@@ -134,7 +134,7 @@ public class BuyTurret : BuyTurretInterface {
 	public override void updateTurretsCounter() {
 		// The label shows slots left. For example, 3 towers out of 10 shows "7".
 		this.turretCounterLabel.Text = (this.maxTurretsOnLevel - this.turretsCount).ToString();
-		if ((bool)(UnityEngine.Object)GuiButTurretInterface.InterfaceInstance)
+		if (GuiButTurretInterface.InterfaceInstance)
 		{
 			// true marks the tower counter; false marks the trap counter.
 			GuiButTurretInterface.InterfaceInstance.OnItemCountChange((bool)true, (int)(this.maxTurretsOnLevel - this.turretsCount));
@@ -142,7 +142,7 @@ public class BuyTurret : BuyTurretInterface {
 	}
 	public override void updateSnareCounter() {
 		this.snareCounterLabel.Text = (this.maxSnareOnLevel - this.snareCount).ToString();
-		if ((bool)(UnityEngine.Object)GuiButTurretInterface.InterfaceInstance)
+		if (GuiButTurretInterface.InterfaceInstance)
 		{
 			GuiButTurretInterface.InterfaceInstance.OnItemCountChange((bool)false, (int)(this.maxSnareOnLevel - this.snareCount));
 		}

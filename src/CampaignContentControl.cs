@@ -22,7 +22,7 @@ public class CampaignContentControl : MonoBehaviour
 
     public virtual void OnEnable()
     {
-        if (!(bool) SessionManager.instance)
+        if (!SessionManager.instance)
         {
         }
     }
@@ -32,9 +32,9 @@ public class CampaignContentControl : MonoBehaviour
         get
         {
             UIBtnLoadScene[] components = levelManager.GetComponentsInChildren<UIBtnLoadScene>(true);
-            components = (UIBtnLoadScene[]) RuntimeServices.GetRange2((System.Array) components, levelOffset, levelOffset + levelCount);
-            string[] result = new string[Extensions.get_length((System.Array) components)];
-            for (int i = 0; i < Extensions.get_length((System.Array) result); i++)
+            components = (UIBtnLoadScene[]) RuntimeServices.GetRange2(components, levelOffset, levelOffset + levelCount);
+            string[] result = new string[components.Length];
+            for (int i = 0; i < result.Length; i++)
             {
                 result[i] = components[i].scene_info;
             }
@@ -44,53 +44,48 @@ public class CampaignContentControl : MonoBehaviour
 
     public virtual void SetEnabled(bool enabled, int total, int max)
     {
-        UIButton component = ((UIButton) ((Component) ((Component) this.transform.Find("CampaignBtn")).transform).GetComponent(typeof(UIButton)));
-        Transform transform = this.transform.Find("StarsIcon");
-        var btnText = ((SpriteText) ((Component) ((Component) this.transform.Find("StarsIcon/StarCount")).transform).GetComponent(typeof(SpriteText)));
-        Transform transform2 = this.transform.Find("Locked");
-        bool flag = enabled;
+        UIButton campaignBtn = (UIButton)transform.Find("CampaignBtn").GetComponent(typeof(UIButton));
+        Transform starsIcon = transform.Find("StarsIcon");
+        var btnText = (SpriteText)transform.Find("StarsIcon/StarCount").GetComponent(typeof(SpriteText));
+        Transform lockedIcon = transform.Find("Locked");
         if (enabled)
         {
-            flag = levelOffset < levelManager.sceneCount;
+            enabled = levelOffset < levelManager.sceneCount;
         }
-        enabled = flag;
         if (levelOffset >= 30)
         {
-            bool flag2 = enabled;
             if (enabled)
             {
-                flag2 = PlayerPrefs.GetInt("Campaign4") == 1;
+                enabled = PlayerPrefs.GetInt("Campaign4") == 1;
             }
-            enabled = flag2;
         }
-        component.controlIsEnabled = enabled;
-        ((Component) transform2).gameObject.SetActiveRecursively(!enabled);
-        ((Component) transform).gameObject.SetActiveRecursively(enabled);
+        campaignBtn.controlIsEnabled = enabled;
+        lockedIcon.gameObject.SetActiveRecursively(!enabled);
+        starsIcon.gameObject.SetActiveRecursively(enabled);
         if (enabled)
         {
-            btnText.Text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(total.ToString(), "/"), max.ToString());
+            btnText.Text = total.ToString() + "/" + max.ToString();
         }
     }
 
     public virtual void OnTap()
     {
-        UIScrollList uIScrollList = null;
-        for (Transform transform = this.transform.parent; uIScrollList == null && transform != null; transform = transform.parent)
+        UIScrollList scrollList = null;
+        for (Transform transform = this.transform.parent; scrollList == null && transform != null; transform = transform.parent)
         {
-            uIScrollList = (UIScrollList) ((Component) transform).GetComponent(typeof(UIScrollList));
+            scrollList = (UIScrollList)transform.GetComponent(typeof(UIScrollList));
         }
-        if ((uIScrollList) != null)
+        if (scrollList != null)
         {
-            if (RuntimeServices.EqualityOperator(uIScrollList.SnappedItem, null) || uIScrollList.SnappedItem.transform != this.transform.parent.parent)
+            if (RuntimeServices.EqualityOperator(scrollList.SnappedItem, null) || scrollList.SnappedItem.transform != this.transform.parent.parent)
             {
-                if (!uIScrollList.ListMoved)
+                if (!scrollList.ListMoved)
                 {
-                    POINTER_INFO currentEvent = new POINTER_INFO();
-                    UIButton uIButton = ((UIButton) ((Component) ((Component) this.transform.Find("CampaignBtn")).transform).GetComponent(typeof(UIButton)));
-                    currentEvent = uIButton.CurrentEvent;
+                    UIButton campaignBtn = (UIButton)this.transform.Find("CampaignBtn").GetComponent(typeof(UIButton));
+                    POINTER_INFO currentEvent = campaignBtn.CurrentEvent;
                     if (currentEvent.DragDelta.sqrMagnitude < 10)
                     {
-                        uIScrollList.ScrollToItem(pageIndex, 0.33f);
+                        scrollList.ScrollToItem(pageIndex, 0.33f);
                     }
                     return;
                 }
@@ -102,14 +97,14 @@ public class CampaignContentControl : MonoBehaviour
     public virtual void ShowLevelsMenu()
     {
         levelManager.ShowPage(pageIndex);
-        UIPanelBase uIPanelBase = null;
-        for (Transform transform = this.transform.parent; uIPanelBase == null && transform != null; transform = transform.parent)
+        UIPanelBase panel = null;
+        for (Transform transform = this.transform.parent; panel == null && transform != null; transform = transform.parent)
         {
-            uIPanelBase = (UIPanelBase) ((Component) transform).GetComponent(typeof(UIPanelBase));
+            panel = (UIPanelBase)transform.GetComponent(typeof(UIPanelBase));
         }
-        if ((uIPanelBase) != null)
+        if (panel != null)
         {
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("LastPlayed", uIPanelBase.name), pageIndex);
+            PlayerPrefs.SetInt("LastPlayed" + panel.name, pageIndex);
         }
     }
 }

@@ -29,7 +29,7 @@ public class CampaignSelectionMenu : MonoBehaviour
 
     public virtual void Awake()
     {
-        leaderboardButton = ((CrystalButton) ((Component) ((Component) transform.Find("LeaderboardsBtn")).transform).GetComponent(typeof(CrystalButton)));
+        leaderboardButton = (CrystalButton)transform.Find("LeaderboardsBtn").GetComponent(typeof(CrystalButton));
     }
 
     public virtual void Start()
@@ -55,19 +55,19 @@ public class CampaignSelectionMenu : MonoBehaviour
         }
         else
         {
-            int num = 0;
+            int snappedIndex = 0;
             if (listbox.SnappedItem != null)
             {
-                num = listbox.SnappedItem.Index;
+                snappedIndex = listbox.SnappedItem.Index;
             }
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("LastPlayed", name), num);
+            PlayerPrefs.SetInt("LastPlayed" + name, snappedIndex);
             SessionManager.instance.RemoveReadDataListener(new System.Action(this.ResetContent));
         }
     }
 
     public virtual void OnDisable()
     {
-        if ((SessionManagerInterface.singleton) != null)
+        if (SessionManagerInterface.singleton != null)
         {
             SessionManager.instance.RemoveReadDataListener(new System.Action(this.ResetContent));
         }
@@ -76,7 +76,7 @@ public class CampaignSelectionMenu : MonoBehaviour
     public virtual void ResetContent()
     {
         SessionManager.instance.gameMenuReturnPanel = gameMenuReturnPanel;
-        SessionManager.retrieveData((string[]) (new string[] { "Stars.*" }), new CompilerGenerated.RetrieveDataCallback(this.OnStarsRetrieved));
+        SessionManager.retrieveData(new string[] { "Stars.*" }, new CompilerGenerated.RetrieveDataCallback(this.OnStarsRetrieved));
     }
 
     public virtual void LateUpdate()
@@ -97,37 +97,36 @@ public class CampaignSelectionMenu : MonoBehaviour
 
     internal void OnStarsRetrieved(Hashtable response)
     {
-        bool flag = SessionManager.instance.isCheat();
-        int num = 0;
-        bool flag2 = true;
+        bool cheat = SessionManager.instance.isCheat();
+        int lastEnabled = 0;
+        bool previousCompleted = true;
         for (int i = 0; i < campaignButtons.Length; i++)
         {
-            int num2 = System.Convert.ToInt32(response[RuntimeServices.op_Addition("Stars.", levelsManager.SurvivalLevels[campaignButtons[i].pageIndex])]);
+            int stars = System.Convert.ToInt32(response["Stars." + levelsManager.SurvivalLevels[campaignButtons[i].pageIndex]]);
             int max = campaignButtons[i].sceneNames.Length * 3 + 3;
-            var locked = true;
+            var completed = true;
             for (int j = 0; j < campaignButtons[i].sceneNames.Length; j++)
             {
-                if (!(!(flag || response.ContainsKey(RuntimeServices.op_Addition("Stars.", campaignButtons[i].sceneNames[j])))))
+                if (cheat || response.ContainsKey("Stars." + campaignButtons[i].sceneNames[j]))
                 {
-                    int num3 = System.Convert.ToInt32(response[RuntimeServices.op_Addition("Stars.", campaignButtons[i].sceneNames[j])]);
-                    num2 += num3;
+                    stars += System.Convert.ToInt32(response["Stars." + campaignButtons[i].sceneNames[j]]);
                 }
                 else
                 {
-                    locked = false;
+                    completed = false;
                 }
             }
-            campaignButtons[i].SetEnabled(flag2 || locked, num2, max);
-            if (flag2 || locked)
+            campaignButtons[i].SetEnabled(previousCompleted || completed, stars, max);
+            if (previousCompleted || completed)
             {
-                num = i;
+                lastEnabled = i;
             }
-            flag2 = locked;
+            previousCompleted = completed;
         }
-        int num4 = PlayerPrefs.GetInt(RuntimeServices.op_Addition("LastPlayed", name), num);
-        if (num4 >= 0)
+        int lastPlayed = PlayerPrefs.GetInt("LastPlayed" + name, lastEnabled);
+        if (lastPlayed >= 0)
         {
-            page_to_select = num4;
+            page_to_select = lastPlayed;
         }
         LateUpdate();
     }

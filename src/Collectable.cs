@@ -8,11 +8,11 @@ using UnityScript.Lang;
 [RequireComponent(typeof(Collider))]
 public class Collectable : MonoBehaviour
 {
-	public GameObject collectFX = (GameObject)null;
+	public GameObject collectFX = null;
 
-	public PackedSprite sprite = (PackedSprite)null;
+	public PackedSprite sprite = null;
 
-	public Recycling floatingText = (Recycling)null;
+	public Recycling floatingText = null;
 
 	public float timeOut = 10f;
 
@@ -21,19 +21,19 @@ public class Collectable : MonoBehaviour
 	private Vector3 baseScale = default(Vector3);
 
 	[NonSerialized]
-	private static Collectable selected = (Collectable)null;
+	private static Collectable selected = null;
 
-	private Recycling recycling = (Recycling)null;
+	private Recycling recycling = null;
 
 	private Vector3 lastPos = default(Vector3);
 
-	public AudioClip cashCollectionSfx = (AudioClip)null;
+	public AudioClip cashCollectionSfx = null;
 
 	public int cashAmount = 0;
 
-	public AudioClip zombieDropSound = (AudioClip)null;
+	public AudioClip zombieDropSound = null;
 
-	public AudioClip multipleDropSound = (AudioClip)null;
+	public AudioClip multipleDropSound = null;
 
 	public int soundStackCount = 0;
 
@@ -53,19 +53,19 @@ public class Collectable : MonoBehaviour
 
 	private Renderer InnerRenderer = null;
 
-	public Transform ShadowGroup = (Transform)null;
+	public Transform ShadowGroup = null;
 
 	public virtual void playProperPickupSound()
 	{
 		// The stacked-drop sound is used only when more than one drop is stacked and the clip is
 		// set.
-		if (soundStackCount > 1 && (UnityEngine.Object)multipleDropSound != (UnityEngine.Object)null) AudioManager.PlayClipAtPoint(multipleDropSound, transform.position);
-		else if ((UnityEngine.Object)zombieDropSound != (UnityEngine.Object)null) AudioManager.PlayClipAtPoint(zombieDropSound, transform.position);
+		if (soundStackCount > 1 && multipleDropSound != null) AudioManager.PlayClipAtPoint(multipleDropSound, transform.position);
+		else if (zombieDropSound != null) AudioManager.PlayClipAtPoint(zombieDropSound, transform.position);
 	}
 
 	public virtual void OnDroppedFromZombie()
 	{
-		if ((UnityEngine.Object)zombieDropSound != (UnityEngine.Object)null)
+		if (zombieDropSound != null)
 		{
 			AudioManager.PlayClipAtPoint(zombieDropSound, transform.position);
 		}
@@ -79,14 +79,14 @@ public class Collectable : MonoBehaviour
 	public virtual void Awake()
 	{
 		InnerGroup = transform.Find("Group");
-		if ((UnityEngine.Object)InnerGroup == (UnityEngine.Object)null)
+		if (InnerGroup == null)
 		{
 			Debug.LogWarning("Collectable " + name + " doesn\'t contain Group");
 			Destroy(gameObject);
 		}
 		else
 		{
-			InnerRenderer = ((Component)InnerGroup).renderer;
+			InnerRenderer = InnerGroup.renderer;
 			recycling = (Recycling)GetComponent(typeof(Recycling));
 		}
 	}
@@ -103,7 +103,7 @@ public class Collectable : MonoBehaviour
 			transform.position = lifted;
 		}
 		Vector3 candidate = default(Vector3);
-		if (!(bool)(UnityEngine.Object)Grid.instance) return;
+		if (!Grid.instance) return;
 		// The collider stays off until landing, so the pickup cannot be collected in flight.
 		collider.enabled = false;
 		Rect gridBounds = Grid.instance.getBoundingRect();
@@ -142,13 +142,13 @@ public class Collectable : MonoBehaviour
 
 	public virtual void Destroy(float t)
 	{
-		if ((UnityEngine.Object)recycling != (UnityEngine.Object)null)
+		if (recycling != null)
 		{
 			recycling.Destroy(t);
 		}
 		else
 		{
-			UnityEngine.Object.Destroy((UnityEngine.Object)gameObject, t);
+			UnityEngine.Object.Destroy(gameObject, t);
 		}
 	}
 
@@ -174,7 +174,7 @@ public class Collectable : MonoBehaviour
 			this.velocity = Vector3.zero;
 			this.collider.enabled = true;
 		}
-		if ((UnityEngine.Object)ShadowGroup != (UnityEngine.Object)null)
+		if (ShadowGroup != null)
 		{
 			Vector3 lp = ShadowGroup.position;
 			if (velocity != Vector3.zero)
@@ -208,7 +208,7 @@ public class Collectable : MonoBehaviour
 
 	public virtual void PickedUp()
 	{
-		if (cashAmount > 0 && (UnityEngine.Object)Player.instance != (UnityEngine.Object)null)
+		if (cashAmount > 0 && Player.instance != null)
 		{
 			Player.instance.addMoney(cashAmount);
 		}
@@ -216,26 +216,26 @@ public class Collectable : MonoBehaviour
 		Camera GuiPotCamera = ((GameObject)GameObject.FindWithTag("GuiCamera")).GetComponent(typeof(Camera)) as Camera;
 		Vector3 pos = UnityEngine.Camera.main.WorldToScreenPoint(transform.position);
 		pos = GuiPotCamera.ScreenToWorldPoint(pos);
-		if ((UnityEngine.Object)floatingText != (UnityEngine.Object)null)
+		if (floatingText != null)
 		{
 			// Fixed height in GUI camera space, regardless of where the pickup was.
 			pos.y = -60 ;
 			Recycling floating = floatingText.Instantiate(pos, Quaternion.identity);
-			if ((UnityEngine.Object)floating != (UnityEngine.Object)null)
+			if (floating != null)
 			{
-				SpriteText spriteText = (SpriteText)((Component)floating).GetComponentInChildren(typeof(SpriteText));
-				if ((UnityEngine.Object)spriteText != (UnityEngine.Object)null)
+				SpriteText spriteText = (SpriteText)floating.GetComponentInChildren(typeof(SpriteText));
+				if (spriteText != null)
 				{
 					spriteText.Text = GetSpriteText();
 				}
-				((Component)floating).animation.Play("FloatingTextFly");
+				floating.animation.Play("FloatingTextFly");
 			}
 		}
 		else
 		{
-			PackedSprite obj = (PackedSprite)Instantiate(sprite, pos, ((Component)GuiPotCamera).transform.rotation);
+			PackedSprite obj = (PackedSprite)Instantiate(sprite, pos, GuiPotCamera.transform.rotation);
 			((SpriteRoot)obj).renderCamera = UnityEngine.Camera.main;
-			((Component)obj).transform.parent = ((Component)GuiPotCamera).transform;
+			obj.transform.parent = GuiPotCamera.transform;
 		}
 		PlayRandomSound();
 	}
@@ -247,7 +247,7 @@ public class Collectable : MonoBehaviour
 
 	public virtual void PlayRandomSound()
 	{
-		if ((UnityEngine.Object)collectFX == (UnityEngine.Object)null) return;
+		if (collectFX == null) return;
 		RandomSfx RS = collectFX.GetComponent(typeof(RandomSfx)) as RandomSfx;
 		AudioClip[] clips = RS.clips;
 		if (clips.Length == 0) return;

@@ -8,7 +8,7 @@ public class CustomCursor : UnityEngine.MonoBehaviour {
 		// GUI depth 0 draws above GUI with a higher depth.
 		UnityEngine.GUI.depth = (int)0;
 		// With no image, the system cursor is shown instead.
-		if (!(bool)(UnityEngine.Object)this.cursor.image)
+		if (!this.cursor.image)
 		{
 			UnityEngine.Screen.showCursor = (bool)true;
 			return;

@@ -26,7 +26,7 @@ public class DestroyOnWaveFinished : UnityEngine.MonoBehaviour
 	public virtual void OnDestroy()
 	{		
 		// The spawner may already be destroyed during teardown.
-		if ((!!((bool)(((UnityEngine.Object)(AttackerSpawner.instance)))) ) )
+		if (AttackerSpawner.instance)
 			AttackerSpawner.instance.RemoveWaveFinishedListener(waveFinished);
 	}
 }

@@ -68,7 +68,7 @@ public class EventSource : UnityEngine.MonoBehaviour {
 		}
 		DamageReceiver damageReceiver = (DamageReceiver) this.GetComponent(typeof(DamageReceiver));
 		// Kills are reported only for objects that also carry a DamageReceiver.
-		if ((bool)(UnityEngine.Object)damageReceiver)
+		if (damageReceiver)
 		{
 			damageReceiver.AddKillListener(new CompilerGenerated.KillListener(this.OnKilled));
 		}
@@ -80,6 +80,6 @@ public class EventSource : UnityEngine.MonoBehaviour {
 		// Rolls drops while Random.value ≤ i, lowering i by 1 each time. With luck 1.3, the first
 		// drop is certain and a second has about a 30% chance. Luck ≤ 0 almost never drops. The
 		// roll happens even when no CollectionManager exists.
-		for (float i = luckFactor; UnityEngine.Random.value <= i; --i ) if ((bool)(UnityEngine.Object)CollectionManager.instance) CollectionManager.instance.OnKilled(this.gameObject);
+		for (float i = luckFactor; UnityEngine.Random.value <= i; --i ) if (CollectionManager.instance) CollectionManager.instance.OnKilled(this.gameObject);
 	}
 }

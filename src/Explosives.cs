@@ -24,7 +24,7 @@ public class Explosives : ExplosivesInterface
 		// detonation.
 		if (GameControl.quitting || UnityEngine.Application.isLoadingLevel)
 			return;
-		if ((!!((bool)(((UnityEngine.Object)(this.explosion)))) ) )
+		if (this.explosion)
 		{
 			Recycling.Instantiate(this.explosion, this.transform.position
 					 + new UnityEngine.Vector3(0, 2, 0), UnityEngine.Quaternion.identity);
@@ -38,7 +38,7 @@ public class Explosives : ExplosivesInterface
 			// The coroutine runs on the target's own behaviour, so it keeps going after this
 			// object is disabled.
 			UnityEngine.MonoBehaviour mb = ((UnityEngine.MonoBehaviour)(a.GetComponent(typeof(UnityEngine.MonoBehaviour))));
-			if ((!!((bool)(((UnityEngine.Object)(mb)))) ) )
+			if (mb)
 			{
 				mb.StartCoroutine(this.blast(a.transform));
 			}

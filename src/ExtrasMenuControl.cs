@@ -45,8 +45,8 @@ public class ExtrasMenuControl : MonoBehaviour
     public virtual void StartIntro()
     {
         IntroPresenterInterface.IfaceInstance.showOnFinish = string.Empty;
-        UIPanelManager uIPanelManager = ((UIPanelManager) ((Component) transform.parent).GetComponent(typeof(UIPanelManager)));
-        uIPanelManager.BringIn("IntroPresenter", UIPanelManager.MENU_DIRECTION.Forwards);
+        UIPanelManager panelManager = (UIPanelManager)transform.parent.GetComponent(typeof(UIPanelManager));
+        panelManager.BringIn("IntroPresenter", UIPanelManager.MENU_DIRECTION.Forwards);
     }
 
     public virtual void OnResetGameBtn()

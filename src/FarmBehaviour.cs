@@ -27,12 +27,12 @@ public class FarmBehaviour : UnityEngine.MonoBehaviour
 	}
 	public virtual void OnDestroy()
 	{
-		if ((!!((bool)(((UnityEngine.Object)(AttackerSpawner.instance)))) ) )
+		if (AttackerSpawner.instance)
 			AttackerSpawner.instance.RemoveWaveFinishedListener(waveFinished);
 	}
 	public virtual void waveFinished(int number )
 	{
-		if ((!!((bool)(((UnityEngine.Object)(AttackerSpawner.instance)))) ) )
+		if (AttackerSpawner.instance)
 		{
 			// Stays quiet once the remaining wave count goes negative.
 			if ((AttackerSpawner.instance.RemainingWaves() >= 0))
@@ -61,7 +61,7 @@ public class FarmBehaviour : UnityEngine.MonoBehaviour
 			// Waits out the rest of the coin animation, then returns to the default clip.
 			yield return new UnityEngine.WaitForSeconds(anim["farm_coins"].length - throwDelay);
 			anim.Play(anim.clip.name);
-			if ((!!((bool)(((UnityEngine.Object)(this.audio)))) ) )
+			if (this.audio)
 			{
 				this.audio.Play();
 			}

@@ -45,7 +45,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 	}
 	public virtual void blow()
 	{
-		if ((!!((bool)(((UnityEngine.Object)(this.audio)))) ) )
+		if (this.audio)
 		{
 			this.SendMessage("OnPlaySound");
 			((UnityEngine.AudioSource)(((UnityEngine.Component)(this)).audio)).Play();
@@ -54,7 +54,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 		// No attackers inside the blast range means no effect, no damage and no charge used.
 		if (targets.Count == 0)
 			return;
-		if ((!!((bool)(((UnityEngine.Object)(this.fire)))) ) )
+		if (this.fire)
 		{
 			Recycling.Instantiate(this.fire, this.transform.position, UnityEngine.Quaternion.identity);
 		}

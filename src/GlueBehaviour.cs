@@ -21,7 +21,7 @@ public class GlueBehaviour : UnityEngine.MonoBehaviour
 	public virtual void OnHit(UnityEngine.Transform other)
 	{
 		Movement movement = ((Movement)(((UnityEngine.Component)(other)).GetComponent<Movement>()));
-		if (!((bool)(((UnityEngine.Object)(movement)))))
+		if (!movement)
 			return;
 		// Zero means this glue is used up, so a second hit in the same life does nothing.
 		if ((strength == 0))

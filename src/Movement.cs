@@ -10,12 +10,12 @@ public class Movement : MovementInterface, IRecycled
 
 	public int healthPenalty = 1;
 
-	public WayPoint lastPoint = (WayPoint)null;
+	public WayPoint lastPoint = null;
 
 	[NonSerialized]
-	public WayPoint firstWayPoint = (WayPoint)null;
+	public WayPoint firstWayPoint = null;
 
-	private Transform myTransform = (Transform)null;
+	private Transform myTransform = null;
 
 	private bool killed = false;
 
@@ -37,7 +37,7 @@ public class Movement : MovementInterface, IRecycled
 
 	private float currentSpeedScale = (float)0;
 
-	private DamageReceiver damageReceiver = (DamageReceiver)null;
+	private DamageReceiver damageReceiver = null;
 
 	[NonSerialized]
 	public float originalHealth = (float)0;
@@ -157,7 +157,7 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual IEnumerator slowdownEffect()
 	{
-		if ((UnityEngine.Object)damageReceiver != (UnityEngine.Object)null)
+		if (damageReceiver != null)
 		{
 			damageReceiver.applyFrost(true);
 		}
@@ -165,7 +165,7 @@ public class Movement : MovementInterface, IRecycled
 		yield return (object) new UnityEngine.WaitForSeconds(m_SlowdownDuration);
 		setSlowdown((float)0);
 		m_isSlowdown = false;
-		if ((UnityEngine.Object)damageReceiver != (UnityEngine.Object)null)
+		if (damageReceiver != null)
 		{
 			// The frost visual stays on if the enemy is still frozen after the slowdown ends.
 			damageReceiver.applyFrost(m_isFrozen);
@@ -208,7 +208,7 @@ public class Movement : MovementInterface, IRecycled
 		m_isFrozen = s;
 		damageReceiver.applyFrost(s || m_isSlowdown);
 		updateSpeed();
-		if ((UnityEngine.Object)damageReceiver != (UnityEngine.Object)null)
+		if (damageReceiver != null)
 		{
 			damageReceiver.updateMaterials();
 		}
@@ -259,7 +259,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 		checkpointEnumerator = lastPoint.checkpoints.GetEnumerator();
 		currentSpeedScale = MovementInterface.speedScale;
-		Vector3 pos = myTransform.position - ((Component)lastPoint.next).transform.position;
+		Vector3 pos = myTransform.position - lastPoint.next.transform.position;
 		float spd = (float)(maxSpeed * MovementInterface.speedScale);
 		float len = pos.magnitude;
 		// arcTime is the arrival time at the next waypoint. For example, 6 units at speed 2.4 with
@@ -304,14 +304,14 @@ public class Movement : MovementInterface, IRecycled
 			// Position is derived from the remaining time, not accumulated per frame, so no drift
 			// builds up.
 			Vector3 relPos = currentVelocity * dt;
-			myTransform.position = ((Component)lastPoint.next).transform.position - relPos;
+			myTransform.position = lastPoint.next.transform.position - relPos;
 			VisitCheckpoints(relPos.sqrMagnitude);
 		}
 	}
 
 	public virtual void VisitCheckpoints()
 	{
-		Vector3 relPos = ((Component)lastPoint.next).transform.position - myTransform.position;
+		Vector3 relPos = lastPoint.next.transform.position - myTransform.position;
 		VisitCheckpoints(relPos.sqrMagnitude);
 	}
 
@@ -344,7 +344,7 @@ public class Movement : MovementInterface, IRecycled
 		{
 			// The checkpoint list changed during enumeration: restart from its beginning for the
 			// current lastPoint.
-			if ((bool)(UnityEngine.Object)lastPoint)
+			if (lastPoint)
 			{
 				checkpointEnumerator = lastPoint.checkpoints.GetEnumerator();
 				VisitCheckpoints(sqrS);
@@ -367,7 +367,7 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void OnGoal()
 	{
-		UnityEngine.Object.Destroy((UnityEngine.Object)gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 		// A goal costs healthPenalty health. This is separate from the kill path, which goes
 		// through OnKilled.
 		Player.instance.addHealth(-healthPenalty);
@@ -385,7 +385,7 @@ public class Movement : MovementInterface, IRecycled
 		{
 			// Returns 1 before a first waypoint exists. Otherwise it is the remaining path over
 			// the full path length, for example 0.25 with a quarter left.
-			return (float)((!(firstWayPoint == (UnityEngine.Object)null)) ? (getDistanceToFinish() / (float)firstWayPoint.getDistanceToGoal()) : 1f);
+			return (float)((!(firstWayPoint == null)) ? (getDistanceToFinish() / (float)firstWayPoint.getDistanceToGoal()) : 1f);
 		}
 	}
 
@@ -393,7 +393,7 @@ public class Movement : MovementInterface, IRecycled
 	{
 		// Returns 0 with no current waypoint.
 		if (!lastPoint) return (float)0;
-		float distance = Vector3.Distance(myTransform.position, ((Component)lastPoint.next).transform.position);
+		float distance = Vector3.Distance(myTransform.position, lastPoint.next.transform.position);
 		distance += lastPoint.next.getDistanceToGoal();
 		return (float)distance;
 	}
@@ -401,7 +401,7 @@ public class Movement : MovementInterface, IRecycled
 	public virtual void Start()
 	{
 		Animation a = (Animation)GetComponentInChildren(typeof(Animation));
-		if ((bool)(UnityEngine.Object)a)
+		if (a)
 		{
 			foreach (AnimationState state in a)
 			{
@@ -417,7 +417,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 		// Remembers the path start once, for normalizedDistanceToGoal.
 		if (!firstWayPoint) this.firstWayPoint = this.lastPoint;
-		if (GuiPowerupManagerInterface.InterfaceInstance != (UnityEngine.Object)null)
+		if (GuiPowerupManagerInterface.InterfaceInstance != null)
 		{
 			GuiPowerupManagerInterface.InterfaceInstance.OnZombieSpawn(transform);
 		}
@@ -425,7 +425,7 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void OnEnable()
 	{
-		if ((bool)(UnityEngine.Object)(WayPoint)lastPoint)
+		if ((WayPoint)lastPoint)
 		{
 			Navigate((float)0);
 		}
@@ -437,7 +437,7 @@ public class Movement : MovementInterface, IRecycled
 		enabled = false;
 		killed = true;
 		Player.instance.MovementKilled(this);
-		if (GuiPowerupManagerInterface.InterfaceInstance != (UnityEngine.Object)null)
+		if (GuiPowerupManagerInterface.InterfaceInstance != null)
 		{
 			GuiPowerupManagerInterface.InterfaceInstance.OnZombieKilled(this.transform);
 		}

@@ -22,7 +22,7 @@ public class ProjectileBehaviour : UnityEngine.MonoBehaviour
 	public virtual System.Collections.IEnumerator simulateCollision(float delay, UnityEngine.Transform other)
 	{
 		yield return new UnityEngine.WaitForSeconds(delay);
-		if ((!!((bool)(((UnityEngine.Object)(other)))) ) )
+		if (other)
 		{
 			((UnityEngine.Component)(this)).SendMessage("OnHit", other);
 		}

@@ -24,7 +24,7 @@ public class RandomSfx : MonoBehaviour
 	public virtual void Reset()
 	{
 		// Seeds the clip list from the AudioSource's clip when the component is reset.
-		if ((bool)(UnityEngine.Object)audio.clip)
+		if (audio.clip)
 		{
 			clips = (new AudioClip[]
 			{

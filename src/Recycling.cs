@@ -145,7 +145,7 @@ public class Recycling : MonoBehaviour
         while ((this.stock != null) && (this.stock.Count > 0))
         {
             Recycling recycling = this.stock.Pop();
-            UnityEngine.Object.Destroy(((Component) recycling).gameObject);
+            UnityEngine.Object.Destroy(recycling.gameObject);
         }
     }
 

@@ -56,13 +56,13 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 				continue;
 			float e = this.estimate(a.transform.position);
 			// Keeps the nearest candidate by squared distance; ties keep the later one.
-			if ((!((bool)(((UnityEngine.Object)(nextTarget)))) || (!(e >= this.estimate(nextTarget.position )))))
+			if (!nextTarget || !(e >= this.estimate(nextTarget.position)))
 			{
 				nextTarget = a.transform;
 			}
 		}
 		// With no target in range the ricochet ends and the projectile is recycled.
-		if ((!(!!((bool)(((UnityEngine.Object)(nextTarget)))) )))
+		if (!nextTarget)
 		{
 			gameObject.GetComponent<Recycling>().Destroy();
 			return;
@@ -82,9 +82,9 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 	}
 	public virtual void Start()
 	{
-		if ((!((bool)(((UnityEngine.Object)(this.kinetic))))))
+		if (!this.kinetic)
 			this.kinetic = ((KineticBehaviour)(GetComponent(typeof(KineticBehaviour))));
-		if ((!((bool)(((UnityEngine.Object)(this.projectile))))))
+		if (!this.projectile)
 			this.projectile = ((ProjectileBehaviour)(GetComponent(typeof(ProjectileBehaviour))));
 		this.kinetic.angularVelocity = this.transform.right * 20 + this.transform.forward * 15;
 	}

@@ -24,7 +24,7 @@ public class TutorialColectableDropper : TutorialDropperInterface
 			Vector3 rnd = UnityEngine.Random.insideUnitSphere * spread;
 			rnd.y = 0;
 			Vector3 pos = posToDrop + rnd;
-			Collectable instance = (Collectable)Instantiate(items[i], pos, ((Component)items[i]).transform.rotation);
+			Collectable instance = (Collectable)Instantiate(items[i], pos, items[i].transform.rotation);
 			instance.name = items[i].name;
 			instance.OnDroppedFromZombie();
 			// Uses real seconds so the drops continue while the game's time scale is zero.
