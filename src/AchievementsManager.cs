@@ -59,7 +59,7 @@ public class AchievementsManager : MonoBehaviour
             text3 = text2[i].Trim().Split(new[] { ", " }, StringSplitOptions.None);
             // The first non-empty row is kept as the header; every later row is keyed by its first
             // cell, and column names come from the header.
-            if (RuntimeServices.op_Equality(text, null))
+            if (text == null)
             {
                 text = text3;
             }

@@ -180,7 +180,7 @@ public class DamageReceiver : DamageReceiverInterface
 				SpriteText componentInChildren = recycling.GetComponentInChildren<SpriteText>();
 				if (componentInChildren != null)
 				{
-					componentInChildren.Text = Boo.Lang.Runtime.RuntimeServices.op_Addition("+", value.ToString());
+					componentInChildren.Text = "+" + value.ToString();
 				}
 				recycling.GetComponent<Animation>().Play("FloatingTextFly");
 			}
@@ -311,7 +311,7 @@ public class DamageReceiver : DamageReceiverInterface
 		if (frozenMaterial == null)
 		{
 			ApplyDefaultMaterial();
-			Debug.Log(Boo.Lang.Runtime.RuntimeServices.op_Addition(transform.name, " needs frozenMaterial!"));
+			Debug.Log(transform.name + " needs frozenMaterial!");
 		}
 		else
 		{

@@ -115,7 +115,7 @@ public class Level
             if ((MissionType != EMissionType.Survival) 
                 && (MissionType != EMissionType.Crypt))
             {
-                result = RuntimeServices.op_Addition("Waves: ", WavesCount.ToString());
+                result = "Waves: " + WavesCount.ToString();
             }
             else
             {
@@ -223,7 +223,7 @@ public class LevelInfo : ScriptableObject
         level = System.Array.Find(lst, new System.Predicate<Level>(matchesName.Invoke));
         if (level == null)
         {
-            Debug.LogWarning(RuntimeServices.op_Addition("search level failed: ", scene_name));
+            Debug.LogWarning("search level failed: " + scene_name);
         }
         return level;
     }

@@ -17,7 +17,7 @@ public class UpgradesPage : MonoBehaviour
 
     public virtual void OnUpdateCredits(int balance)
     {
-        Debug.Log(RuntimeServices.op_Addition("Credits: ", balance));
+        Debug.Log("Credits: " + balance);
 
         // Only writes the counter when its object is active; the balance is still logged either
         // way.

@@ -37,13 +37,7 @@ namespace Boo.Lang.Runtime
             return lhs.Equals(rhs);
         }
 
-        public static bool op_Equality(object lhs, object rhs) { return EqualityOperator(lhs, rhs); }
-
         static bool IsNumber(object o) { return o != null && (o.GetType().IsPrimitive && !(o is bool) && !(o is char) || o is decimal); }
-
-        public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-        public static string op_Addition(string lhs, object rhs) { return lhs + rhs; }
-        public static string op_Addition(object lhs, string rhs) { return lhs + rhs; }
 
         /// The 'in' operator: whether the container holds the item (a string's substring, a dictionary's key, a list's element).
         public static bool op_Member(object item, object container)
