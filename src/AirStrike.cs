@@ -14,6 +14,6 @@ public class AirStrike : UnityEngine.MonoBehaviour
 	{
 		yield return new UnityEngine.WaitForSeconds(this.delay);
 		// The bomb keeps the rotation of its prefab, and only takes its position from this object.
-		UnityEngine.Object.Instantiate(this.bomb, this.transform.position, ((UnityEngine.Component)(this.bomb)).transform.rotation);
+		UnityEngine.Object.Instantiate(this.bomb, this.transform.position, this.bomb.transform.rotation);
 	}
 }

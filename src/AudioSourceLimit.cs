@@ -25,7 +25,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 			// The muted tag stops this source counting against the limit and lets it be found
 			// later for promotion.
 			this.gameObject.tag = mutedTag;
-			((UnityEngine.AudioSource)(((UnityEngine.Component)(this)).audio)).mute = true;
+			this.audio.mute = true;
 		}
 	}
 	public virtual int activeSources()
@@ -52,10 +52,10 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 		if (this.muteIfTimeStopped
 					 && UnityEngine.Time.timeScale
 					 == 0)
-			((UnityEngine.AudioSource)(((UnityEngine.Component)(this)).audio)).mute = true;
+			this.audio.mute = true;
 		else if ((this.gameObject.tag == activeTag) )
 		{
-			((UnityEngine.AudioSource)(((UnityEngine.Component)(this)).audio)).mute = false;
+			this.audio.mute = false;
 		}
 	}
 }

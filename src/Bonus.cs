@@ -15,7 +15,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		retrieveData();
 		// Returns 0 while a live SessionManager exists and loading has not finished. With no
 		// SessionManager it returns whatever amount holds.
-		return !(!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.retrieved, true) && SessionManager.instance) ? amount : (int)0;
+		return !(!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.retrieved, true) && SessionManager.instance) ? amount : 0;
 	}
 	public virtual string getName() {
 		return this.name;
@@ -27,10 +27,10 @@ public class Bonus : UnityEngine.ScriptableObject {
 		return this.price;
 	}
 	public virtual float getRange() {
-		return (float)0;
+		return 0f;
 	}
 	public virtual int getUnlockLevel() {
-		return (int)0;
+		return 0;
 	}
 	public virtual bool locked() {
 		return false;
@@ -49,7 +49,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		}
 		// Without an active SessionManager nothing is requested and retrieved stays unset, so a
 		// later call tries again.
-		if (!SessionManager.instance || !((UnityEngine.Component)SessionManager.instance).gameObject.active)
+		if (!SessionManager.instance || !SessionManager.instance.gameObject.active)
 		{
 			return;
 		}

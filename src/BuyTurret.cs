@@ -15,45 +15,45 @@ public class BuyTurret : BuyTurretInterface {
 
 	public BuyTurret() {
 		// Default limits are 10 towers and 10 traps; the blink half-period is 0.18 s.
-		this.maxTurretsOnLevel = (int)10;
-		this.maxSnareOnLevel = (int)10;
+		this.maxTurretsOnLevel = 10;
+		this.maxSnareOnLevel = 10;
 		this.BlinkDelay = 0.18f;
 	}
 	public override void Awake() {
 		// Counts restart at zero each time the level loads.
-		this.turretsCount = (int)0;
-		this.snareCount = (int)0;
-		BuyTurretInterface.Instance = (BuyTurretInterface)this;
+		this.turretsCount = 0;
+		this.snareCount = 0;
+		BuyTurretInterface.Instance = this;
 		// The labels are found by path under the object tagged GuiCamera. This throws if that
 		// object or a path is missing.
-		this.turretCounterLabel = ((UnityEngine.Component)((UnityEngine.Component)UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/MouseCounter")).GetComponent(typeof(SpriteText))) as SpriteText;
-		this.snareCounterLabel = ((UnityEngine.Component)((UnityEngine.Component)UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/SnareCounter")).GetComponent(typeof(SpriteText))) as SpriteText;
-		Level musu = this.levelInfo.getLevel(UnityEngine.Application.loadedLevelName);
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)musu, (object)null))
+		this.turretCounterLabel = UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/MouseCounter").GetComponent(typeof(SpriteText)) as SpriteText;
+		this.snareCounterLabel = UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/SnareCounter").GetComponent(typeof(SpriteText)) as SpriteText;
+		Level level = this.levelInfo.getLevel(UnityEngine.Application.loadedLevelName);
+		if (level != null)
 		{
 			// A pool already on the level wins. Otherwise the serialized pool is stored on the
 			// level, so later loads reuse it.
-			if (musu.LevelGunPool != null)
+			if (level.LevelGunPool != null)
 			{
-				this.guns = musu.LevelGunPool;
+				this.guns = level.LevelGunPool;
 			}
 			else if (this.guns != null)
 			{
-				musu.LevelGunPool = this.guns;
+				level.LevelGunPool = this.guns;
 			}
-			UnityEngine.GameObject AttackerSpawnerWaves = UnityEngine.GameObject.Find("AttackerSpawnerWaves");
-			if (AttackerSpawnerWaves == null)
+			UnityEngine.GameObject spawnerObject = UnityEngine.GameObject.Find("AttackerSpawnerWaves");
+			if (spawnerObject == null)
 			{
 				// Falls back to the spawner's other object name.
-				AttackerSpawnerWaves = UnityEngine.GameObject.Find("AttackerSpawner");
+				spawnerObject = UnityEngine.GameObject.Find("AttackerSpawner");
 			}
-			if (AttackerSpawnerWaves != null)
+			if (spawnerObject != null)
 			{
-				AttackerSpawner atsp = AttackerSpawnerWaves.GetComponent(typeof(AttackerSpawner)) as AttackerSpawner;
+				AttackerSpawner spawner = spawnerObject.GetComponent(typeof(AttackerSpawner)) as AttackerSpawner;
 				// Keeps the level's wave count in line with the spawner actually present.
-				if (atsp != null && musu.WavesCount != atsp.getWaveCount())
+				if (spawner != null && level.WavesCount != spawner.getWaveCount())
 				{
-					musu.WavesCount = atsp.getWaveCount();
+					level.WavesCount = spawner.getWaveCount();
 				}
 			}
 			else
@@ -70,8 +70,8 @@ public class BuyTurret : BuyTurretInterface {
 		}
 		else
 		{
-			((UnityEngine.Component)UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/SnareIcon")).gameObject.SetActiveRecursively((bool)false);
-			((UnityEngine.Component)this.snareCounterLabel).gameObject.SetActiveRecursively((bool)false);
+			UnityEngine.GameObject.FindWithTag("GuiCamera").transform.Find("TopRightEdge/HideOnMinigames/SnareIcon").gameObject.SetActiveRecursively(false);
+			this.snareCounterLabel.gameObject.SetActiveRecursively(false);
 		}
 	}
 	public override bool isGunUnlocked(string gunName) {
@@ -137,14 +137,14 @@ public class BuyTurret : BuyTurretInterface {
 		if (GuiButTurretInterface.InterfaceInstance)
 		{
 			// true marks the tower counter; false marks the trap counter.
-			GuiButTurretInterface.InterfaceInstance.OnItemCountChange((bool)true, (int)(this.maxTurretsOnLevel - this.turretsCount));
+			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(true, (int)(this.maxTurretsOnLevel - this.turretsCount));
 		}
 	}
 	public override void updateSnareCounter() {
 		this.snareCounterLabel.Text = (this.maxSnareOnLevel - this.snareCount).ToString();
 		if (GuiButTurretInterface.InterfaceInstance)
 		{
-			GuiButTurretInterface.InterfaceInstance.OnItemCountChange((bool)false, (int)(this.maxSnareOnLevel - this.snareCount));
+			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(false, (int)(this.maxSnareOnLevel - this.snareCount));
 		}
 	}
 	public override System.Collections.IEnumerator blinkMouseCounter() {

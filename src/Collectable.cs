@@ -16,7 +16,7 @@ public class Collectable : MonoBehaviour
 
 	public float timeOut = 10f;
 
-	private float disappearTime = (float)0;
+	private float disappearTime = 0f;
 
 	private Vector3 baseScale = default(Vector3);
 
@@ -39,11 +39,11 @@ public class Collectable : MonoBehaviour
 
 	public float dropTime = 0.5f;
 
-	public float range = (float)3;
+	public float range = 3f;
 
-	public float rotationSpeed = (float)360;
+	public float rotationSpeed = 360f;
 
-	public float rotationAcceleration = (float)0;
+	public float rotationAcceleration = 0f;
 
 	public LayerMask avoidLayer = default(LayerMask);
 
@@ -155,18 +155,18 @@ public class Collectable : MonoBehaviour
 	public virtual void PositionUpdate()
 	{
 		// Does nothing while real time is not advancing.
-		if (RealTimeKeeper.realTimeDelta == (float)0) return;
+		if (RealTimeKeeper.realTimeDelta == 0f) return;
 		// A non-positive rotationSpeed removes the pickup at once.
-		if (rotationSpeed <= (float)0)
+		if (rotationSpeed <= 0f)
 		{
-			Destroy((float)0);
+			Destroy(0f);
 		}
 		Vector3 angles = InnerGroup.eulerAngles;
 		angles.y = InnerGroup.eulerAngles.y + rotationSpeed * RealTimeKeeper.realTimeDelta;
 		InnerGroup.eulerAngles = angles;
 		this.transform.position = this.transform.position + velocity * RealTimeKeeper.realTimeDelta;
 		// Landing: snaps the bottom 0.03 above ground, stops motion and enables pickup.
-		if (!(InnerRenderer.bounds.min.y >= (float)0))
+		if (!(InnerRenderer.bounds.min.y >= 0f))
 		{
 			Vector3 grounded = transform.position;
 			grounded.y = transform.position.y - (InnerRenderer.bounds.min.y - 0.03f);
@@ -182,7 +182,7 @@ public class Collectable : MonoBehaviour
 				velocity += Physics.gravity * RealTimeKeeper.realTimeDelta;
 				// The shadow shrinks with height, for example y 3.5 gives scale 0.51. The minimum
 				// is 0.01.
-				float val = Mathf.Clamp01((float)((float)1 - this.transform.position.y / (float)7)) + 0.01f;
+				float val = Mathf.Clamp01((float)(1f - this.transform.position.y / 7f)) + 0.01f;
 				ShadowGroup.localScale = Vector3.one * val;
 			}
 			// Keeps the shadow on the ground plane.
@@ -198,7 +198,7 @@ public class Collectable : MonoBehaviour
 	public virtual void OnPickup()
 	{
 		PickedUp();
-		Destroy((float)0);
+		Destroy(0f);
 	}
 
 	public virtual float getProbabilityBoost()

@@ -6,14 +6,14 @@ public class CustomCursor : UnityEngine.MonoBehaviour {
 	}
 	public virtual void OnGUI() {
 		// GUI depth 0 draws above GUI with a higher depth.
-		UnityEngine.GUI.depth = (int)0;
+		UnityEngine.GUI.depth = 0;
 		// With no image, the system cursor is shown instead.
 		if (!this.cursor.image)
 		{
-			UnityEngine.Screen.showCursor = (bool)true;
+			UnityEngine.Screen.showCursor = true;
 			return;
 		}
-		UnityEngine.Screen.showCursor = (bool)false;
+		UnityEngine.Screen.showCursor = false;
 		UnityEngine.Vector2 v = UnityEngine.Event.current.mousePosition;
 		// Offsets by the hot spot so that pixel sits on the mouse. For example, mouse (100,50)
 		// with hot spot (8,8) draws at (92,42).

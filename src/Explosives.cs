@@ -16,7 +16,7 @@ public class Explosives : ExplosivesInterface
 	public override void Reset()
 	{
 		// Targets only the "Attackers" layer; this runs when the component is reset in the editor.
-		targetLayer = (((int)1) << UnityEngine.LayerMask.NameToLayer("Attackers"));
+		targetLayer = (1 << UnityEngine.LayerMask.NameToLayer("Attackers"));
 	}
 	public override void OnDisable()
 	{
@@ -55,7 +55,7 @@ public class Explosives : ExplosivesInterface
 	}
 	public override System.Collections.IEnumerator blast(UnityEngine.Transform t)
 	{
-		float dist = UnityEngine.Vector3.Distance(t.position, ((UnityEngine.Component)(this)).transform.position);
+		float dist = UnityEngine.Vector3.Distance(t.position, this.transform.position);
 		DamageInfo dmg = new DamageInfo(this.damage * damageCurve.Evaluate(dist), UnityEngine.Vector3.zero);
 		// Farther targets are hit a little later, e.g. 4 units away waits 0.04 s, which makes a
 		// ripple.
@@ -63,7 +63,7 @@ public class Explosives : ExplosivesInterface
 		// The target may have been destroyed during the wait.
 		if ((t != null))
 		{
-			((UnityEngine.Component)(t)).SendMessage("applyPierce", dmg, UnityEngine.SendMessageOptions.DontRequireReceiver);
+			t.SendMessage("applyPierce", dmg, UnityEngine.SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

@@ -28,19 +28,19 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	public bool monotonicWaves;
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve waveSize = global::UnityEngine.AnimationCurve.Linear(((float)0), ((float)10), ((float)50), ((float)70));
+	public global::UnityEngine.AnimationCurve waveSize = global::UnityEngine.AnimationCurve.Linear(0f, 10f, 50f, 70f);
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve averageHP = global::UnityEngine.AnimationCurve.Linear(((float)0), ((float)4), ((float)50), ((float)35));
+	public global::UnityEngine.AnimationCurve averageHP = global::UnityEngine.AnimationCurve.Linear(0f, 4f, 50f, 35f);
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve HpVariance = global::UnityEngine.AnimationCurve.Linear(((float)0), ((float)0.5f), ((float)50), ((float)0.5f));
+	public global::UnityEngine.AnimationCurve HpVariance = global::UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve averageSpeed = global::UnityEngine.AnimationCurve.Linear(((float)0), ((float)2), ((float)50), ((float)4));
+	public global::UnityEngine.AnimationCurve averageSpeed = global::UnityEngine.AnimationCurve.Linear(0f, 2f, 50f, 4f);
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve speedVariance = global::UnityEngine.AnimationCurve.Linear(((float)0), ((float)0.5f), ((float)50), ((float)0.5f));
+	public global::UnityEngine.AnimationCurve speedVariance = global::UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
 	#pragma warning restore 109, 114, 219, 618
 	#pragma warning disable 109, 114, 219, 618
 	public int carrierStartWave = 10;
@@ -146,7 +146,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	}
 	private IEnumerator SpawnBoss(int wave, float zombie_life)
 	{
-		yield return new WaitForSeconds(((float)1));
+		yield return new WaitForSeconds(1f);
 		GameObject[] starts = global::UnityEngine.GameObject.FindGameObjectsWithTag("StartGround");
 		int i = 0;
 		while (i < Extensions.get_length(((global::System.Array)(starts))))

@@ -48,7 +48,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 		if (this.audio)
 		{
 			this.SendMessage("OnPlaySound");
-			((UnityEngine.AudioSource)(((UnityEngine.Component)(this)).audio)).Play();
+			this.audio.Play();
 		}
 		System.Collections.Generic.List<UnityEngine.GameObject> targets = new System.Collections.Generic.List<UnityEngine.GameObject>(Geometry.OverlapSphere(this.transform.position, this.explosionRange, this.targetLayer.value));
 		// No attackers inside the blast range means no effect, no damage and no charge used.
@@ -88,7 +88,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 		// is destroyed.
 		if (charges.Length - 1 > count)
 		{
-			UnityEngine.Object.Destroy(((UnityEngine.Component)(charges[count++])).gameObject);
+			UnityEngine.Object.Destroy(charges[count++].gameObject);
 		}
 		else
 		{

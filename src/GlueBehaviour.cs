@@ -20,7 +20,7 @@ public class GlueBehaviour : UnityEngine.MonoBehaviour
 
 	public virtual void OnHit(UnityEngine.Transform other)
 	{
-		Movement movement = ((Movement)(((UnityEngine.Component)(other)).GetComponent<Movement>()));
+		Movement movement = other.GetComponent<Movement>();
 		if (!movement)
 			return;
 		// Zero means this glue is used up, so a second hit in the same life does nothing.

@@ -19,28 +19,28 @@ public class Movement : MovementInterface, IRecycled
 
 	private bool killed = false;
 
-	private float m_SlowdownDuration = (float)0;
+	private float m_SlowdownDuration = 0f;
 
 	private bool m_isSlowdown = false;
 
-	private float m_SpeedPercentage = (float)1;
+	private float m_SpeedPercentage = 1f;
 
 	public float maxRotationSpeed = 5;
 
-	private float m_OriginalSpeed = (float)0;
+	private float m_OriginalSpeed = 0f;
 
-	private float arcTime = (float)0;
+	private float arcTime = 0f;
 
 	private CompilerGenerated.RotateListener OnRotate = null;
 
 	private CheckpointList.Enumerator checkpointEnumerator = (CheckpointList.Enumerator)null;
 
-	private float currentSpeedScale = (float)0;
+	private float currentSpeedScale = 0f;
 
 	private DamageReceiver damageReceiver = null;
 
 	[NonSerialized]
-	public float originalHealth = (float)0;
+	public float originalHealth = 0f;
 
 	private Vector3 currentVelocity = default(Vector3);
 
@@ -52,7 +52,7 @@ public class Movement : MovementInterface, IRecycled
 	public override void setCurrentWaypoint(WayPoint wp)
 	{
 		lastPoint = wp;
-		Navigate((float)0);
+		Navigate(0f);
 	}
 
 	public override WayPoint getFirstWaypoint()
@@ -89,19 +89,19 @@ public class Movement : MovementInterface, IRecycled
 		killed = false;
 		firstWayPoint = null;
 		lastPoint = null;
-		m_SlowdownDuration = (float)0;
+		m_SlowdownDuration = 0f;
 		m_isSlowdown = false;
 		currentVelocity = Vector3.zero;
 		m_SpeedPercentage = 1f;
 		m_isFrozen = false;
 		m_isTeleporting = false;
 		m_isShocked = false;
-		arcTime = (float)0;
+		arcTime = 0f;
 		checkpointEnumerator = null;
-		currentSpeedScale = (float)0;
+		currentSpeedScale = 0f;
 		maxSpeed = m_OriginalSpeed;
 		enabled = true;
-		Invoke("Start", (float)0);
+		Invoke("Start", 0f);
 	}
 
 	public override Vector3 getHealthbarOffset()
@@ -127,7 +127,7 @@ public class Movement : MovementInterface, IRecycled
 	private void setSpeed(double speed)
 	{
 		maxSpeed = speed;
-		Navigate((float)0);
+		Navigate(0f);
 	}
 
 	public override float getOriginalSpeed()
@@ -140,7 +140,7 @@ public class Movement : MovementInterface, IRecycled
 	/// </summary>
 	public override float getSlowdownStrength()
 	{
-		return (float)1 - m_SpeedPercentage;
+		return 1f - m_SpeedPercentage;
 	}
 
 	public override void startSlowdownEffect(float duration, float strength)
@@ -163,7 +163,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 		m_isSlowdown = true;
 		yield return (object) new UnityEngine.WaitForSeconds(m_SlowdownDuration);
-		setSlowdown((float)0);
+		setSlowdown(0f);
 		m_isSlowdown = false;
 		if (damageReceiver != null)
 		{
@@ -174,13 +174,13 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void OnDestroy()
 	{
-		VisitCheckpoints((float)0);
+		VisitCheckpoints(0f);
 		StopCoroutine("slowdownEffect");
 	}
 
 	public virtual void setSlowdown(float strength)
 	{
-		m_SpeedPercentage = (float)1 - strength;
+		m_SpeedPercentage = 1f - strength;
 		updateSpeed();
 	}
 
@@ -192,9 +192,9 @@ public class Movement : MovementInterface, IRecycled
 		if (m_isFrozen || m_isTeleporting || m_isShocked)
 		{
 			// Skips setSpeed, and so the Navigate it triggers, when the speed is already 0.
-			if (getSpeed() > (float)0 ) 
+			if (getSpeed() > 0f ) 
 			{
-				movement.setSpeed((float)0);
+				movement.setSpeed(0f);
 			}
 		}
 		else
@@ -250,7 +250,7 @@ public class Movement : MovementInterface, IRecycled
 	/// </summary>
 	public virtual bool Navigate(float dt)
 	{
-		VisitCheckpoints((float)0);
+		VisitCheckpoints(0f);
 		if (!lastPoint.next)
 		{
 			SendMessage("OnGoal");
@@ -287,15 +287,15 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void Update()
 	{
-		if (Time.deltaTime == (float)0 || !(maxSpeed > (float)0)) return;
+		if (Time.deltaTime == 0f || !(maxSpeed > 0f)) return;
 		// Re-plans on the first frame and whenever the global speedScale changed mid-segment.
 		// Otherwise arcTime would reflect the old speed.
-		if (arcTime == (float)0 || currentSpeedScale != MovementInterface.speedScale)
+		if (arcTime == 0f || currentSpeedScale != MovementInterface.speedScale)
 		{
-			Navigate((float)0);
+			Navigate(0f);
 		}
 		float dt = this.arcTime - Time.time;
-		if (dt <= (float)0)
+		if (dt <= 0f)
 		{
 			PassWayPoint(dt);
 		}
@@ -392,7 +392,7 @@ public class Movement : MovementInterface, IRecycled
 	public override float getDistanceToFinish() 
 	{
 		// Returns 0 with no current waypoint.
-		if (!lastPoint) return (float)0;
+		if (!lastPoint) return 0f;
 		float distance = Vector3.Distance(myTransform.position, lastPoint.next.transform.position);
 		distance += lastPoint.next.getDistanceToGoal();
 		return (float)distance;
@@ -406,7 +406,7 @@ public class Movement : MovementInterface, IRecycled
 			foreach (AnimationState state in a)
 			{
 				// Random animation phase so enemies spawned together do not move in lockstep.
-				state.time = UnityEngine.Random.Range((float)0, state.length);
+				state.time = UnityEngine.Random.Range(0f, state.length);
 			}
 		}
 		if (!lastPoint)
@@ -427,7 +427,7 @@ public class Movement : MovementInterface, IRecycled
 	{
 		if ((WayPoint)lastPoint)
 		{
-			Navigate((float)0);
+			Navigate(0f);
 		}
 	}
 

@@ -9,11 +9,11 @@ using Boo.Lang.Runtime.DynamicDispatching;
 [RequireComponent(typeof(AudioSource))]
 public class PeriodicalSfx : MonoBehaviour
 {
-	public float period = (float)1;
+	public float period = 1f;
 
 	public float fluctuation = 0.5f;
 
-	public float probability = (float)1;
+	public float probability = 1f;
 
 	public string channel = null;
 

@@ -6,7 +6,7 @@ public class PierceFX : MonoBehaviour
 {
 	public AudioClip[] sfx = (AudioClip[])null;
 
-	public float volume = (float)1;
+	public float volume = 1f;
 
 	public string audioChannel = null;
 

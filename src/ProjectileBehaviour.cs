@@ -24,7 +24,7 @@ public class ProjectileBehaviour : UnityEngine.MonoBehaviour
 		yield return new UnityEngine.WaitForSeconds(delay);
 		if (other)
 		{
-			((UnityEngine.Component)(this)).SendMessage("OnHit", other);
+			this.SendMessage("OnHit", other);
 		}
 		else
 		{

@@ -24,7 +24,7 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 	}
 	public virtual void Reset()
 	{
-		this.targetLayer = (((int)1) << UnityEngine.LayerMask.NameToLayer("Attackers"));
+		this.targetLayer = (1 << UnityEngine.LayerMask.NameToLayer("Attackers"));
 	}
 	public virtual void OnHit(UnityEngine.Transform other)
 	{
@@ -72,7 +72,7 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 			UnityEngine.AudioClip b = this.clips[UnityEngine.Random.Range(0, this.clips.Length)];
 			AudioManager.PlayClipAtPoint(b, this.transform.position, this.sfxVolume);
 		}
-		UnityEngine.Vector3 center = Geometry.GetCenter(((UnityEngine.Component)(nextTarget)).gameObject);
+		UnityEngine.Vector3 center = Geometry.GetCenter(nextTarget.gameObject);
 		(((UnityEngine.Transform)(this.transform)).root).LookAt(center);
 		// Start is called to make sure the components are cached and to reset the spin.
 		this.Start();

@@ -9,7 +9,7 @@ public class TutorialColectableDropper : TutorialDropperInterface
 
 	public Vector3 posToDrop = default(Vector3);
 
-	public float spread = (float)0;
+	public float spread = 0f;
 
 	public override void Drop()
 	{
