@@ -27,7 +27,6 @@ public class CheckpointList : List<Checkpoint>
 		
 		public virtual void Add(float key, Action<UnityEngine.Transform> val)
 		{
-			CheckpointList a = this;
 			var checkpoint = new Checkpoint(key, val);
 			// A negative result is the complement of the insertion point. For an equal key, the
 			// new entry goes at the found index.
@@ -37,17 +36,16 @@ public class CheckpointList : List<Checkpoint>
 				c = ~c;
 			}
 			Insert(c, checkpoint);
-			a.Invalidate();
+			Invalidate();
 		}
 		
 		public new virtual int RemoveAll(Predicate<Checkpoint> predicate)
 		{
-			CheckpointList a = this;
 			var c = base.RemoveAll(predicate);
 			// The version changes only when something was actually removed.
 			if ((c > 0))
 			{
-				a.Invalidate();
+				Invalidate();
 			}
 			return c;
 		}
@@ -104,7 +102,7 @@ public class CheckpointList : List<Checkpoint>
 						throw new InvalidOperationException("Enumerator invalidated.");
 					}
 					// Returns null before the first MoveNext and after the end.
-					return (!(index != -1) || !(index < collection.Count)) ? null : collection[index];
+					return (index == -1 || index >= collection.Count) ? null : collection[index];
 				}
 			}
 			

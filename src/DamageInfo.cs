@@ -15,7 +15,7 @@ using Boo.Lang.Runtime;
         /// Per-instance flag. It is always false on entry, so every constructor first sets the
         /// default luck of 1.
         /// </summary>
-        private bool be;
+        private bool fieldsInitialized;
         public float power;
         public Vector3 point;
         public float powerUpLuck;
@@ -24,29 +24,29 @@ using Boo.Lang.Runtime;
 
         public DamageInfo()
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
         }
 
         public DamageInfo(float pw)
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
             power = pw;
         }
 
         public DamageInfo(float pw, Vector3 p)
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
             power = pw;
             point = p;
@@ -54,10 +54,10 @@ using Boo.Lang.Runtime;
 
         public DamageInfo(float pw, Vector3 p, float l)
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
             power = pw;
             point = p;
@@ -66,10 +66,10 @@ using Boo.Lang.Runtime;
 
         public DamageInfo(float pw, Vector3 p, float l, bool electric)
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
             power = pw;
             point = p;
@@ -79,10 +79,10 @@ using Boo.Lang.Runtime;
 
         public DamageInfo(float pw, float l)
         {
-            if (!be)
+            if (!fieldsInitialized)
             {
                 powerUpLuck = 1.0f;
-                be = true;
+                fieldsInitialized = true;
             }
             power = pw;
             powerUpLuck = l;
@@ -94,7 +94,7 @@ using Boo.Lang.Runtime;
             // references.
             var copy = new DamageInfo(power, point, powerUpLuck, electricDamage);
 
-            if (!RuntimeServices.EqualityOperator((object)customKillFXs, null))
+            if (customKillFXs != null)
                 copy.customKillFXs = (Transform[])RuntimeServices.GetRange1(customKillFXs, 0);
             return copy;
         }
@@ -104,9 +104,9 @@ using Boo.Lang.Runtime;
             get
             {
                 // Picks a random effect on each read. Random.Range with ints excludes the upper
-                // bound, so every index can be chosen. Returns null when the list is null or
+                // bound, so every index can fieldsInitialized chosen. Returns null when the list is null or
                 // empty.
-                return (!RuntimeServices.EqualityOperator(customKillFXs, null) && (customKillFXs.Length > 0))
+                return (customKillFXs != null && (customKillFXs.Length > 0))
                     ? customKillFXs[UnityEngine.Random.Range(0, customKillFXs.Length)]
                     : null;
             }

@@ -47,21 +47,21 @@ public class Grid : MonoBehaviour
     /// </summary>
     public virtual bool addObjectToGrid(Transform obj, int x, int z)
     {
-        int num;
+        bool added;
         if ((x < this.gridObjects.GetLowerBound(0)) || (x > this.gridObjects.GetUpperBound(0)))
         {
-            num = 0;
+            added = false;
         }
         else if ((z < this.gridObjects.GetLowerBound(1)) || (z > this.gridObjects.GetUpperBound(1)))
         {
-            num = 0;
+            added = false;
         }
         else
         {
             this.gridObjects[x, z] = obj;
-            num = 1;
+            added = true;
         }
-        return (num != 0);
+        return added;
     }
 
     public virtual void Awake()
@@ -74,7 +74,7 @@ public class Grid : MonoBehaviour
         }
         instance = this;
         // The arrays are built only once, so cols and rows changed after Awake do not resize them.
-        if (RuntimeServices.EqualityOperator(this.gridObjects, null))
+        if (this.gridObjects == null)
         {
             this.gridObjects = (Transform[,]) Array.CreateInstance(typeof(Transform), this.cols, this.rows);
             this.gridPath = (Transform[,]) Array.CreateInstance(typeof(Transform), this.cols, this.rows);
@@ -116,13 +116,13 @@ public class Grid : MonoBehaviour
         // need a cell free of both objects and path.
         if (placement_type == PlacementType.OnPath)
         {
-            bool flag = this.gridPath[x, z] != null;
-            if (flag)
+            bool canPlaceOnPath = this.gridPath[x, z] != null;
+            if (canPlaceOnPath)
             {
-                UnityEngine.Object item = this.gridObjects[x, z] ? ((UnityEngine.Object) this.gridObjects[x, z].GetComponent(typeof(StoreItem))) : this.gridObjects[x, z];
-                flag = !item;
+                UnityEngine.Object item = this.gridObjects[x, z] ? this.gridObjects[x, z].GetComponent(typeof(StoreItem)) : this.gridObjects[x, z];
+                canPlaceOnPath = !item;
             }
-            return flag;
+            return canPlaceOnPath;
         }
         if (this.gridObjects[x, z] == null)
         {
@@ -227,13 +227,13 @@ public class Grid : MonoBehaviour
     public virtual int posXToGrid(float x)
     {
         float offset = x - this.transform.position.x;
-        return ((int) Mathf.FloorToInt((float) (offset / this.transform.lossyScale.x)));
+        return Mathf.FloorToInt(offset / this.transform.lossyScale.x);
     }
 
     public virtual int posZToGrid(float z)
     {
         float offset = z - this.transform.position.z;
-        return ((int) Mathf.FloorToInt((float) (offset / this.transform.lossyScale.z)));
+        return Mathf.FloorToInt(offset / this.transform.lossyScale.z);
     }
 
     public virtual void removeObjectFromGrid(Transform obj, int x, int z)
@@ -290,17 +290,17 @@ public class Grid : MonoBehaviour
             vector = Vector3.zero;
         }
         // Maximum index per vector component; only entries 0 (X) and 2 (Z) are used.
-        int[] numArray = new int[] { this.cols - 1, 0, this.rows - 1 };
-        foreach (int num in new int[] { 0, 2 })
+        int[] maxIndex = new int[] { this.cols - 1, 0, this.rows - 1 };
+        foreach (int axis in new int[] { 0, 2 })
         {
             // Example with scale 2: a local X of 5.3 floors to cell 2, is clamped to at most
             // cols-1, then becomes 4, and the centre becomes 5.
-            point[num] = (float) Mathf.FloorToInt((float) (point[num] / this.transform.lossyScale[num]));
+            point[axis] = (float) Mathf.FloorToInt(point[axis] / this.transform.lossyScale[axis]);
             if (constraintPosition)
             {
-                point[num] = Mathf.Clamp(point[num], 0f, (float) numArray[num]);
+                point[axis] = Mathf.Clamp(point[axis], 0f, (float) maxIndex[axis]);
             }
-            point[num] *= this.transform.lossyScale[num];
+            point[axis] *= this.transform.lossyScale[axis];
         }
         point += this.transform.position + vector;
         point.y = this.altitude;
@@ -337,7 +337,7 @@ public class Grid : MonoBehaviour
                             }
                             if (active)
                             {
-                                UnityEngine.Object item = this.gridObjects[x, z] ? ((UnityEngine.Object) this.gridObjects[x, z].GetComponent(typeof(StoreItem))) : this.gridObjects[x, z];
+                                UnityEngine.Object item = this.gridObjects[x, z] ? this.gridObjects[x, z].GetComponent(typeof(StoreItem)) : this.gridObjects[x, z];
                                 active = !item;
                             }
                             this.gridPlaceIndicators[x, z].gameObject.SetActiveRecursively(active);
@@ -400,7 +400,7 @@ public class Grid : MonoBehaviour
                 }
                 if (show)
                 {
-                    UnityEngine.Object item = this.gridObjects[x, z] ? ((UnityEngine.Object) this.gridObjects[x, z].GetComponent(typeof(StoreItem))) : this.gridObjects[x, z];
+                    UnityEngine.Object item = this.gridObjects[x, z] ? this.gridObjects[x, z].GetComponent(typeof(StoreItem)) : this.gridObjects[x, z];
                     show = !item;
                 }
                 this.gridPlaceIndicators[x, z].gameObject.SetActiveRecursively(show);

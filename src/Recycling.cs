@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,13 +23,13 @@ public class Recycling : MonoBehaviour
     public static Component Instantiate(Component original, Vector3 position, Quaternion rotation)
     {
         Recycling component = original.GetComponent<Recycling>();
-        return (!RuntimeServices.ToBool(component) ? ((Component) UnityEngine.Object.Instantiate(original, position, rotation)) : component.Instantiate(position, rotation).GetComponent(original.GetType()));
+        return (!component ? (Component) UnityEngine.Object.Instantiate(original, position, rotation) : component.Instantiate(position, rotation).GetComponent(original.GetType()));
     }
 
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         Recycling component = original.GetComponent<Recycling>();
-        return (!RuntimeServices.ToBool(component) ? ((GameObject) UnityEngine.Object.Instantiate(original, position, rotation)) : component.Instantiate(position, rotation).gameObject);
+        return (!component ? (GameObject) UnityEngine.Object.Instantiate(original, position, rotation) : component.Instantiate(position, rotation).gameObject);
     }
 
     public virtual void Destroy()
@@ -49,7 +48,7 @@ public class Recycling : MonoBehaviour
                 this.gameObject.active = false;
             }
             // Only clones have a factory; the prefab is disabled but never stacked.
-            if (!RuntimeServices.EqualityOperator(this.factory, null))
+            if (this.factory != null)
             {
                 this.factory.stock.Push(this);
             }
@@ -64,7 +63,7 @@ public class Recycling : MonoBehaviour
     public static void Destroy(GameObject go)
     {
         Recycling component = go.GetComponent<Recycling>();
-        if (RuntimeServices.ToBool(component))
+        if (component)
         {
             component.Destroy();
         }
@@ -77,7 +76,7 @@ public class Recycling : MonoBehaviour
     public static void Destroy(GameObject go, float t)
     {
         Recycling component = go.GetComponent<Recycling>();
-        if (RuntimeServices.ToBool(component))
+        if (component)
         {
             component.Destroy(t);
         }
@@ -95,17 +94,16 @@ public class Recycling : MonoBehaviour
         }
         Recycling component = null;
         // Pops until a non-null entry, skipping clones whose objects have been destroyed.
-        while ((this.stock.Count > 0) && RuntimeServices.ToBool(RuntimeServices.EqualityOperator(component, null)))
+        while ((this.stock.Count > 0) && component == null)
         {
-            Recycling pooled = this.stock.Pop();
-            component = pooled;
+            component = this.stock.Pop();
         }
-        if (RuntimeServices.ToBool(RuntimeServices.EqualityOperator(component, null)))
+        if (component == null)
         {
             component = (Recycling) UnityEngine.Object.Instantiate(this, position, rotation);
             component.factory = this;
             // Unless destroyOnLoad is set, clones survive scene loads so the pool stays valid.
-            if (!RuntimeServices.ToBool(this.destroyOnLoad))
+            if (!this.destroyOnLoad)
             {
                 UnityEngine.Object.DontDestroyOnLoad(component);
             }
@@ -113,7 +111,7 @@ public class Recycling : MonoBehaviour
         }
         component.transform.position = position;
         component.transform.rotation = rotation;
-        MonoBehaviour[] componentsInChildren = (MonoBehaviour[]) component.GetComponentsInChildren<MonoBehaviour>(true);
+        MonoBehaviour[] componentsInChildren = component.GetComponentsInChildren<MonoBehaviour>(true);
         int index = 0;
         int length = componentsInChildren.Length;
         while (index < length)
@@ -128,7 +126,7 @@ public class Recycling : MonoBehaviour
             index++;
         }
         // Reused clones get position and Rewake before activation, so OnEnable sees the new state.
-        if (RuntimeServices.ToBool(this.disableRecursively) == true)
+        if (this.disableRecursively)
         {
             component.gameObject.SetActiveRecursively(true);
         }
@@ -151,9 +149,9 @@ public class Recycling : MonoBehaviour
 
     public virtual void OnLevelWasLoaded()
     {
-        if (RuntimeServices.ToBool(this.autoReturnToPool))
+        if (this.autoReturnToPool)
         {
-            if (RuntimeServices.ToBool(this.disableRecursively))
+            if (this.disableRecursively)
             {
                 // Destroy below disables it recursively, and only an active object goes back to
                 // the stock.
