@@ -33,7 +33,7 @@ public class Movement : MovementInterface, IRecycled
 
 	private CompilerGenerated.RotateListener OnRotate = null;
 
-	private CheckpointList.Enumerator checkpointEnumerator = (CheckpointList.Enumerator)null;
+	private CheckpointList.Enumerator checkpointEnumerator = null;
 
 	private float currentSpeedScale = 0f;
 
@@ -326,9 +326,9 @@ public class Movement : MovementInterface, IRecycled
 		if (killed) return;
 		try
 		{
-			bool more = !RuntimeServices.EqualityOperator((object)checkpointEnumerator, (object)null);
+			bool more = checkpointEnumerator != null;
 			// A null Current means enumeration has not started yet.
-			if (more && RuntimeServices.EqualityOperator(checkpointEnumerator.Current, (object)null)) more = checkpointEnumerator.MoveNext();
+			if (more && checkpointEnumerator.Current == null) more = checkpointEnumerator.MoveNext();
 
 			while (more && sqrS <= checkpointEnumerator.CurrentCheckpoint.Key)
 			{
