@@ -43,7 +43,7 @@ public class ZoomLevel
 			skew = 1.0f;
 		}
 		
-		public virtual void Awake                ()
+		public virtual void Awake()
 		{
             // The last entry whose width fits the screen wins, so the levels should be listed in
             // ascending width.
