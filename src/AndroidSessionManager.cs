@@ -29,7 +29,7 @@ public class AndroidSessionManager : MonoBehaviour {
     // This method is used to authenticate user in the native Android G+ Login
     // Method handles authentication with google services
     ////
-    public void AuthenticateAndroid( int lol){
+    public void AuthenticateAndroid(int unused){
 
         PlayGamesPlatform.Instance.localUser.Authenticate((bool success) => {
             if (success)
@@ -48,7 +48,7 @@ public class AndroidSessionManager : MonoBehaviour {
     // This method is used to check if user is already authenticated with google
     // This method is used mainly for Leaderboards and Achievements
     ////
-    public bool IsUserAuthenticatedAndroid( int lol ){
+    public bool IsUserAuthenticatedAndroid(int unused){
 
         return PlayGamesPlatform.Instance.localUser.authenticated;
     }
@@ -57,7 +57,7 @@ public class AndroidSessionManager : MonoBehaviour {
     // This method is used for showing native Android Leaderboards UI
     // If user is not logged in to google, authentication is made and the UI is shown on success
     ////
-    public void ShowLeaderboardsAndroid( int lol ){
+    public void ShowLeaderboardsAndroid(int unused){
 
         if(PlayGamesPlatform.Instance.localUser != null){
             Debug.Log("Istnieje local user");
@@ -122,7 +122,7 @@ public class AndroidSessionManager : MonoBehaviour {
     // This method is used for showing native Android Achievements UI
     // If user is not logged in to google, authentication is made and the UI is shown on success
     ////
-    public void ShowAchievementsAndroid( int lol ){
+    public void ShowAchievementsAndroid(int unused){
 
         if(PlayGamesPlatform.Instance.localUser != null){
             Debug.Log("Istnieje local user");

@@ -20,7 +20,7 @@ public class GuidedRocketBehaviour : MonoBehaviour {
 	
 	private AudioSource m_AudioSource;
 	
-	private static Vector3 s_SomewhereWpizdu = new Vector3(10000f, 10000f, 10000f);
+	private static Vector3 s_OffScreenPosition = new Vector3(10000f, 10000f, 10000f);
 
 	void Awake() {
 		// Squared once so flight can compare against sqrMagnitude. A distance of 0.25 gives
@@ -30,7 +30,7 @@ public class GuidedRocketBehaviour : MonoBehaviour {
 		// Each rocket owns its crosshair, which waits at (10000, 10000, 10000) until a target is
 		// set.
 		m_MyCrosshair = (Transform)Instantiate(this.TargetingCrosshair);
-        m_MyCrosshair.position = s_SomewhereWpizdu;
+        m_MyCrosshair.position = s_OffScreenPosition;
 
         m_AudioSource = GetComponent<AudioSource>();
 	}
@@ -66,7 +66,7 @@ public class GuidedRocketBehaviour : MonoBehaviour {
 		}
         else
         {
-            m_MyCrosshair.position = s_SomewhereWpizdu;
+            m_MyCrosshair.position = s_OffScreenPosition;
         }
 		
 		if(!Launched) {
@@ -147,7 +147,7 @@ public class GuidedRocketBehaviour : MonoBehaviour {
         // The rocket leaves the guided minigame's list before it is deactivated.
         GuiAirStrikeGameplay_guided.Instance.RemoveProjectile(transform);
 
-        m_MyCrosshair.position = s_SomewhereWpizdu;
+        m_MyCrosshair.position = s_OffScreenPosition;
 
         this.gameObject.SetActiveRecursively(false);
 		
