@@ -47,31 +47,31 @@ public class AchievementsManager : MonoBehaviour
 
     public virtual void LoadDescriptions()
     {
-        string[] text = null;
-        string[] text3;
-        Dictionary<string, string> dictionary;
+        string[] header = null;
+        string[] cells;
+        Dictionary<string, string> row;
         int i = 0;
         // Lines split on newline with empty entries dropped, so blank lines never become rows;
         // each row is trimmed before splitting on comma-space.
-        string[] text2 = data.text.Split("\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-        for (var i2 = text2.Length; i < i2; i++)
+        string[] lines = data.text.Split("\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+        for (var count = lines.Length; i < count; i++)
         {
-            text3 = text2[i].Trim().Split(new[] { ", " }, StringSplitOptions.None);
+            cells = lines[i].Trim().Split(new[] { ", " }, StringSplitOptions.None);
             // The first non-empty row is kept as the header; every later row is keyed by its first
             // cell, and column names come from the header.
-            if (text == null)
+            if (header == null)
             {
-                text = text3;
+                header = cells;
             }
             else
             {
-                dictionary = new Dictionary<string, string>();
+                row = new Dictionary<string, string>();
                 // Column 0 is the row key, so values start at index 1. A row with more cells than
                 // the header throws an index error.
-                for (var i3 = 1; i3 < text3.Length; i3++)
-                    dictionary[text[i3]] = text3[i3];
-                // A repeated key replaces the earlier row's dictionary.
-                descriptions[text3[0]] = dictionary;
+                for (var column = 1; column < cells.Length; column++)
+                    row[header[column]] = cells[column];
+                // A repeated key replaces the earlier row.
+                descriptions[cells[0]] = row;
             }
         }
     }

@@ -70,11 +70,11 @@ public class AudioStreaming : MonoBehaviour
     {
         WaveMusic waveMusic;
         AudioClip audioClip;
-        float num;
+        float volume;
         AudioSource audioSource;
         var i = 0;
-        var num2 = this.waveMusic.Length;
-        while (i < num2)
+        var count = this.waveMusic.Length;
+        while (i < count)
         {
             waveMusic = this.waveMusic[i];
             if (waveMusic.wave == wave)
@@ -88,7 +88,7 @@ public class AudioStreaming : MonoBehaviour
                     return;
                 // The current volume is captured before the fade-out so the new source fades up to
                 // the same level.
-                num = audio.volume;
+                volume = audio.volume;
                 // The old source fades to zero and is then destroyed. Because it is owner.audio,
                 // the first AudioSource is the one removed.
                 FadeVolume(audio, 0, waveMusic.fadeTime, true);
@@ -100,7 +100,7 @@ public class AudioStreaming : MonoBehaviour
                 audioSource.loop = audio.loop;
                 audioSource.ignoreListenerVolume = true;
                 audioSource.Play();
-                FadeVolume(audioSource, num, waveMusic.fadeTime, false);
+                FadeVolume(audioSource, volume, waveMusic.fadeTime, false);
                 break;
             }
             i++;

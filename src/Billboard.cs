@@ -41,11 +41,11 @@ public class Billboard : MonoBehaviour
 			child = transform.GetChild(1);
 		}
 		// With the defaults the offset lies between -1 and -0.7 along local z.
-		float num = Random.Range(minShift, maxShift);
-		child.Translate(0, 0, num);
+		float shift = Random.Range(minShift, maxShift);
+		child.Translate(0, 0, shift);
 		if (shadow != null)
 		{
-			shadow.Translate(0, 0, num);
+			shadow.Translate(0, 0, shift);
 		}
 		// The starting x scale is the magnitude used to mirror the sprite left or right later.
 		defaultScale = child.transform.localScale.x;
@@ -66,7 +66,7 @@ public class Billboard : MonoBehaviour
 	/// </summary>
 	public virtual void Recalculate(Vector3 forward)
 	{
-		float num = 0;
+		float scaleX = 0;
 		float a = Vector3.Dot(defaultDirection, forward);
 		if (faceCamera)
 		{
@@ -78,7 +78,7 @@ public class Billboard : MonoBehaviour
 		}
 		if (a < -0.5f)
 		{
-			num = -defaultScale;
+			scaleX = -defaultScale;
 		}
 		else
 		{
@@ -86,9 +86,9 @@ public class Billboard : MonoBehaviour
 			{
 				return;
 			}
-			num = defaultScale;
+			scaleX = defaultScale;
 		}
-		float x = num;
+		float x = scaleX;
 		Vector3 localScale = child.transform.localScale;
 		localScale.x = x;
 		child.transform.localScale = localScale;

@@ -32,18 +32,18 @@ public class CollectableDropper : MonoBehaviour
 		// Chance is scaled by the killer's luck, and each drop subtracts 1, so a value of 2.5
 		// gives two certain drops and a 50% third. Each item drops at most once per kill because
 		// it is removed from the pool.
-		float num = probability * dmg.powerUpLuck;
-		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array((System.Collections.IEnumerable)items);
-		UnityScript.Lang.Array array3 = new UnityScript.Lang.Array();
+		float chance = probability * dmg.powerUpLuck;
+		UnityScript.Lang.Array pool = new UnityScript.Lang.Array((System.Collections.IEnumerable)items);
+		UnityScript.Lang.Array dropped = new UnityScript.Lang.Array();
 		Collectable collectable = null;
-		Collectable collectable2;
-		Vector3 b;
-		Component component;
+		Collectable drop;
+		Vector3 dropPoint;
+		Component instance;
 		System.Collections.IEnumerator enumerator;
-		System.Collections.IEnumerator enumerator2 = items.GetEnumerator();
-		while (enumerator2.MoveNext())
+		System.Collections.IEnumerator itemEnumerator = items.GetEnumerator();
+		while (itemEnumerator.MoveNext())
 		{
-			object current = enumerator2.Current;
+			object current = itemEnumerator.Current;
 			if (!(current is Collectable))
 			{
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Collectable));
@@ -53,23 +53,23 @@ public class CollectableDropper : MonoBehaviour
 			// this kill.
 			collectable.soundStackCount = 0;
 		}
-		while (!(UnityEngine.Random.value > num) && array2.length > 0)
+		while (!(UnityEngine.Random.value > chance) && pool.length > 0)
 		{
-			collectable2 = array2[UnityEngine.Random.Range(0, array2.length)] as Collectable;
+			drop = pool[UnityEngine.Random.Range(0, pool.length)] as Collectable;
 			// Drops appear at the top centre of the collider.
-			b = transform.collider.bounds.center + transform.collider.bounds.extents.y * Vector3.up;
-			if (!collectable2)
+			dropPoint = transform.collider.bounds.center + transform.collider.bounds.extents.y * Vector3.up;
+			if (!drop)
 			{
 				return;
 			}
-			component = Recycling.Instantiate(collectable2, b, collectable2.transform.rotation);
-			component.name = collectable2.name;
-			array2.Remove(collectable2);
-			array3.Add(collectable2);
-			collectable2.soundStackCount = collectable2.soundStackCount + 1;
-			num--;
+			instance = Recycling.Instantiate(drop, dropPoint, drop.transform.rotation);
+			instance.name = drop.name;
+			pool.Remove(drop);
+			dropped.Add(drop);
+			drop.soundStackCount = drop.soundStackCount + 1;
+			chance--;
 		}
-		enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator((object)array3);
+		enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(dropped);
 		while (enumerator.MoveNext())
 		{
 			object iteratorResult = enumerator.Current;

@@ -95,13 +95,13 @@ public class Level
             string[] gunNames = LevelGunPool.gunNames;
             for (int i = 0; i < gunNames.Length; i++)
             {
-                string text = gunNames[i];
-                int num = text.IndexOf("_");
-                if (num != -1)
+                string gunName = gunNames[i];
+                int suffixStart = gunName.IndexOf("_");
+                if (suffixStart != -1)
                 {
-                    text = text.Substring(0, num);
+                    gunName = gunName.Substring(0, suffixStart);
                 }
-                hashSet.Add(text);
+                hashSet.Add(gunName);
             }
             return hashSet;
         }
@@ -198,17 +198,16 @@ public class LevelInfo : ScriptableObject
     public virtual HashSet<string> getNewGuns(string lvlName)
     {
         HashSet<string> hashSet = new HashSet<string>();
-        Level[] array2 = this.levels;
-        for (int i = 0; i < array2.Length; i++)
+        for (int i = 0; i < levels.Length; i++)
         {
-            if (array2[i].LevelName == lvlName)
+            if (levels[i].LevelName == lvlName)
             {
-                var uniqueGunNames = array2[i].uniqueGunNames;
+                var uniqueGunNames = levels[i].uniqueGunNames;
                 uniqueGunNames.ExceptWith(hashSet);
                 return uniqueGunNames;
             }
 
-            hashSet.UnionWith(array2[i].uniqueGunNames);
+            hashSet.UnionWith(levels[i].uniqueGunNames);
         }
         return hashSet;
     }

@@ -105,32 +105,32 @@ public class SessionManager : SessionManagerInterface
 		else
 		{
 			int total = 0;
-			System.Collections.IEnumerator enumerator6 = UnityRuntimeServices.GetEnumerator(CreditsStore);
-			while (enumerator6.MoveNext())
+			System.Collections.IEnumerator creditsEnumerator = UnityRuntimeServices.GetEnumerator(CreditsStore);
+			while (creditsEnumerator.MoveNext())
 			{
-				DictionaryEntry entry2 = (DictionaryEntry)enumerator6.Current;
-				total += Convert.ToInt32(entry2.Value);
-				UnityRuntimeServices.Update(enumerator6, entry2);
+				DictionaryEntry credit = (DictionaryEntry)creditsEnumerator.Current;
+				total += Convert.ToInt32(credit.Value);
+				UnityRuntimeServices.Update(creditsEnumerator, credit);
 			}
-			System.Collections.IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(SpentCreditsStore);
-			while (enumerator3.MoveNext())
+			System.Collections.IEnumerator spentEnumerator = UnityRuntimeServices.GetEnumerator(SpentCreditsStore);
+			while (spentEnumerator.MoveNext())
 			{
-				DictionaryEntry entry = (DictionaryEntry)enumerator3.Current;
-				total -= Convert.ToInt32(entry.Value);
-				UnityRuntimeServices.Update(enumerator3, entry);
+				DictionaryEntry spent = (DictionaryEntry)spentEnumerator.Current;
+				total -= Convert.ToInt32(spent.Value);
+				UnityRuntimeServices.Update(spentEnumerator, spent);
 			}
-			System.Collections.IEnumerator enumerator8 = UnityRuntimeServices.GetEnumerator(playerData);
-			while (enumerator8.MoveNext())
+			System.Collections.IEnumerator dataEnumerator = UnityRuntimeServices.GetEnumerator(playerData);
+			while (dataEnumerator.MoveNext())
 			{
-				DictionaryEntry entry3 = (DictionaryEntry)enumerator8.Current;
-				string s = (entry3.Key as string);
-				UnityRuntimeServices.Update(enumerator8, entry3);
+				DictionaryEntry dataEntry = (DictionaryEntry)dataEnumerator.Current;
+				string s = (dataEntry.Key as string);
+				UnityRuntimeServices.Update(dataEnumerator, dataEntry);
 				if (!(s.StartsWith("Stars.")))
 				{
 					continue;
 				}
-				total += Convert.ToInt32(entry3.Value);
-				UnityRuntimeServices.Update(enumerator8, entry3);
+				total += Convert.ToInt32(dataEntry.Value);
+				UnityRuntimeServices.Update(dataEnumerator, dataEntry);
 			}
 			value = total;
 		}
@@ -1216,14 +1216,14 @@ public class SessionManager : SessionManagerInterface
 			return;
 		}
 		bool changed = false;
-		IEnumerator enumerator17 = UnityRuntimeServices.GetEnumerator(fileData);
-		while (enumerator17.MoveNext())
+		IEnumerator fileEnumerator = UnityRuntimeServices.GetEnumerator(fileData);
+		while (fileEnumerator.MoveNext())
 		{
-			DictionaryEntry entry = (DictionaryEntry)enumerator17.Current;
+			DictionaryEntry entry = (DictionaryEntry)fileEnumerator.Current;
 			if (!data.ContainsKey(entry.Key))
 			{
 				data.Add(entry.Key, entry.Value);
-				UnityRuntimeServices.Update(enumerator17, entry);
+				UnityRuntimeServices.Update(fileEnumerator, entry);
 				changed = true;
 				continue;
 			}
@@ -1234,25 +1234,25 @@ public class SessionManager : SessionManagerInterface
 					continue;
 				}
 				data[entry.Key] = entry.Value;
-				UnityRuntimeServices.Update(enumerator17, entry);
+				UnityRuntimeServices.Update(fileEnumerator, entry);
 				changed = true;
 				continue;
 			}
-			object dr2 = data[entry.Key];
-			Hashtable currentData = (Hashtable)(dr2 is Hashtable? dr2 : Boo.Lang.Runtime.RuntimeServices.Coerce(dr2, typeof(Hashtable)));
-			UnityRuntimeServices.Update(enumerator17, entry);
+			object currentValue = data[entry.Key];
+			Hashtable currentData = (Hashtable)(currentValue is Hashtable? currentValue : Boo.Lang.Runtime.RuntimeServices.Coerce(currentValue, typeof(Hashtable)));
+			UnityRuntimeServices.Update(fileEnumerator, entry);
 			Hashtable fileEntry = (entry.Value as Hashtable);
-			UnityRuntimeServices.Update(enumerator17, entry);
-			System.Collections.IEnumerator enumerator8 = UnityRuntimeServices.GetEnumerator(fileEntry);
-			while (enumerator8.MoveNext())
+			UnityRuntimeServices.Update(fileEnumerator, entry);
+			System.Collections.IEnumerator childEnumerator = UnityRuntimeServices.GetEnumerator(fileEntry);
+			while (childEnumerator.MoveNext())
 			{
-				DictionaryEntry childEntry = (DictionaryEntry)enumerator8.Current;
+				DictionaryEntry childEntry = (DictionaryEntry)childEnumerator.Current;
 				string s = (childEntry.Key as string);
-				UnityRuntimeServices.Update(enumerator8, childEntry);
+				UnityRuntimeServices.Update(childEnumerator, childEntry);
 				if (!currentData.ContainsKey(s))
 				{
 					currentData[s] = childEntry.Value;
-					UnityRuntimeServices.Update(enumerator8, childEntry);
+					UnityRuntimeServices.Update(childEnumerator, childEntry);
 					changed = true;
 					continue;
 				}
@@ -1262,11 +1262,11 @@ public class SessionManager : SessionManagerInterface
 					{
 						currentData[s] = new Hash();
 					}
-					System.Collections.IEnumerator enumerator7 = UnityRuntimeServices.GetEnumerator(childEntry.Value as Hashtable);
-					UnityRuntimeServices.Update(enumerator8, childEntry);
-					while (enumerator7.MoveNext())
+					System.Collections.IEnumerator storeEnumerator = UnityRuntimeServices.GetEnumerator(childEntry.Value as Hashtable);
+					UnityRuntimeServices.Update(childEnumerator, childEntry);
+					while (storeEnumerator.MoveNext())
 					{
-						DictionaryEntry store = (DictionaryEntry)enumerator7.Current;
+						DictionaryEntry store = (DictionaryEntry)storeEnumerator.Current;
 						Hashtable localStore = (currentData[s] as Hashtable);
 						if (RuntimeServices.EqualityOperator(localStore, null))
 						{
@@ -1277,7 +1277,7 @@ public class SessionManager : SessionManagerInterface
 							!RuntimeServices.EqualityOperator(store.Value, localStore[store.Key]))
 						{
 							localStore[store.Key] = store.Value;
-							UnityRuntimeServices.Update(enumerator7, store);
+							UnityRuntimeServices.Update(storeEnumerator, store);
 							changed = true;
 						}
 						
@@ -1288,7 +1288,7 @@ public class SessionManager : SessionManagerInterface
 				{
 					IComparable existing = (currentData[s] as IComparable);
 					IComparable entryToInsert = (childEntry.Value as IComparable);
-					UnityRuntimeServices.Update(enumerator8, childEntry);
+					UnityRuntimeServices.Update(childEnumerator, childEntry);
 					try
 					{
 						if (RuntimeServices.EqualityOperator(existing, null) || entryToInsert.CompareTo(existing) > 0)
