@@ -30,7 +30,7 @@ public class AttackerChoice : ScriptableObject
 		return (int)(x.GetComponent<DamageReceiver>().normalizedHP() - y.GetComponent<DamageReceiver>().normalizedHP());
 	}
 	
-	public Movement selectUnit(IEnumerable      choice, float expectedHealth)
+	public Movement selectUnit(IEnumerable choice, float expectedHealth)
 	{
 		SortUnits();
 			DamageReceiver tc = null;

@@ -5,70 +5,28 @@ using System.Collections.Generic;
 using UnityEngine;
 using jsHelper = Boo.Lang.Runtime.DynamicDispatching.DynamicDispatcher;
 using Extensions = UnityScript.Lang.Extensions;
-#pragma warning disable 109, 114, 219, 618
-#pragma warning disable 109, 114, 219, 618
-[global::System.Serializable]
-public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollection {
-	#pragma warning disable 109, 114, 219, 618
+[System.Serializable]
+public class FiniteGenerator : WaveGenerator, System.Collections.ICollection {
 	public AttackerChoice attackerChoice;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int startWave;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int size = 50;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int chaosSeed = 51;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int bossPeriod = 10;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public bool monotonicWaves;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve waveSize = global::UnityEngine.AnimationCurve.Linear(0f, 10f, 50f, 70f);
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve averageHP = global::UnityEngine.AnimationCurve.Linear(0f, 4f, 50f, 35f);
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve HpVariance = global::UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve averageSpeed = global::UnityEngine.AnimationCurve.Linear(0f, 2f, 50f, 4f);
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
-	public global::UnityEngine.AnimationCurve speedVariance = global::UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
+	public UnityEngine.AnimationCurve waveSize = UnityEngine.AnimationCurve.Linear(0f, 10f, 50f, 70f);
+	public UnityEngine.AnimationCurve averageHP = UnityEngine.AnimationCurve.Linear(0f, 4f, 50f, 35f);
+	public UnityEngine.AnimationCurve HpVariance = UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
+	public UnityEngine.AnimationCurve averageSpeed = UnityEngine.AnimationCurve.Linear(0f, 2f, 50f, 4f);
+	public UnityEngine.AnimationCurve speedVariance = UnityEngine.AnimationCurve.Linear(0f, 0.5f, 50f, 0.5f);
 	public int carrierStartWave = 10;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float carrierRatio = 0.1f;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float avgCarrierCrewSpeed = 6f;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float carrierCrewSpeedVariance = 0.5f;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float flyingRatio = 0.33f;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int flyingTreshold;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public int flyingPeriod = 5;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float bossHPFactor = 1f;
-	#pragma warning restore 109, 114, 219, 618
-	#pragma warning disable 109, 114, 219, 618
 	public float gap = 0.2f;
-	#pragma warning restore 109, 114, 219, 618
 	public virtual int Count
 	{
 		get
@@ -98,7 +56,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	/// <summary>
 	/// Left empty, so copying through ICollection gives nothing.
 	/// </summary>
-	public virtual void CopyTo(global::System.Array target, int index)
+	public virtual void CopyTo(System.Array target, int index)
 	{
 	}
 	public override IEnumerator execute()
@@ -114,7 +72,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	}
 	private IEnumerable wave(int number)
 	{
-		global::UnityEngine.Debug.Log("Wave = " + number.ToString());
+		UnityEngine.Debug.Log("Wave = " + number.ToString());
 		int numZombies = GetNumZombies(number);
 		float zombiesLife = GetZombiesLive(numZombies, number);
 		// Boss waves replace the normal wave entirely. A bossPeriod of zero or less turns bosses
@@ -130,9 +88,9 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	}
 	private int GetNumZombies(int wave)
 	{
-		return ((int)(Extrapolate(waveSize, ((float)wave))));
+		return (int)Extrapolate(waveSize, wave);
 	}
-	public virtual float Extrapolate(global::UnityEngine.AnimationCurve curve, float t)
+	public virtual float Extrapolate(UnityEngine.AnimationCurve curve, float t)
 	{
 		Keyframe last = ((Keyframe)(curve[curve.length - 1]));
 		// Past the last key the curve is continued in a straight line along that key's incoming
@@ -142,20 +100,20 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	}
 	private float GetZombiesLive(int num_zombies, int num_wave)
 	{
-		return (Extrapolate(averageHP, ((float)num_wave)) * num_zombies);
+		return (Extrapolate(averageHP, num_wave) * num_zombies);
 	}
 	private IEnumerator SpawnBoss(int wave, float zombie_life)
 	{
 		yield return new WaitForSeconds(1f);
-		GameObject[] starts = global::UnityEngine.GameObject.FindGameObjectsWithTag("StartGround");
+		GameObject[] starts = UnityEngine.GameObject.FindGameObjectsWithTag("StartGround");
 		int i = 0;
-		while (i < Extensions.get_length(((global::System.Array)(starts))))
+		while (i < starts.Length)
 		{
-			Movement prefab = selectPrefab(((UnityScript.Lang.Array)(attackerChoice.bossUnits)), wave, i);
+			Movement prefab = selectPrefab((UnityScript.Lang.Array)attackerChoice.bossUnits, wave, i);
 			// Each start's boss gets an equal share of one total, worked out from zombie_life.
 			float boss_life = zombie_life + 350;
 			boss_life *= bossHPFactor;
-			boss_life /= Extensions.get_length(((global::System.Array)(starts)));
+			boss_life /= starts.Length;
 			GameObject boss = spawn(prefab, (WayPoint)starts[i].GetComponent(typeof(WayPoint)));
 			if (boss.active)
 			{
@@ -176,7 +134,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 		// Spreads the wave's total HP evenly. A wave size of zero gives a zero divisor here, but
 		// the spawn loop then runs no iterations.
 		float unitHP = zombie_live / zombie_num;
-		float unitSpeed = Extrapolate(averageSpeed, ((float)wave));
+		float unitSpeed = Extrapolate(averageSpeed, wave);
 		yield return SpawnUnits(wave, zombie_num, flyingInterval, carrierInterval, unitHP, unitSpeed);
 	}
 	private IEnumerator SpawnUnits(int wave, int zombie_num, float flyingInterval, float carrierInterval, float unitHP, float unitSpeed)
@@ -191,12 +149,12 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 			Movement unit = null;
 			// The offset flips sign each unit before the new random part is added, so consecutive
 			// units tend to swing above and below the average HP instead of drifting one way.
-			hpOffset = -hpOffset + rndCircle().x * unitHP * Extrapolate(HpVariance, ((float)wave));
-			speedOffset = -speedOffset + rndCircle().x * unitSpeed * Extrapolate(speedVariance, ((float)wave));
+			hpOffset = -hpOffset + rndCircle().x * unitHP * Extrapolate(HpVariance, wave);
+			speedOffset = -speedOffset + rndCircle().x * unitSpeed * Extrapolate(speedVariance, wave);
 			// Floors at 1 so a large negative offset never yields zero or negative health or
 			// speed.
-			float hp = global::UnityEngine.Mathf.Max(1f, unitHP + hpOffset);
-			float speed = global::UnityEngine.Mathf.Max(1f, unitSpeed + speedOffset);
+			float hp = UnityEngine.Mathf.Max(1f, unitHP + hpOffset);
+			float speed = UnityEngine.Mathf.Max(1f, unitSpeed + speedOffset);
 			// Picks roughly one unit in every carrierInterval slots. With carrierRatio 0.1 the
 			// interval is 10, so i = 8, 18, 28... give (i + 2) % 10 == 0, which is below 1.
 			if (wave >= carrierStartWave && (i + 2) % carrierInterval < 1f)
@@ -207,21 +165,21 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 					yield return new WaitForSeconds(2f);
 				}
 				lastWasCarrier = true;
-				unit = attackerChoice.selectUnit(((IEnumerable)(attackerChoice.carrierUnits)), hp * 2f);
+				unit = attackerChoice.selectUnit(attackerChoice.carrierUnits, hp * 2f);
 			}
-			else if (flyingWave && i > flyingTreshold && (i + 2) % flyingInterval < 1f || Extensions.get_length(((global::System.Array)(attackerChoice.groundUnits))) == 0)
+			else if (flyingWave && i > flyingTreshold && (i + 2) % flyingInterval < 1f || attackerChoice.groundUnits.Length == 0)
 			{
-				unit = attackerChoice.selectUnit(((IEnumerable)(attackerChoice.airborneUnits)), hp);
+				unit = attackerChoice.selectUnit(attackerChoice.airborneUnits, hp);
 				if (firstFlying)
 				{
-					global::AudioManager.PlayClipAtPoint(spawner.flyingSfx, spawner.transform.position);
+					AudioManager.PlayClipAtPoint(spawner.flyingSfx, spawner.transform.position);
 				}
 				firstFlying = false;
 				lastWasCarrier = false;
 			}
 			else
 			{
-				unit = attackerChoice.selectUnit(((IEnumerable)(attackerChoice.groundUnits)), hp, ((object)speed));
+				unit = attackerChoice.selectUnit(attackerChoice.groundUnits, hp, speed);
 				lastWasCarrier = false;
 			}
 			if (!unit)
@@ -230,7 +188,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 			}
 			// Waits long enough for the unit's half-depth plus one unit of distance at its top
 			// speed before spawning it.
-			yield return new WaitForSeconds(((float)((unit.collider.bounds.extents.z + 1f) / unit.maxSpeed)));
+			yield return new WaitForSeconds((float)((unit.collider.bounds.extents.z + 1f) / unit.maxSpeed));
 			GameObject spawned = spawn(unit, spawner.getSpawnPoint(unit.gameObject.layer));
 			// A failed spawn ends the whole wave rather than skipping one unit.
 			if (!spawned)
@@ -245,7 +203,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 			Movement movement = spawned.transform.GetComponent<Movement>();
 			// Spacing after each spawn is the fixed gap plus the time to cover the unit's radius
 			// at 80% of its top speed.
-			yield return new WaitForSeconds(((float)(gap + movement.GetComponent<Geometry>().radius / movement.maxSpeed / 0.8f)));
+			yield return new WaitForSeconds((float)(gap + movement.GetComponent<Geometry>().radius / movement.maxSpeed / 0.8f));
 		}
 	}
 	public override void setupCarrier(Carrier carrier, int number, float avgHP)
@@ -261,8 +219,8 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 		{
 			// Each crew member's HP and speed vary around avgHP and avgCarrierCrewSpeed, using the
 			// same seeded randomness as the wave.
-			Movement crewPrefab = attackerChoice.selectUnit(((IEnumerable)(attackerChoice.groundUnits)), avgHP + rndCircle().x * avgHP * Extrapolate(HpVariance, ((float)number)), ((object)(avgCarrierCrewSpeed + rndCircle().x * avgCarrierCrewSpeed * carrierCrewSpeedVariance)));
-			Transform crew = ((Transform)global::UnityEngine.Object.Instantiate(crewPrefab.transform, global::UnityEngine.Vector3.zero, global::UnityEngine.Quaternion.identity));
+			Movement crewPrefab = attackerChoice.selectUnit(attackerChoice.groundUnits, avgHP + rndCircle().x * avgHP * Extrapolate(HpVariance, number), avgCarrierCrewSpeed + rndCircle().x * avgCarrierCrewSpeed * carrierCrewSpeedVariance);
+			Transform crew = (Transform)UnityEngine.Object.Instantiate(crewPrefab.transform, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
 			yield return crew;
 		}
 	}
@@ -270,7 +228,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	{
 		// Spreads numbers round-robin across the available starts. Returns null when there are
 		// none.
-		return ((Extensions.get_length(((global::System.Array)(choice))) != 0) ? choice[num % Extensions.get_length(((global::System.Array)(choice)))] : null);
+		return ((choice.Length != 0) ? choice[num % choice.Length] : null);
 	}
 	public override IEnumerable filterOut(object collection, object objOut)
 	{
@@ -286,7 +244,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 	}
 	public override Movement selectPrefab(int wave, int number)
 	{
-		return selectPrefab(((UnityScript.Lang.Array)(attackerChoice.groundUnits)), wave, number);
+		return selectPrefab((UnityScript.Lang.Array)attackerChoice.groundUnits, wave, number);
 	}
 	public override Movement selectPrefab(UnityScript.Lang.Array choice, int wave, int number)
 	{
@@ -302,7 +260,7 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 			}
 			// Restricts choice to the first wave + 1 entries, so early waves only draw from the
 			// start of the list. In monotonic mode number is fixed at 1.
-			return (choice[number % global::UnityEngine.Mathf.Min(wave + 1, choice.length)] as Movement);
+			return (choice[number % UnityEngine.Mathf.Min(wave + 1, choice.length)] as Movement);
 		}
 		return null;
 	}
@@ -311,27 +269,24 @@ public class FiniteGenerator : WaveGenerator, global::System.Collections.ICollec
 		// Saves the global Unity random state, runs one draw from this generator's own chaosSeed
 		// stream, stores the advanced state back into chaosSeed and restores the global seed.
 		// Other Random users are unaffected, and the same chaosSeed gives the same sequence.
-		int seed = global::UnityEngine.Random.seed;
-		global::UnityEngine.Random.seed = chaosSeed;
-		int number = global::UnityEngine.Random.Range(0, int.MaxValue);
-		chaosSeed = global::UnityEngine.Random.seed;
-		global::UnityEngine.Random.seed = seed;
+		int seed = UnityEngine.Random.seed;
+		UnityEngine.Random.seed = chaosSeed;
+		int number = UnityEngine.Random.Range(0, int.MaxValue);
+		chaosSeed = UnityEngine.Random.seed;
+		UnityEngine.Random.seed = seed;
 		return number;
 	}
 	/// <summary>
 	/// Same save, draw and restore pattern as rnd, so offsets on the circle also come from the
 	/// chaosSeed stream.
 	/// </summary>
-	public override global::UnityEngine.Vector2 rndCircle()
+	public override UnityEngine.Vector2 rndCircle()
 	{
-		int seed = global::UnityEngine.Random.seed;
-		global::UnityEngine.Random.seed = chaosSeed;
-		global::UnityEngine.Vector2 circle = global::UnityEngine.Random.insideUnitCircle;
-		chaosSeed = global::UnityEngine.Random.seed;
-		global::UnityEngine.Random.seed = seed;
+		int seed = UnityEngine.Random.seed;
+		UnityEngine.Random.seed = chaosSeed;
+		UnityEngine.Vector2 circle = UnityEngine.Random.insideUnitCircle;
+		chaosSeed = UnityEngine.Random.seed;
+		UnityEngine.Random.seed = seed;
 		return circle;
 	}
 }
-#pragma warning restore 109, 114, 219, 618
-#pragma warning restore 109, 114, 219, 618
-#pragma warning restore 109, 114, 219, 618

@@ -4,9 +4,9 @@ using UnityEngine;
 using jsHelper = Boo.Lang.Runtime.DynamicDispatching.DynamicDispatcher;
 #pragma warning disable 109, 114, 219, 618
 #pragma warning disable 109, 114, 219, 618
-[global::System.Serializable]
-[global::UnityEngine.RequireComponent(typeof(DamageReceiver))]
-public class GoalFX : global::UnityEngine.MonoBehaviour {
+[System.Serializable]
+[UnityEngine.RequireComponent(typeof(DamageReceiver))]
+public class GoalFX : UnityEngine.MonoBehaviour {
 	#pragma warning disable 109, 114, 219, 618
 	public GameObject fx;
 	#pragma warning restore 109, 114, 219, 618
@@ -21,10 +21,10 @@ public class GoalFX : global::UnityEngine.MonoBehaviour {
 			if (fx)
 			{
 				// The prefab's own position is used as an offset from the unit's bounds centre.
-				global::UnityEngine.Object.Instantiate(fx, this.collider.bounds.center + fx.transform.position, global::UnityEngine.Quaternion.identity);
+				UnityEngine.Object.Instantiate(fx, this.collider.bounds.center + fx.transform.position, UnityEngine.Quaternion.identity);
 			}
 			// Assumes the main camera carries a PositionShake; it shakes only when vibrate is set.
-			PositionShake ps = global::UnityEngine.Camera.main.gameObject.GetComponent<PositionShake>();
+			PositionShake ps = UnityEngine.Camera.main.gameObject.GetComponent<PositionShake>();
 			if (vibrate) ps.Shake();
 		}
 	}

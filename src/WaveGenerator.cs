@@ -54,7 +54,7 @@ public class WaveGenerator : ScriptableObject, IEnumerable
         return 0;
     }
 
-    public virtual global::UnityEngine.Vector2 rndCircle()
+    public virtual UnityEngine.Vector2 rndCircle()
     {
         return Vector2.zero;
     }
