@@ -103,7 +103,7 @@ public class Bonus : UnityEngine.ScriptableObject {
 		// The local count drops before the store call answers, and the response is not checked.
 		this.amount = this.amount - 1;
 		Boo.Lang.Hash data = new Boo.Lang.Hash();
-		((System.Collections.Hashtable)data).Add((object)this.name, (object)this.amount);
+		data.Add(this.name, this.amount);
 		SessionManager.storeData(data, new CompilerGenerated.StoreDataCallback(this.OnDataStored));
 	}
 	[Boo.Lang.DuckTypedAttribute()]

@@ -16,10 +16,10 @@ public class BonusManager : UnityEngine.MonoBehaviour {
 		BonusManager.instance = null;
 	}
 	public virtual void addBonus(Bonus bonus, Boo.Lang.ICallable callback) {
-		System.Collections.Hashtable data = (System.Collections.Hashtable)new Boo.Lang.Hash();
+		System.Collections.Hashtable data = new Boo.Lang.Hash();
 		// Stores the count plus one. The local count only rises in the store callback, whatever
 		// the response.
-		data.Add((object)bonus.name, (object)(bonus.amount + 1));
+		data.Add(bonus.name, bonus.amount + 1);
 		SessionManager.storeData(data, new CompilerGenerated.StoreDataCallback((bool response) => {
 			bonus.amount = bonus.amount + 1;
 			if (callback != null)

@@ -195,12 +195,12 @@ public class DamageReceiver : DamageReceiverInterface
 
 	public override void AddKillListener(CompilerGenerated.KillListener @delegate)
 	{
-		OnKilled = System.Delegate.Combine(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.KillListener;
+		OnKilled = System.Delegate.Combine(OnKilled, @delegate) as CompilerGenerated.KillListener;
 	}
 
 	public override void RemoveKillListener(CompilerGenerated.KillListener @delegate)
 	{
-		OnKilled = System.Delegate.Remove(OnKilled, (System.Delegate)@delegate) as CompilerGenerated.KillListener;
+		OnKilled = System.Delegate.Remove(OnKilled, @delegate) as CompilerGenerated.KillListener;
 	}
 
 	/// <summary>
@@ -330,7 +330,7 @@ public class DamageReceiver : DamageReceiverInterface
 		bool flag = true;
 		if (!healthBar.gameObject.active)
 		{
-			healthBarInstance = (object)Recycling.Instantiate(healthBar, transform.position, Quaternion.identity) as HealthBar;
+			healthBarInstance = Recycling.Instantiate(healthBar, transform.position, Quaternion.identity) as HealthBar;
 			flag = false;
 			healthBarInstance.enabled = false;
 		}

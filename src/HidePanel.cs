@@ -30,7 +30,7 @@ public class HidePanel : MonoBehaviour
         {
             gameObject.SetActiveRecursively(false);
         }
-        if ((object) OnBackCall != null)
+        if (OnBackCall != null)
         {
             OnBackCall();
         }

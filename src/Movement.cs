@@ -147,7 +147,7 @@ public class Movement : MovementInterface, IRecycled
 	{
 		// A slowdown starts only when none is active. A second hit during a slowdown is ignored
 		// and does not extend or strengthen it.
-		if ((float)m_SpeedPercentage >= 1f) 
+		if (m_SpeedPercentage >= 1f) 
 		{
 			m_SlowdownDuration = duration;
 			setSlowdown(strength);
@@ -162,7 +162,7 @@ public class Movement : MovementInterface, IRecycled
 			damageReceiver.applyFrost(true);
 		}
 		m_isSlowdown = true;
-		yield return (object) new UnityEngine.WaitForSeconds(m_SlowdownDuration);
+		yield return new UnityEngine.WaitForSeconds(m_SlowdownDuration);
 		setSlowdown(0f);
 		m_isSlowdown = false;
 		if (damageReceiver != null)
@@ -199,7 +199,7 @@ public class Movement : MovementInterface, IRecycled
 		}
 		else
 		{
-			movement.setSpeed((double)(m_OriginalSpeed * m_SpeedPercentage));
+			movement.setSpeed(m_OriginalSpeed * m_SpeedPercentage);
 		}
 	}
 
@@ -228,17 +228,17 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void AddRotateListener(CompilerGenerated.RotateListener @delegate)
 	{
-		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Combine((System.Delegate)OnRotate, (System.Delegate)@delegate);
+		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Combine(OnRotate, @delegate);
 	}
 
 	public virtual void RemoveRotateListener(CompilerGenerated.RotateListener @delegate)
 	{
-		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Remove((System.Delegate)OnRotate, (System.Delegate)@delegate);
+		OnRotate = (CompilerGenerated.RotateListener)System.Delegate.Remove(OnRotate, @delegate);
 	}
 
 	public override void CallOnRotate()
 	{
-		if ((object)OnRotate != null)
+		if (OnRotate != null)
 		{
 			OnRotate(currentVelocity);
 		}
@@ -266,7 +266,7 @@ public class Movement : MovementInterface, IRecycled
 		// scale 1 arrives 2.5 s after now+dt.
 		arcTime = Time.time + dt + len / spd;
 		currentVelocity = -spd * pos / len;
-		if ((object)OnRotate != null)
+		if (OnRotate != null)
 		{
 			OnRotate(currentVelocity);
 		}
@@ -334,7 +334,7 @@ public class Movement : MovementInterface, IRecycled
 			{
 				Action<Transform> current = checkpointEnumerator.CurrentCheckpoint.Value;
 				more = checkpointEnumerator.MoveNext();
-				if ((object)current != null)
+				if (current != null)
 				{
 					current(transform);
 				}
@@ -395,7 +395,7 @@ public class Movement : MovementInterface, IRecycled
 		if (!lastPoint) return 0f;
 		float distance = Vector3.Distance(myTransform.position, lastPoint.next.transform.position);
 		distance += lastPoint.next.getDistanceToGoal();
-		return (float)distance;
+		return distance;
 	}
 
 	public virtual void Start()
@@ -412,7 +412,7 @@ public class Movement : MovementInterface, IRecycled
 		if (!lastPoint)
 		{
 			// Falls back to the object tagged StartGround when no waypoint was assigned.
-			lastPoint = (WayPoint)((WayPoint)((GameObject)GameObject.FindGameObjectWithTag("StartGround")).GetComponent(typeof(WayPoint)));
+			lastPoint = (WayPoint)GameObject.FindGameObjectWithTag("StartGround").GetComponent(typeof(WayPoint));
 			Debug.Log("autostart movement");
 		}
 		// Remembers the path start once, for normalizedDistanceToGoal.
