@@ -50,25 +50,24 @@ public class Carrier : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator LaunchCrew()
 	{
-		Movement myM = this.GetComponent<Movement>();
+		Movement movement = this.GetComponent<Movement>();
 		// The waypoint is read before anything else so riders keep the carrier's progress along
 		// the path.
-		WayPoint wp = myM.lastPoint;
+		WayPoint wp = movement.lastPoint;
 		Vector3 position = transform.position;
 		if ((bool)animation)
 		{
 			animation.Stop();
 		}
-		System.Collections.IEnumerator iterator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator((object)crewEnumerator);
+		System.Collections.IEnumerator iterator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(crewEnumerator);
 		while (iterator.MoveNext())
 		{
 			object iteratorResult = iterator.Current;
 			Transform member = iteratorResult as Transform;
-			UnityScript.Lang.UnityRuntimeServices.Update(iterator, iteratorResult);
 			member.transform.position = position;
 			Movement m = member.GetComponent<Movement>();
 			m.lastPoint = wp;
-			m.firstWayPoint = myM.firstWayPoint;
+			m.firstWayPoint = movement.firstWayPoint;
 			yield return new WaitForSeconds(gap);
 		}
 		if (destroy)

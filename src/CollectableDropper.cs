@@ -74,7 +74,6 @@ public class CollectableDropper : MonoBehaviour
 		{
 			object iteratorResult = enumerator.Current;
 			collectable = iteratorResult as Collectable;
-			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, iteratorResult);
 			collectable.playProperPickupSound();
 		}
 	}

@@ -110,27 +110,23 @@ public class SessionManager : SessionManagerInterface
 			{
 				DictionaryEntry credit = (DictionaryEntry)creditsEnumerator.Current;
 				total += Convert.ToInt32(credit.Value);
-				UnityRuntimeServices.Update(creditsEnumerator, credit);
 			}
 			System.Collections.IEnumerator spentEnumerator = UnityRuntimeServices.GetEnumerator(SpentCreditsStore);
 			while (spentEnumerator.MoveNext())
 			{
 				DictionaryEntry spent = (DictionaryEntry)spentEnumerator.Current;
 				total -= Convert.ToInt32(spent.Value);
-				UnityRuntimeServices.Update(spentEnumerator, spent);
 			}
 			System.Collections.IEnumerator dataEnumerator = UnityRuntimeServices.GetEnumerator(playerData);
 			while (dataEnumerator.MoveNext())
 			{
 				DictionaryEntry dataEntry = (DictionaryEntry)dataEnumerator.Current;
 				string s = (dataEntry.Key as string);
-				UnityRuntimeServices.Update(dataEnumerator, dataEntry);
 				if (!(s.StartsWith("Stars.")))
 				{
 					continue;
 				}
 				total += Convert.ToInt32(dataEntry.Value);
-				UnityRuntimeServices.Update(dataEnumerator, dataEntry);
 			}
 			value = total;
 		}
@@ -663,7 +659,6 @@ public class SessionManager : SessionManagerInterface
 				DictionaryEntry entry;
 				entry = (DictionaryEntry)enumerator.Current;
 				instance.playerData[entry.Key] = entry.Value;
-				UnityRuntimeServices.Update(enumerator, entry);
 				instance.dirtyData = true;
 			}
 			if (callback != null)
@@ -1223,7 +1218,6 @@ public class SessionManager : SessionManagerInterface
 			if (!data.ContainsKey(entry.Key))
 			{
 				data.Add(entry.Key, entry.Value);
-				UnityRuntimeServices.Update(fileEnumerator, entry);
 				changed = true;
 				continue;
 			}
@@ -1234,25 +1228,20 @@ public class SessionManager : SessionManagerInterface
 					continue;
 				}
 				data[entry.Key] = entry.Value;
-				UnityRuntimeServices.Update(fileEnumerator, entry);
 				changed = true;
 				continue;
 			}
 			object currentValue = data[entry.Key];
 			Hashtable currentData = (Hashtable)(currentValue is Hashtable? currentValue : Boo.Lang.Runtime.RuntimeServices.Coerce(currentValue, typeof(Hashtable)));
-			UnityRuntimeServices.Update(fileEnumerator, entry);
 			Hashtable fileEntry = (entry.Value as Hashtable);
-			UnityRuntimeServices.Update(fileEnumerator, entry);
 			System.Collections.IEnumerator childEnumerator = UnityRuntimeServices.GetEnumerator(fileEntry);
 			while (childEnumerator.MoveNext())
 			{
 				DictionaryEntry childEntry = (DictionaryEntry)childEnumerator.Current;
 				string s = (childEntry.Key as string);
-				UnityRuntimeServices.Update(childEnumerator, childEntry);
 				if (!currentData.ContainsKey(s))
 				{
 					currentData[s] = childEntry.Value;
-					UnityRuntimeServices.Update(childEnumerator, childEntry);
 					changed = true;
 					continue;
 				}
@@ -1263,7 +1252,6 @@ public class SessionManager : SessionManagerInterface
 						currentData[s] = new Hash();
 					}
 					System.Collections.IEnumerator storeEnumerator = UnityRuntimeServices.GetEnumerator(childEntry.Value as Hashtable);
-					UnityRuntimeServices.Update(childEnumerator, childEntry);
 					while (storeEnumerator.MoveNext())
 					{
 						DictionaryEntry store = (DictionaryEntry)storeEnumerator.Current;
@@ -1277,7 +1265,6 @@ public class SessionManager : SessionManagerInterface
 							!RuntimeServices.EqualityOperator(store.Value, localStore[store.Key]))
 						{
 							localStore[store.Key] = store.Value;
-							UnityRuntimeServices.Update(storeEnumerator, store);
 							changed = true;
 						}
 						
@@ -1288,7 +1275,6 @@ public class SessionManager : SessionManagerInterface
 				{
 					IComparable existing = (currentData[s] as IComparable);
 					IComparable entryToInsert = (childEntry.Value as IComparable);
-					UnityRuntimeServices.Update(childEnumerator, childEntry);
 					try
 					{
 						if (RuntimeServices.EqualityOperator(existing, null) || entryToInsert.CompareTo(existing) > 0)

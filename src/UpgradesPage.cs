@@ -31,7 +31,7 @@ public class UpgradesPage : MonoBehaviour
     {
         Transform transform = t.Find(n);
         // A destroyed Transform also tests false here.
-        if ((bool)transform)
+        if (transform)
         {
             return transform;
         }
@@ -45,8 +45,7 @@ public class UpgradesPage : MonoBehaviour
                 // child named n wins over deeper matches, and an earlier branch wins over later
                 // ones.
                 transform = DeepFind(current as Transform, n);
-                UnityRuntimeServices.Update(enumerator, current);
-                if ((bool)transform)
+                if (transform)
                 {
                     break;
                 }

@@ -59,7 +59,7 @@ namespace UnityScript.Lang
         public static int get_length(string s) { return s.Length; }
     }
 
-    /// What compiled for-in loops call: the enumerator of any collection, and the write-back of a changed loop value (a no-op here).
+    /// What compiled for-in loops call: the enumerator of any collection.
     public static class UnityRuntimeServices
     {
         public static readonly IEnumerator EmptyEnumerator = new object[0].GetEnumerator();
@@ -74,8 +74,6 @@ namespace UnityScript.Lang
                 default: return new[] { obj }.GetEnumerator();
             }
         }
-
-        public static void Update(IEnumerator e, object newValue) { }
     }
 }
 
