@@ -20,7 +20,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 		activeTag = this.gameObject.tag;
 		// Counts every object that shares this tag, itself included; with a limit of 3, a fourth
 		// source is muted.
-		if ((activeSources() >= (maxActiveSources + 1)))
+		if (activeSources() >= (maxActiveSources + 1))
 		{
 			// The muted tag stops this source counting against the limit and lets it be found
 			// later for promotion.
@@ -30,7 +30,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 	}
 	public virtual int activeSources()
 	{
-		return ((UnityEngine.GameObject[])(UnityEngine.GameObject.FindGameObjectsWithTag(this.gameObject.tag))).Length;
+		return UnityEngine.GameObject.FindGameObjectsWithTag(this.gameObject.tag).Length;
 	}
 	public virtual void OnDestroy()
 	{
@@ -40,7 +40,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 			UnityEngine.GameObject a = UnityEngine.GameObject.FindGameObjectWithTag(mutedTag);
 			if (a)
 			{
-				((UnityEngine.AudioSource)(((AudioSourceLimit)(a.GetComponent(typeof(AudioSourceLimit)))).audio)).mute = false;
+				((AudioSourceLimit)a.GetComponent(typeof(AudioSourceLimit))).audio.mute = false;
 				a.tag = activeTag;
 			}
 		}
@@ -53,7 +53,7 @@ public class AudioSourceLimit : UnityEngine.MonoBehaviour
 					 && UnityEngine.Time.timeScale
 					 == 0)
 			this.audio.mute = true;
-		else if ((this.gameObject.tag == activeTag) )
+		else if (this.gameObject.tag == activeTag)
 		{
 			this.audio.mute = false;
 		}

@@ -56,13 +56,13 @@ public class AudioStreaming : MonoBehaviour
 
     public virtual void Start()
     {
-        if (!(bool)clip)
+        if (!clip)
             return;
         SetupVolume();
         audio.clip = clip;
         if (!audio.mute)
             audio.Play();
-        if ((bool)AttackerSpawner.instance)
+        if (AttackerSpawner.instance)
             AttackerSpawner.instance.AddWaveFinishedListener(OnWaveFinished);
     }
 
@@ -161,13 +161,13 @@ public class AudioStreaming : MonoBehaviour
 
         public IEnumerator Invoke()
         {
-            float start = (bool)fadeVolume.source ? fadeVolume.source.volume : owner.audio.volume;
+            float start = fadeVolume.source ? fadeVolume.source.volume : owner.audio.volume;
             for (; Time.realtimeSinceStartup < fadeVolume.endTime;)
             {
                 // Fraction of the fade elapsed, for example duration 1, 0.25 s left gives 0.75.
                 var dt = 1 - (fadeVolume.endTime - Time.realtimeSinceStartup)/fadeVolume.duration;
                 // Stops the fade if the source was destroyed during it.
-                if (!(bool)fadeVolume.source)
+                if (!fadeVolume.source)
                     break;
                 fadeVolume.source.volume = Mathf.Lerp(start, fadeVolume.targetVolume, dt);
                 yield return new WaitForEndOfFrame();

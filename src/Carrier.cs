@@ -55,7 +55,7 @@ public class Carrier : MonoBehaviour
 		// the path.
 		WayPoint wp = movement.lastPoint;
 		Vector3 position = transform.position;
-		if ((bool)animation)
+		if (animation)
 		{
 			animation.Stop();
 		}

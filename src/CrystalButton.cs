@@ -18,7 +18,7 @@ public class CrystalButton : MonoBehaviour
     public virtual void BuyStars()
     {
         VirtualCurrencyControl.GetPanel().Show();
-        if ((bool) hidePanel)
+        if (hidePanel)
         {
             hidePanel.SetActiveRecursively(false);
         }

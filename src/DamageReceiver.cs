@@ -73,7 +73,7 @@ public class DamageReceiver : DamageReceiverInterface
 
 	public override void OnDestroy()
 	{
-		if ((bool)healthBarInstance)
+		if (healthBarInstance)
 		{
 			Recycling.Destroy(healthBarInstance.gameObject);
 		}
@@ -133,7 +133,7 @@ public class DamageReceiver : DamageReceiverInterface
 			return;
 		}
 		health -= dmg.power;
-		if ((bool)healthBarInstance && !(dmg.power <= 0))
+		if (healthBarInstance && !(dmg.power <= 0))
 		{
 			healthBarInstance.current = Mathf.Max(0, (float)health);
 			healthBarInstance.refresh();
@@ -158,7 +158,7 @@ public class DamageReceiver : DamageReceiverInterface
 	/// </summary>
 	public override void Die(DamageInfo dmg)
 	{
-		if ((bool)healthBarInstance)
+		if (healthBarInstance)
 		{
 			Recycling.Destroy(healthBarInstance.gameObject);
 		}
@@ -263,7 +263,7 @@ public class DamageReceiver : DamageReceiverInterface
 		currentMaterial = null;
 		for (int i = 0; i < renderers.Count; i++)
 		{
-			if ((bool)renderers[i])
+			if (renderers[i])
 			{
 				renderers[i].material = currentMaterials[i];
 			}
@@ -284,7 +284,7 @@ public class DamageReceiver : DamageReceiverInterface
 
 	public override void ApplyHitMaterial()
 	{
-		if (electricDamage && (bool)hitMaterialElectric)
+		if (electricDamage && hitMaterialElectric)
 		{
 			ApplyMaterial(hitMaterialElectric);
 		}
@@ -299,7 +299,7 @@ public class DamageReceiver : DamageReceiverInterface
 		currentMaterial = mat;
 		for (int i = 0; i < renderers.Count; i++)
 		{
-			if ((bool)renderers[i])
+			if (renderers[i])
 			{
 				renderers[i].material = mat;
 			}
@@ -360,7 +360,7 @@ public class DamageReceiver : DamageReceiverInterface
 
 	public override void SetAsForceTarget(bool val)
 	{
-		if ((bool)healthBarInstance)
+		if (healthBarInstance)
 		{
 			healthBarInstance.SetSpecial(val);
 		}

@@ -42,7 +42,7 @@ public class DeathFocus : MonoBehaviour
 		for (int len = array.Length; i < len; i++)
 		{
 			component = array[i].GetComponent<DamageReceiver>();
-			if ((bool)component && component.health > 0)
+			if (component && component.health > 0)
 			{
 				return;
 			}
@@ -93,7 +93,7 @@ public class DeathFocus : MonoBehaviour
 			return;
 		}
 		SmoothLookAtAndZoom smoothLookAtAndZoom = (SmoothLookAtAndZoom)Camera.main.GetComponent(typeof(SmoothLookAtAndZoom));
-		if ((bool)smoothLookAtAndZoom && smoothLookAtAndZoom.target == target)
+		if (smoothLookAtAndZoom && smoothLookAtAndZoom.target == target)
 		{
 			smoothLookAtAndZoom.setTarget((Transform)null);
 			smoothLookAtAndZoom.autodestruct = true;

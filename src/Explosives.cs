@@ -31,13 +31,13 @@ public class Explosives : ExplosivesInterface
 		}
 		// Radius is the time of the last curve key, so moving that key changes both reach and
 		// falloff.
-		float maxCurveRange = damageCurve.keys[(((UnityEngine.Keyframe[])(damageCurve.keys)).Length) - 1].time;
+		float maxCurveRange = damageCurve.keys[damageCurve.keys.Length - 1].time;
 		System.Collections.Generic.IEnumerable<UnityEngine.GameObject> attackers = Geometry.OverlapSphere(this.transform.position, maxCurveRange, this.targetLayer);
 		foreach (UnityEngine.GameObject a in attackers)
 		{
 			// The coroutine runs on the target's own behaviour, so it keeps going after this
 			// object is disabled.
-			UnityEngine.MonoBehaviour mb = ((UnityEngine.MonoBehaviour)(a.GetComponent(typeof(UnityEngine.MonoBehaviour))));
+			UnityEngine.MonoBehaviour mb = (UnityEngine.MonoBehaviour)a.GetComponent(typeof(UnityEngine.MonoBehaviour));
 			if (mb)
 			{
 				mb.StartCoroutine(this.blast(a.transform));
@@ -61,7 +61,7 @@ public class Explosives : ExplosivesInterface
 		// ripple.
 		yield return new UnityEngine.WaitForSeconds(dist * 0.01f);
 		// The target may have been destroyed during the wait.
-		if ((t != null))
+		if (t != null)
 		{
 			t.SendMessage("applyPierce", dmg, UnityEngine.SendMessageOptions.DontRequireReceiver);
 		}
@@ -75,6 +75,6 @@ public class Explosives : ExplosivesInterface
 	public override void OnDrawGizmosSelected()
 	{
 		UnityEngine.Gizmos.color = UnityEngine.Color.red;
-		UnityEngine.Gizmos.DrawWireSphere(this.transform.position, damageCurve.keys[(((UnityEngine.Keyframe[])(damageCurve.keys)).Length) - 1].time);
+		UnityEngine.Gizmos.DrawWireSphere(this.transform.position, damageCurve.keys[damageCurve.keys.Length - 1].time);
 	}
 }

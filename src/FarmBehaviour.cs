@@ -35,7 +35,7 @@ public class FarmBehaviour : UnityEngine.MonoBehaviour
 		if (AttackerSpawner.instance)
 		{
 			// Stays quiet once the remaining wave count goes negative.
-			if ((AttackerSpawner.instance.RemainingWaves() >= 0))
+			if (AttackerSpawner.instance.RemainingWaves() >= 0)
 			{
 				StartCoroutine(this.throwCoins());
 			}
@@ -70,7 +70,7 @@ public class FarmBehaviour : UnityEngine.MonoBehaviour
 
 	public virtual void OnUpgrade(UnityEngine.GameObject next)
 	{
-		FarmBehaviour fb = ((FarmBehaviour)(next.GetComponent(typeof(FarmBehaviour))));
+		FarmBehaviour fb = (FarmBehaviour)next.GetComponent(typeof(FarmBehaviour));
 		// The upgraded farm inherits the bonus that has built up so far.
 		fb.currentWaveBonus = currentWaveBonus;
 	}

@@ -196,7 +196,7 @@ public class FiniteGenerator : WaveGenerator, System.Collections.ICollection {
 				yield break;
 			}
 			Carrier carrier = ((Carrier)spawned.GetComponent(typeof(Carrier)));
-			if ((bool)carrier)
+			if (carrier)
 			{
 				setupCarrier(carrier, wave, unitHP);
 			}

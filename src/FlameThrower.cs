@@ -26,7 +26,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		props = ((Properties)(GetComponent(typeof(Properties))));
+		props = (Properties)GetComponent(typeof(Properties));
 		GetComponent<Targeting>().AddRangeListener(this.OnTargetsInRange);
 	}
 	public virtual void OnTargetsInRange(System.Collections.Generic.ICollection<UnityEngine.Transform> inRange)
@@ -39,7 +39,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 	public virtual void Update()
 	{		
 		this.enabled = false;
-		if (((System.Collections.Generic.ICollection<UnityEngine.Transform>)(this.targets) == null || this.targets.Count == 0) || !(Time.time - lastBlow >= props.reloadTime))
+		if ((this.targets == null || this.targets.Count == 0) || !(Time.time - lastBlow >= props.reloadTime))
 			return;
 		this.blow();
 	}
@@ -72,7 +72,7 @@ public class FlameThrower : UnityEngine.MonoBehaviour
 				a.SendMessage("applyPierce", new DamageInfo(myDamage, this.transform.position), UnityEngine.SendMessageOptions.DontRequireReceiver);
 				float distance = UnityEngine.Vector3.SqrMagnitude(a.transform.position
 								 - this.transform.position);
-				if ((!initialized || distance < closestDistance))
+				if (!initialized || distance < closestDistance)
 				{
 					// Slot 0 is overwritten with the closest target, found by comparing squared
 					// distances.

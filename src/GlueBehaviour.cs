@@ -24,9 +24,9 @@ public class GlueBehaviour : UnityEngine.MonoBehaviour
 		if (!movement)
 			return;
 		// Zero means this glue is used up, so a second hit in the same life does nothing.
-		if ((strength == 0))
+		if (strength == 0)
 			return;
-		movement.startSlowdownEffect((float)(this.timeout), (float)(this.strength));
+		movement.startSlowdownEffect((float)this.timeout, (float)this.strength);
 		// Cleared before recycling so no further hit applies the slowdown again.
 		this.strength = 0f;
 		gameObject.GetComponent<Recycling>().Destroy();

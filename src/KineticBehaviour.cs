@@ -21,22 +21,21 @@ public class KineticBehaviour : UnityEngine.MonoBehaviour
 	public virtual void Update()
 	{
 		float deltaTime = Time.deltaTime;
-		if ((acceleration != UnityEngine.Vector3.zero))
+		if (acceleration != UnityEngine.Vector3.zero)
 		{
 			this.velocity += acceleration * deltaTime * accCoef;
 			this.accCoef = 1f;
 		}
-		if ((velocity != UnityEngine.Vector3.zero))
+		if (velocity != UnityEngine.Vector3.zero)
 		{
 			this.myTransform.Translate(velocity * deltaTime, UnityEngine.Space.World);
 		}
-		if ((angularVelocity != UnityEngine.Vector3.zero))
+		if (angularVelocity != UnityEngine.Vector3.zero)
 		{
-			// Angular velocity is in radians per second and Rotate takes degrees, hence the factor
-			// 57.29578.
-			this.myTransform.Rotate((angularVelocity * deltaTime) * 57.29578f, UnityEngine.Space.World);
+			// Angular velocity is in radians per second and Rotate takes degrees.
+			this.myTransform.Rotate((angularVelocity * deltaTime) * Mathf.Rad2Deg, UnityEngine.Space.World);
 		}
-		if ((angularAcceleration != UnityEngine.Vector3.zero))
+		if (angularAcceleration != UnityEngine.Vector3.zero)
 		{
 			this.angularVelocity += angularAcceleration * deltaTime;
 		}

@@ -13,7 +13,7 @@ public class OrphanedEmitterTurnDown : UnityEngine.MonoBehaviour
 	{
 		// An emitter left without a parent stops emitting and is destroyed once its longest
 		// particle life has passed.
-		if ((transform.parent == null && particleEmitter.emit))
+		if (transform.parent == null && particleEmitter.emit)
 		{
 			particleEmitter.emit = false;
 			UnityEngine.Object.Destroy(this.gameObject, particleEmitter.maxEnergy);

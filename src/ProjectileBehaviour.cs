@@ -28,7 +28,7 @@ public class ProjectileBehaviour : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			((Recycling)(GetComponent<Recycling>())).Destroy();
+			GetComponent<Recycling>().Destroy();
 		}
 	}
 

@@ -29,7 +29,7 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 	public virtual void OnHit(UnityEngine.Transform other)
 	{
 		// Hitting the same target again forces the counter to zero, so the projectile is recycled.
-		if ((lastHit == other))
+		if (lastHit == other)
 			this.hits = 0;
 		// Each hit uses up one of maxTargets; reaching zero recycles the projectile.
 		if ((--this.hits) <= 0)
@@ -52,7 +52,7 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 		{
 			// Skips both the target just hit and the one before it, so it cannot bounce back and
 			// forth.
-			if ((a.transform == exclude || a.transform == this.lastHit))
+			if (a.transform == exclude || a.transform == this.lastHit)
 				continue;
 			float e = this.estimate(a.transform.position);
 			// Keeps the nearest candidate by squared distance; ties keep the later one.
@@ -67,25 +67,25 @@ public class RicochetBehaviour : UnityEngine.MonoBehaviour
 			gameObject.GetComponent<Recycling>().Destroy();
 			return;
 		}
-		if ((!(null == this.clips) && this.clips.Length > 0))
+		if (this.clips != null && this.clips.Length > 0)
 		{
-			UnityEngine.AudioClip b = this.clips[UnityEngine.Random.Range(0, this.clips.Length)];
-			AudioManager.PlayClipAtPoint(b, this.transform.position, this.sfxVolume);
+			UnityEngine.AudioClip clip = this.clips[UnityEngine.Random.Range(0, this.clips.Length)];
+			AudioManager.PlayClipAtPoint(clip, this.transform.position, this.sfxVolume);
 		}
 		UnityEngine.Vector3 center = Geometry.GetCenter(nextTarget.gameObject);
-		(((UnityEngine.Transform)(this.transform)).root).LookAt(center);
+		this.transform.root.LookAt(center);
 		// Start is called to make sure the components are cached and to reset the spin.
 		this.Start();
 		// Speed is kept and the velocity is redirected along the new forward direction.
 		this.kinetic.velocity = this.transform.forward * this.kinetic.velocity.magnitude;
-		(projectile).StartCoroutine((projectile.simulateCollision(UnityEngine.Vector3.Distance(transform.position,center)/this.kinetic.velocity.magnitude, nextTarget)));
+		projectile.StartCoroutine(projectile.simulateCollision(UnityEngine.Vector3.Distance(transform.position,center)/this.kinetic.velocity.magnitude, nextTarget));
 	}
 	public virtual void Start()
 	{
 		if (!this.kinetic)
-			this.kinetic = ((KineticBehaviour)(GetComponent(typeof(KineticBehaviour))));
+			this.kinetic = (KineticBehaviour)GetComponent(typeof(KineticBehaviour));
 		if (!this.projectile)
-			this.projectile = ((ProjectileBehaviour)(GetComponent(typeof(ProjectileBehaviour))));
+			this.projectile = (ProjectileBehaviour)GetComponent(typeof(ProjectileBehaviour));
 		this.kinetic.angularVelocity = this.transform.right * 20 + this.transform.forward * 15;
 	}
 	public virtual void OnDrawGizmosSelected()

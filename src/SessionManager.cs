@@ -624,7 +624,7 @@ public class SessionManager : SessionManagerInterface
 			}
 			callback(instance.playerData);
 		};
-		if ((bool)instance && instance.data != null)
+		if (instance && instance.data != null)
 		{
 			action();
 		}
@@ -666,7 +666,7 @@ public class SessionManager : SessionManagerInterface
 				callback(true);
 			}
 		};
-		if ((bool)instance && instance.data != null)
+		if (instance && instance.data != null)
 		{
 			action();
 		}

@@ -11,7 +11,7 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
         public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+        public const float Rad2Deg = 1f / Deg2Rad;
         public const float Epsilon = float.Epsilon;
         public static float Sin(float f) { return (float) Math.Sin(f); }
         public static float Cos(float f) { return (float) Math.Cos(f); }
