@@ -110,7 +110,7 @@ using UnityEngine;
 						float a;
 						a = Mathf.Abs(c[i]);
 						// Offsets of 0.5 or less count as settled and are applied undamped.
-						if ((a <= 0.5f))
+						if (a <= 0.5f)
 						{
 							continue;
 						}
@@ -120,7 +120,7 @@ using UnityEngine;
 						// which becomes 1-0.25/1=0.75 and moves 15. For b above 0.5 the factor
 						// stays between 0.5 and 1.
 						b = a * s[i];
-						if ((b == float.PositiveInfinity))
+						if (b == float.PositiveInfinity)
 						{
 							continue;
 						}
@@ -151,7 +151,7 @@ using UnityEngine;
 		
 		public virtual void OnDrawGizmos()
 		{
-			if (!(bool)Grid.instance)
+			if (!Grid.instance)
 			{
 				Grid.instance = (Grid)FindObjectOfType(typeof(Grid));
 			}

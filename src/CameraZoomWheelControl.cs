@@ -55,7 +55,7 @@ public class ZoomLevel
 		public virtual void OnGUI()
 		{
 			GUI.depth = 20;
-			if ((Event.current.type == EventType.ScrollWheel))
+			if (Event.current.type == EventType.ScrollWheel)
 			{
 				// Wheel input accumulates, so several notches in one frame add together.
 				dampingDelta += Event.current.delta.y * speed;

@@ -31,7 +31,7 @@ public class CheckpointList : List<Checkpoint>
 			// A negative result is the complement of the insertion point. For an equal key, the
 			// new entry goes at the found index.
 			var c = BinarySearch(checkpoint, comparer);
-			if ((c < 0))
+			if (c < 0)
 			{
 				c = ~c;
 			}
@@ -43,7 +43,7 @@ public class CheckpointList : List<Checkpoint>
 		{
 			var c = base.RemoveAll(predicate);
 			// The version changes only when something was actually removed.
-			if ((c > 0))
+			if (c > 0)
 			{
 				Invalidate();
 			}

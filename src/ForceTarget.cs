@@ -38,7 +38,7 @@ public class ForceTarget : MonoBehaviour
     /// </summary>
     public static void SetForcedTarget(Transform target)
     {
-        if ((target != forcedTarget))
+        if (target != forcedTarget)
         {
             // The arrow offset resets on every change, so callers set it afterwards.
             indicatorOffset = Vector3.zero;
@@ -64,7 +64,7 @@ public class ForceTarget : MonoBehaviour
 
             forcedTarget = target;
 
-            if ((OnForceTarget != null))
+            if (OnForceTarget != null)
             {
                 OnForceTarget(target);
             }
@@ -77,7 +77,7 @@ public class ForceTarget : MonoBehaviour
         // Must follow SetForcedTarget, which zeroes the offset.
         indicatorOffset = arrowOffset;
         enabled = true;
-        if ((bool)hint)
+        if (hint)
         {
             Destroy(hint);
         }
@@ -119,7 +119,7 @@ public class ForceTarget : MonoBehaviour
         }
 
         // Also applies when the DamageReceiver was already disabled.
-        if ((!dr.enabled))
+        if (!dr.enabled)
         {
             gameObject.tag = "Untagged";
             gameObject.layer = LayerMask.NameToLayer("Default");

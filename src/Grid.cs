@@ -68,7 +68,7 @@ public class Grid : MonoBehaviour
     {
         // A second live grid throws, so a scene can hold only one; the instance is cleared again
         // in OnDestroy.
-        if ((bool) instance && (instance != this))
+        if (instance && (instance != this))
         {
             throw new Exception("Only one grid is supported");
         }
@@ -205,17 +205,17 @@ public class Grid : MonoBehaviour
         Gizmos.color = this.color;
         Gizmos.DrawSphere(this.transform.position, 0.1f);
         // Far corners along X and Z, used to draw cols+1 and rows+1 lines bounding every cell.
-        Vector3 rightEdge = this.transform.position + ((Vector3.right * ((float) this.cols)) * this.transform.lossyScale.x);
-        Vector3 farEdge = this.transform.position + ((Vector3.forward * ((float) this.rows)) * this.transform.lossyScale.z);
+        Vector3 rightEdge = this.transform.position + ((Vector3.right * this.cols) * this.transform.lossyScale.x);
+        Vector3 farEdge = this.transform.position + ((Vector3.forward * this.rows) * this.transform.lossyScale.z);
         Vector2 cellSize = new Vector2(this.transform.lossyScale.x, this.transform.lossyScale.z);
         for (int index = 0; index <= this.cols; index++)
         {
-            Vector3 offset = (((float) index) * Vector3.right) * cellSize.x;
+            Vector3 offset = (index * Vector3.right) * cellSize.x;
             Gizmos.DrawLine(this.transform.position + offset, farEdge + offset);
         }
         for (int i = 0; i <= this.rows; i++)
         {
-            Vector3 offset = (((float) i) * Vector3.forward) * cellSize.y;
+            Vector3 offset = (i * Vector3.forward) * cellSize.y;
             Gizmos.DrawLine(this.transform.position + offset, rightEdge + offset);
         }
     }
@@ -309,7 +309,7 @@ public class Grid : MonoBehaviour
 
     public virtual UnityEngine.Vector2 PosToGrid(UnityEngine.Vector3 pos)
     {
-        return new UnityEngine.Vector2((float) this.posXToGrid(pos.x), (float) this.posZToGrid(pos.z));
+        return new UnityEngine.Vector2(this.posXToGrid(pos.x), this.posZToGrid(pos.z));
     }
 
     public virtual void showPlaceIndicators(bool show, PlacementType placement_type)
@@ -382,7 +382,7 @@ public class Grid : MonoBehaviour
         float scaleZ = this.transform.lossyScale.z;
         float originX = this.transform.position.x + (scaleX / 2f);
         float originZ = this.transform.position.z + (scaleZ / 2f);
-        return new Vector3((((float) x) * scaleX) + originX, this.altitude, (((float) z) * scaleZ) + originZ);
+        return new Vector3((x * scaleX) + originX, this.altitude, (z * scaleZ) + originZ);
     }
 
     /// <summary>

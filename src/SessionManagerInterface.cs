@@ -120,7 +120,7 @@ public class SessionManagerInterface : MonoBehaviour
     /// </summary>
     public static void StoreData(string key, object val)
     {
-        if ((bool) singleton)
+        if (singleton)
         {
             singleton.StoreData(new Hash { { key, val } });
         }
