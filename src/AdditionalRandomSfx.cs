@@ -15,7 +15,7 @@ public class AdditionalRandomSfx : UnityEngine.MonoBehaviour
 	{
 		// With no clips the call does nothing; a named channel routes through the manager
 		// instance.
-		if (((UnityEngine.AudioClip[])(this.clips)).Length == 0)
+		if (this.clips.Length == 0)
 			return;
 		UnityEngine.AudioClip a = this.clips[UnityEngine.Random.Range(0, this.clips.Length)];
 		if ((!(string.IsNullOrEmpty(this.audioChannel))))

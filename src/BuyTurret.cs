@@ -87,10 +87,10 @@ public class BuyTurret : BuyTurretInterface {
 		return this.maxSnareOnLevel;
 	}
 	public override string GetTurretCounter() {
-		return string.Format("Towers {0}/{1}", (object)this.turretsCount, (object)this.maxTurretsOnLevel);
+		return string.Format("Towers {0}/{1}", this.turretsCount, this.maxTurretsOnLevel);
 	}
 	public override string GetSnareCounter() {
-		return string.Format("Traps {0}/{1}", (object)this.snareCount, (object)this.maxSnareOnLevel);
+		return string.Format("Traps {0}/{1}", this.snareCount, this.maxSnareOnLevel);
 	}
 	/// <summary>
 	/// Returns the slots left, not the number placed. GetSnareCount works the same way.
@@ -137,14 +137,14 @@ public class BuyTurret : BuyTurretInterface {
 		if (GuiButTurretInterface.InterfaceInstance)
 		{
 			// true marks the tower counter; false marks the trap counter.
-			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(true, (int)(this.maxTurretsOnLevel - this.turretsCount));
+			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(true, this.maxTurretsOnLevel - this.turretsCount);
 		}
 	}
 	public override void updateSnareCounter() {
 		this.snareCounterLabel.Text = (this.maxSnareOnLevel - this.snareCount).ToString();
 		if (GuiButTurretInterface.InterfaceInstance)
 		{
-			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(false, (int)(this.maxSnareOnLevel - this.snareCount));
+			GuiButTurretInterface.InterfaceInstance.OnItemCountChange(false, this.maxSnareOnLevel - this.snareCount);
 		}
 	}
 	public override System.Collections.IEnumerator blinkMouseCounter() {

@@ -182,7 +182,7 @@ public class Collectable : MonoBehaviour
 				velocity += Physics.gravity * RealTimeKeeper.realTimeDelta;
 				// The shadow shrinks with height, for example y 3.5 gives scale 0.51. The minimum
 				// is 0.01.
-				float val = Mathf.Clamp01((float)(1f - this.transform.position.y / 7f)) + 0.01f;
+				float val = Mathf.Clamp01(1f - this.transform.position.y / 7f) + 0.01f;
 				ShadowGroup.localScale = Vector3.one * val;
 			}
 			// Keeps the shadow on the ground plane.
@@ -262,13 +262,13 @@ public class Collectable : MonoBehaviour
 	{
 		InnerRenderer.enabled = true;
 		// Fully visible for 75% of timeOut, then blinks (0.1 s off, 0.15 s on) until removed.
-		yield return (object) new UnityEngine.WaitForSeconds(timeOut * 0.75f);
+		yield return new UnityEngine.WaitForSeconds(timeOut * 0.75f);
 		for (; ; )
 		{
 			InnerRenderer.enabled = false;
-			yield return (object) new UnityEngine.WaitForSeconds(0.1f);
+			yield return new UnityEngine.WaitForSeconds(0.1f);
 			InnerRenderer.enabled = true;
-			yield return (object) new UnityEngine.WaitForSeconds(0.15f);
+			yield return new UnityEngine.WaitForSeconds(0.15f);
 		}
 	}
 

@@ -230,7 +230,7 @@ public class CompositeControls : MonoBehaviour
 
 		// Each window id is pushed once, so the most recently opened window sits on top of the
 		// stack.
-		if (System.Array.Exists((int[])(windowStack.ToBuiltin(typeof(int))), new Predicate<int>((v) => (v == windowId))) == false)
+		if (System.Array.Exists((int[])windowStack.ToBuiltin(typeof(int)), new Predicate<int>((v) => (v == windowId))) == false)
 			windowStack.Push(windowId);
 			
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(windowId, windowStack[windowStack.length - 1]))

@@ -92,7 +92,7 @@ public class FiniteGenerator : WaveGenerator, System.Collections.ICollection {
 	}
 	public virtual float Extrapolate(UnityEngine.AnimationCurve curve, float t)
 	{
-		Keyframe last = ((Keyframe)(curve[curve.length - 1]));
+		Keyframe last = curve[curve.length - 1];
 		// Past the last key the curve is continued in a straight line along that key's incoming
 		// tangent, so waves beyond the authored range keep growing. Example: with waveSize's last
 		// key at (50, 70) and slope 1.2, wave 60 gives 70 + 10 * 1.2 = 82.

@@ -12,6 +12,6 @@ public class NukeBuyOnDrop : BuyOnDropProperties
 		Player.instance.addMoney(-(this.getPrice()));
 		var n = UnityEngine.Object.Instantiate(this.transform) as UnityEngine.Transform;
 		n.position = position;
-		return ((StoreItem)(n.GetComponent(typeof(StoreItem))));
+		return (StoreItem)n.GetComponent(typeof(StoreItem));
 	}
 }

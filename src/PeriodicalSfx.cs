@@ -25,7 +25,7 @@ public class PeriodicalSfx : MonoBehaviour
 	{
 		// The first wait is half a period, with fluctuation, so sounds start earlier than the
 		// regular spacing.
-		yield return (object) new UnityEngine.WaitForSeconds((float)((period + UnityEngine.Random.Range(-fluctuation, fluctuation)) / 2));
+		yield return new UnityEngine.WaitForSeconds((period + UnityEngine.Random.Range(-fluctuation, fluctuation)) / 2);
 		while (true)
 		{
 			int index = UnityEngine.Random.Range(0, clips.Length);
@@ -38,14 +38,14 @@ public class PeriodicalSfx : MonoBehaviour
 			// next. The skipped turn still waits a period, plus or minus fluctuation.
 			if (UnityEngine.Random.value > probability)
 			{
-				yield return (object) new UnityEngine.WaitForSeconds(period + UnityEngine.Random.Range(-fluctuation, fluctuation));
+				yield return new UnityEngine.WaitForSeconds(period + UnityEngine.Random.Range(-fluctuation, fluctuation));
 				continue;
 			}
 			audio.clip = clip;
 			AudioManager.instance.Play(channel, audio);
 			// The gap counts from clip start, so it is the clip length plus period plus or minus
 			// fluctuation.
-			yield return (object) new UnityEngine.WaitForSeconds(clip.length + period + UnityEngine.Random.Range(-fluctuation, fluctuation));
+			yield return new UnityEngine.WaitForSeconds(clip.length + period + UnityEngine.Random.Range(-fluctuation, fluctuation));
 		}
 	}
 

@@ -28,7 +28,7 @@ public class TutorialColectableDropper : TutorialDropperInterface
 			instance.name = items[i].name;
 			instance.OnDroppedFromZombie();
 			// Uses real seconds so the drops continue while the game's time scale is zero.
-			yield return (object) StartCoroutine(SmartCoroutine.WaitForRealSeconds(0.3f));
+			yield return StartCoroutine(SmartCoroutine.WaitForRealSeconds(0.3f));
 		}
 	}
 }
