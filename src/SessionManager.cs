@@ -78,7 +78,7 @@ public class SessionManager : SessionManagerInterface
 	public override string GetCurrentLevel()
 	{
 		Level level = levelInfo.getLevel(Application.loadedLevelName);
-		if (RuntimeServices.EqualityOperator(level, null))
+		if (level == null)
 		{
 			return "<unknown>";
 		}
@@ -98,7 +98,7 @@ public class SessionManager : SessionManagerInterface
 	public	override int getCredits()
 	{
 		int value;
-		if (RuntimeServices.EqualityOperator(playerData, null))
+		if (playerData == null)
 		{
 			value = 0;
 		}
@@ -136,7 +136,7 @@ public class SessionManager : SessionManagerInterface
 	public	override Hashtable GetStore(string id)
 	{
 		Hashtable store = (playerData[id] as Hashtable);
-		if (RuntimeServices.EqualityOperator(store, null))
+		if (store == null)
 		{
 			store = new Hash();
 			playerData[id] = store;
@@ -285,7 +285,7 @@ public class SessionManager : SessionManagerInterface
 		ProcessDataQueue();
 		processingRequests = false;
 		StartRequestProcessing();
-		if (!RuntimeServices.EqualityOperator(data, null))
+		if (data != null)
 		{
 			CloudProxy.SetCallback(gameObject.name, "ReadData", "MergeData");
 			CloudProxy.ResolveConflicts();
@@ -306,7 +306,7 @@ public class SessionManager : SessionManagerInterface
 	
 	 public	override void ProcessDataQueue()
 	{
-		while (queue.Count > 0 && !RuntimeServices.EqualityOperator(data, null))
+		while (queue.Count > 0 && data != null)
 		{
 			queue.Dequeue()();
 		}
@@ -455,7 +455,7 @@ public class SessionManager : SessionManagerInterface
 		SetupPurchases();
 		CloudProxy.SetCallback(gameObject.name, "ReadData", "MergeData");
 
-		if (RuntimeServices.EqualityOperator(data, null))
+		if (data == null)
 		{
 			ReadData(CloudProxy.ReadFile());
 
@@ -526,12 +526,12 @@ public class SessionManager : SessionManagerInterface
 		if (Social.localUser.authenticated)
 		{
 			PlayerPrefs.SetString("LastPlayerName", Social.localUser.userName);
-			if (!RuntimeServices.EqualityOperator(data, null) && RuntimeServices.EqualityOperator(data["AlreadyAuthenticated"], null))
+			if (data != null && RuntimeServices.EqualityOperator(data["AlreadyAuthenticated"], null))
 			{
 				
 				data["AlreadyAuthenticated"] = true;
 				Hashtable anonymousData = (data[string.Empty] as Hashtable);
-				if (playerData.Count == 0 && !RuntimeServices.EqualityOperator(anonymousData, null) && anonymousData.Count > 0)
+				if (playerData.Count == 0 && anonymousData != null && anonymousData.Count > 0)
 				{
 					Debug.Log("Migrate:" + Json.dump(anonymousData));
 					progressMigrated = true;
@@ -577,12 +577,12 @@ public class SessionManager : SessionManagerInterface
 	{
 		get
 		{
-			if (RuntimeServices.EqualityOperator(data, null))
+			if (data == null)
 			{
 				return null;
 			}
 			Hashtable current = (data[currentPlayer] as Hashtable);
-			if (RuntimeServices.EqualityOperator(current, null))
+			if (current == null)
 			{
 				current = new Hash();
 				data[currentPlayer] = current;
@@ -600,7 +600,7 @@ public class SessionManager : SessionManagerInterface
 	}
 	 public override void StoreData()
 	{
-		if (RuntimeServices.EqualityOperator(data, null))
+		if (data == null)
 		{
 			return;
 		}
@@ -1188,7 +1188,7 @@ public class SessionManager : SessionManagerInterface
 		GameObject menu = GameObject.Find("MainMenu");
 		if (text == null)
 		{
-			if (RuntimeServices.EqualityOperator(data, null) && menu)
+			if (data == null && menu)
 			{
 				menu.SetActiveRecursively(false);
 			}
@@ -1204,7 +1204,7 @@ public class SessionManager : SessionManagerInterface
 		{
 			menu.GetComponent<UIPanel>().BringIn();
 		}
-		if (RuntimeServices.EqualityOperator(data, null))
+		if (data == null)
 		{
 			data = fileData;
 			ProcessDataQueue();
@@ -1256,7 +1256,7 @@ public class SessionManager : SessionManagerInterface
 					{
 						DictionaryEntry store = (DictionaryEntry)storeEnumerator.Current;
 						Hashtable localStore = (currentData[s] as Hashtable);
-						if (RuntimeServices.EqualityOperator(localStore, null))
+						if (localStore == null)
 						{
 							localStore = new Hash();
 							currentData[s] = localStore;
