@@ -1,7 +1,6 @@
 #pragma warning disable 109, 114, 219, 618
 using System;
 using UnityEngine;
-using jsHelper = Boo.Lang.Runtime.DynamicDispatching.DynamicDispatcher;
 #pragma warning disable 109, 114, 219, 618
 #pragma warning disable 109, 114, 219, 618
 [System.Serializable]

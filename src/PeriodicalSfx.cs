@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using UnityScript.Lang;
 using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 
 [Serializable]
 [RequireComponent(typeof(AudioSource))]

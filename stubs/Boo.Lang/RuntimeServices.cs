@@ -118,9 +118,3 @@ namespace Boo.Lang.Runtime
         }
     }
 }
-
-namespace Boo.Lang.Runtime.DynamicDispatching
-{
-    /// A late-bound call site: the compiled code binds it once and calls it with the target and arguments.
-    public delegate object DynamicDispatcher(object target, object[] args);
-}
