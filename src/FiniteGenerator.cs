@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions = UnityScript.Lang.Extensions;
 [System.Serializable]
 public class FiniteGenerator : WaveGenerator, System.Collections.ICollection {
 	public AttackerChoice attackerChoice;

@@ -68,14 +68,6 @@ namespace Boo.Lang.Runtime
 
         public static int UnboxInt32(object value) { return value == null ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture); }
 
-        public static float UnboxSingle(object value) { return value == null ? 0f : Convert.ToSingle(value, CultureInfo.InvariantCulture); }
-
-        public static IEnumerable GetEnumerable(object enumerable)
-        {
-            if (enumerable is IEnumerable e) return e;
-            throw new ArgumentException("Cannot iterate over " + enumerable);
-        }
-
         /// a[begin:] with Python-like negative indices.
         public static Array GetRange1(Array source, int begin) { return GetRange2(source, begin, source.Length); }
 

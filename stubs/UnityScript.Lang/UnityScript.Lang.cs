@@ -53,12 +53,6 @@ namespace UnityScript.Lang
         public override string ToString() { return Join(","); }
     }
 
-    public static class Extensions
-    {
-        public static int get_length(System.Array a) { return a.Length; }
-        public static int get_length(string s) { return s.Length; }
-    }
-
     /// What compiled for-in loops call: the enumerator of any collection.
     public static class UnityRuntimeServices
     {
