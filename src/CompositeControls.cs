@@ -90,7 +90,7 @@ public class CompositeControls : MonoBehaviour
 		// The header width is stored only after the header row has been laid out, and only on
 		// Repaint, when the rect is real; the next pass reads it to size the star columns.
 		if (Event.current.type == EventType.Repaint)
-			state.value = ((int)GUILayoutUtility.GetLastRect().width);
+			state.value = (int)GUILayoutUtility.GetLastRect().width;
 		
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition, false, true);
 		int colCount = 0;
@@ -213,7 +213,7 @@ public class CompositeControls : MonoBehaviour
 				{
 					// During Layout, windows that did not repaint since the last pass are pruned.
 					// The index is stepped back after RemoveAt so the next element is not skipped.
-					if ((!Boo.Lang.Runtime.RuntimeServices.ToBool((activeWindows[windowStack[index]]))))
+					if (!Boo.Lang.Runtime.RuntimeServices.ToBool(activeWindows[windowStack[index]]))
 					{
 						windowStack.RemoveAt(index);
 						index--;
