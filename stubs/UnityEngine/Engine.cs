@@ -103,6 +103,8 @@ namespace UnityEngine
             Physics.Reset();
             Social.Reset();
             Soomla.Store.SoomlaStore.Reset();
+            // A new run draws the same random numbers as the program's first one.
+            Random.seed = 0;
         }
 
         /// Advances one frame by deltaTime seconds of unscaled time.
