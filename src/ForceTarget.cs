@@ -85,12 +85,11 @@ public class ForceTarget : MonoBehaviour
 
     public virtual void Awake()
     {
-        ForceTarget gl = this;
 
         // Only objects tagged exactly "Obstackle" are checked against the grid.
         if (gameObject.tag == "Obstackle")
         {
-            StartCoroutine(gl.DisableIfOutsideGrid());
+            StartCoroutine(DisableIfOutsideGrid());
         }
     }
 
