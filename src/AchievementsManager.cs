@@ -22,10 +22,9 @@ public class AchievementsManager : MonoBehaviour
 
     public virtual void OnEnable()
     {
-        AchievementsManager achievementsManager = this;
         Debug.Log("ACHIEVEMENTS MANAGER ON ENABLE");
         // Copies are made after one end-of-frame wait, not during OnEnable.
-        StartCoroutine(achievementsManager.InstantiateAchievements());
+        StartCoroutine(InstantiateAchievements());
     }
 
     public virtual void OnDisable()

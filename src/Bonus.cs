@@ -69,11 +69,10 @@ public class Bonus : UnityEngine.ScriptableObject {
 		return true;
 	}
 	public virtual System.Collections.IEnumerable unlock() {
-		Bonus self_ = this;
 		// Unlocking is offered only when no bonuses are left; otherwise this returns null.
 		if (getAmount() <= 0)
 		{
-		return self_.CreateUnlockRoutine();
+		return CreateUnlockRoutine();
 		}
 		return null;
 	}

@@ -93,7 +93,6 @@ public class Collectable : MonoBehaviour
 
 	public virtual void OnEnable()
 	{
-		Collectable sc = this;
 		float yOffset = 1f;
 		// Lifts the pickup so the bottom of its renderer starts at y 1 or higher.
 		if (!(InnerRenderer.bounds.min.y >= yOffset))
@@ -136,7 +135,7 @@ public class Collectable : MonoBehaviour
 		// Vertical velocity makes y reach 0 after dropTime under gravity: vy = -y0/T - gT/2. For
 		// example, y0 2, T 0.5 and g -9.81 gives about -1.55.
 		velocity.y = -transform.position.y / dropTime - Physics.gravity.y * dropTime / 2;
-		StartCoroutine(sc.BlinkBeforeTimeout());
+		StartCoroutine(BlinkBeforeTimeout());
 		Destroy(timeOut);
 	}
 

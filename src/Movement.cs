@@ -186,7 +186,6 @@ public class Movement : MovementInterface, IRecycled
 
 	public virtual void updateSpeed()
 	{
-		Movement movement = this;
 		// Freeze, teleport and shock force speed to 0 but leave m_SpeedPercentage alone. Clearing
 		// them restores the slowed speed, not the full one.
 		if (m_isFrozen || m_isTeleporting || m_isShocked)
@@ -194,12 +193,12 @@ public class Movement : MovementInterface, IRecycled
 			// Skips setSpeed, and so the Navigate it triggers, when the speed is already 0.
 			if (getSpeed() > 0f ) 
 			{
-				movement.setSpeed(0f);
+				setSpeed(0f);
 			}
 		}
 		else
 		{
-			movement.setSpeed(m_OriginalSpeed * m_SpeedPercentage);
+			setSpeed(m_OriginalSpeed * m_SpeedPercentage);
 		}
 	}
 
