@@ -41,23 +41,23 @@ public class Json {
     } else if (obj is string) {
       json += "\"";
       // Other control characters are written as they are, without escaping.
-      foreach (char char1 in (string)obj) {
-        if(char1 == '\\')
+      foreach (char c in (string)obj) {
+        if(c == '\\')
           json += "\\" + "\\";
-        else if(char1 == '"')
+        else if(c == '"')
           json += "\\" + "\"";
-        else if(char1 == '\b')
+        else if(c == '\b')
           json += "\\" + "b";
-        else if(char1 == '\f')
+        else if(c == '\f')
           json += "\\" + "f";
-        else if(char1 == '\n')
+        else if(c == '\n')
           json += "\\" + "n";
-        else if(char1 == '\r')
+        else if(c == '\r')
           json += "\\" + "r";
-        else if(char1 == '\t')
+        else if(c == '\t')
           json += "\\" + "t";
         else
-          json += char1;
+          json += c;
       }
       json += "\"";
     } else if (obj is ValueType) {
