@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 using Boo.Lang;
 using UnityEngine;
 using UnityScript.Lang;
